@@ -1,0 +1,11 @@
+namespace Common.Core.UndoRedo
+{
+	/// <summary>
+	/// One reversible step inside an UndoRedoCommand.
+	/// </summary>
+	public interface IUndoRedoAtom
+	{
+		void undo();
+		void redo();
+	}
+}

@@ -1,0 +1,6 @@
+namespace Geometry.Core.Model {
+    public enum LabelDecoration {
+        None,
+        Vector
+    }
+}

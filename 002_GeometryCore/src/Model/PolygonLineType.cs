@@ -1,0 +1,8 @@
+namespace Geometry.Core.Model {
+    public enum PolygonLineType {
+        None,
+        Median,
+        Bisector,
+        Altitude
+    }
+}

@@ -1,0 +1,9 @@
+namespace Geometry.Core.Model {
+    public enum TriangleType {
+        None,
+        Default,
+        Right,
+        Equilateral,
+        Isosceles
+    }
+}

@@ -1,0 +1,7 @@
+namespace Geometry.Core.Painters {
+    public enum CapsStyle {
+        None,
+        Round,
+        Square
+    }
+}

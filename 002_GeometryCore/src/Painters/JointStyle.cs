@@ -1,0 +1,7 @@
+namespace Geometry.Core.Painters {
+    public enum JointStyle {
+        Miter,
+        Round,
+        Bevel
+    }
+}

@@ -1,0 +1,5 @@
+namespace Geometry.Core.Selection {
+    public enum SelectionMode {
+        None, Momentary, Persistent
+    }
+}

@@ -1,0 +1,3 @@
+namespace Geometry.Core.UI {
+    public delegate void EmptyMethodCall();
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Geometry.Core.UI {
+
+    public interface INativeStepper : INativeControl {
+
+        int Value { get; set; }
+
+        event EventHandler Change;
+    }
+}

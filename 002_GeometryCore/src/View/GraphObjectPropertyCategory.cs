@@ -1,0 +1,5 @@
+namespace Geometry.Core.View {
+    public enum GraphObjectPropertyCategory {
+        Styles, Metrics
+    }
+}
