@@ -13,6 +13,9 @@ namespace Common.Core
 		NUMBER,
 		METRIC,
 		TEXT_MULTYLINE,
+		LINE_STYLE,
+		LINE_WIDTH,
+		POINT_STYLE,
 	}
 	
 	
@@ -82,13 +85,13 @@ namespace Common.Core
 				}
 				if (this.mOptions.Count > 0){
 					foreach(ParameterValueOption option in this.mOptions){
-						if (this.Compare(option.get_value())){
+						if (this.Compare(option.value)){
 							return option.getLabel();
 						}
 					}
 				}
 				// Throws when the value is null and no formatter or option applies.
-				return this.get_value().ToString();
+				return this.value.ToString();
 			}
 		}
 		
@@ -109,14 +112,9 @@ namespace Common.Core
 			return (labelLabel == null) ? msLabel : labelLabel;
 		}
 
-		public virtual object get_value ()
-		{
-			return this.mValue;
-		}
-		
-		public virtual void set_value (object aValue)
-		{
-			mValue = aValue;
+		public virtual object value {
+			get { return this.mValue; }
+			set { mValue = value; }
 		}
 		
 		/// <summary>

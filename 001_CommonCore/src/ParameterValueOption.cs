@@ -22,9 +22,8 @@ namespace Common.Core
 			return msLabel;
 		}
 	
-		public virtual Object get_value()
-		{
-			return mValue;
+		public virtual Object value {
+			get { return mValue; }
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace Geometry.Core.Calc
 		{
 			if (Kind == MetricSystemKind.Metric)
 				return meters;
-			if (kind == MeasureUnitKind.Length)
+			if (kind == MeasureUnitKind.Distance)
 				return meters * FootPerMeter;
 			return meters * FootPerMeter * FootPerMeter;
 		}

@@ -5,7 +5,6 @@ using Geometry.Core.Painters;
 using Geometry.Core.UI.Objects;
 using Geometry.Core.Undo;
 using Common.Core;
-using Common.Core.Graphics;
 using Common.Core.Resources;
 using Common.Core.UndoRedo;
 

@@ -177,7 +177,7 @@ namespace Geometry.Core.Controllers
                 // end stays fixed. For example, with the other end at 0 and a raw angle of 0.7
                 // rad, a delta of -0.7 snaps to -π/4 and the angle becomes π/4.
                 var deltaAngle = adSecondAngle - angle;
-                deltaAngle = GeometryTools.snapAngleTo(deltaAngle, 45.0);
+                deltaAngle = GeometryTools.snapAngleTo(deltaAngle, 45);
                 angle = adSecondAngle - deltaAngle;
                 // Brings the angle back into [-π, π] after the subtraction, which can push it up
                 // to one full turn out of range.

@@ -39,10 +39,10 @@ namespace Geometry.Core.Controllers
                 {
                     foreach (var obj in objects)
                     {
-                        type = obj.Object.Type;
+                        type = obj.get_object().Type;
                         if(type == GraphObjectType.Circle)
                         {
-                            circle = obj.Object as CircleGraphObject;
+                            circle = obj.get_object() as CircleGraphObject;
                             // The cast assumes a circle's Center is always a PointGraphObject.
                             if(hitTestCircle((PointGraphObject)circle.Center, circle.Radius, aEvent.Touches[0].X, aEvent.Touches[0].Y))
                             {

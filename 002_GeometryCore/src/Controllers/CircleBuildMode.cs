@@ -1,11 +1,9 @@
-using Common.Core.Drawing;
 using Common.Core.UI;
 using Common.Core.UndoRedo;
 using Geometry.Core.Calc;
 using Geometry.Core.Model;
 using Geometry.Core.Model.Connections;
 using Geometry.Core.Painters;
-using Geometry.Core.UI.Mobile;
 using Geometry.Core.Undo;
 
 namespace Geometry.Core.Controllers

@@ -1,7 +1,6 @@
 using Geometry.Core.Controllers.Connections;
 using Geometry.Core.Undo;
 using Common.Core;
-using Common.Core.Debug;
 using Common.Core.UndoRedo;
 using Geometry.Core.Calc;
 using Geometry.Core.Events;
@@ -119,7 +118,7 @@ namespace Geometry.Core.Controllers
 
             return hitTestLineScreen(mCompass.getScreenLeft().X, mCompass.getScreenLeft().Y,
                                      mCompass.getScreenRight().X, mCompass.getScreenRight().Y, aEvent.Touches[0].X,
-                                     aEvent.Touches[0].Y);
+                                     aEvent.Touches[0].Y, false, false);
         }
 
         protected override void startDragging(CommonTouchSequence aEvent)
@@ -141,7 +140,7 @@ namespace Geometry.Core.Controllers
                 miMovingPart = PartLeftNeedle;
             else if (hitTestPointScreen(mCompass.getScreenRight().X, mCompass.getScreenRight().Y, dX, dY))
                 miMovingPart = PartRightNeedle;
-            else if (hitTestLineScreen(mCompass.getScreenLeft().X, mCompass.getScreenLeft().Y, dCenterX, dCenterY, dX, dY))
+            else if (hitTestLineScreen(mCompass.getScreenLeft().X, mCompass.getScreenLeft().Y, dCenterX, dCenterY, dX, dY, false, false))
                 miMovingPart = PartLeftLeg;
             else
                 miMovingPart = PartRightLeg;
@@ -165,16 +164,16 @@ namespace Geometry.Core.Controllers
             {
                 // Tapping on the needle flips the state.
                 if (miMovingPart == PartLeftNeedle)
-                    mCompass.setLeftLegState(mCompass.getLeftLegState() == CompassState.LegNoDraw
+                    mCompass.setLeftLegState(mCompass.getLeftLegState() == CompassState.LegMove
                                                  ? CompassState.LegDraw
-                                                 : CompassState.LegNoDraw);
+                                                 : CompassState.LegMove);
                 else if (miMovingPart == PartRightNeedle)
-                    mCompass.setRightLegState(mCompass.getRightLegState() == CompassState.LegNoDraw
+                    mCompass.setRightLegState(mCompass.getRightLegState() == CompassState.LegMove
                                                   ? CompassState.LegDraw
-                                                  : CompassState.LegNoDraw);
+                                                  : CompassState.LegMove);
                 else if (miMovingPart == PartCenter)
                     mCompass.setCenterState(mCompass.getCenterState() == CompassState.RadiusLocked
-                                                ? CompassState.PointLocked
+                                                ? CompassState.RadiusUnlocked
                                                 : CompassState.RadiusLocked);
                 // A tap ends any arc in progress, so the next sweep starts a new arc and a new
                 // undo step.
@@ -454,10 +453,10 @@ namespace Geometry.Core.Controllers
                 // crossing the wrap, not a reversal. For example, going from 3.0 to -3.0 becomes
                 // 3.28, so the sweep keeps growing and never flips back over the whole circle.
                 if (dAngle < 0 && mdLastAngle > 0 && Math.Abs(mdLastAngle - dAngle) > Math.PI/2)
-                    dAngle += GeometryTools.TwoPI;
+                    dAngle += 2 * Math.PI;
 
                 if (dAngle > 0 && mdLastAngle < 0 && Math.Abs(dAngle - mdLastAngle) > Math.PI/2)
-                    dAngle -= GeometryTools.TwoPI;
+                    dAngle -= 2 * Math.PI;
 
                 mdLastAngle = dAngle;
 

@@ -136,9 +136,9 @@ namespace Geometry.Core.Controllers
                         : resources.getString(CoreBundles.Text, CoreResourceId.TitlePointProperties) + " " + point.Name);
 
                 category.getParameters().Add(
-                    new ParameterMetaData(ParameterType.real, ParamIdX, "X", point.X, !isIntersection));
+                    new ParameterMetaData(ParameterType.NUMBER, ParamIdX, "X", point.X, !isIntersection));
                 category.getParameters().Add(
-                    new ParameterMetaData(ParameterType.real, ParamIdY, "Y", point.Y, !isIntersection));
+                    new ParameterMetaData(ParameterType.NUMBER, ParamIdY, "Y", point.Y, !isIntersection));
 
                 // Vertex angles are offered only for ordinary polygon vertices; regular polygons
                 // fix their angles.
@@ -153,7 +153,7 @@ namespace Geometry.Core.Controllers
                     // rectangle.
                     if(CanChangeAngle(point, angleValue))
                         category.getParameters().Add(
-                        new ParameterMetaData(ParameterType.real, ParamIdAngle, resources.getString(CoreBundles.Text, CoreResourceId.MetricAngle), angleValue));
+                        new ParameterMetaData(ParameterType.NUMBER, ParamIdAngle, resources.getString(CoreBundles.Text, CoreResourceId.MetricAngle), angleValue));
                 }
             }
             else if (aObject is LineGraphObject)
@@ -165,27 +165,27 @@ namespace Geometry.Core.Controllers
                     : resources.getString(CoreBundles.Text, CoreResourceId.TitleLineProperties) + " " + line.Name));
 
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdStartX,
                     getCoordinateName(line.Start.Name, CoreResourceId.PropStart, "X"),
                     line.Start.X));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdStartY,
                     getCoordinateName(line.Start.Name, CoreResourceId.PropStart, "Y"),
                     line.Start.Y));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdEndX,
                     getCoordinateName(line.End.Name, CoreResourceId.PropEnd, "X"),
                     line.End.X));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdEndY,
                     getCoordinateName(line.End.Name, CoreResourceId.PropEnd, "Y"),
                     line.End.Y));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.numeric,
+                    ParameterType.METRIC,
                     ParamIdLength,
                     resources.getString(CoreBundles.Text, CoreResourceId.MetricLength),
                     GeometryTools.pointDistance(line.Start, line.End)));
@@ -196,7 +196,7 @@ namespace Geometry.Core.Controllers
                 category.setLabel(resources.getString(CoreBundles.Text, CoreResourceId.TitleAngleProperties) + " " + angle.AnglePoint.Name);
 
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdAngle,
                     resources.getString(CoreBundles.Text, CoreResourceId.MetricAngle),
                     angle.AngleValue));
@@ -207,17 +207,17 @@ namespace Geometry.Core.Controllers
                 category.setLabel(resources.getString(CoreBundles.Text, CoreResourceId.TitleCircle) + " " + circle.Center.Name);
 
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdX,
                     "X",
                     circle.Center.X));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdY,
                     "Y",
                     circle.Center.Y));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.numeric,
+                    ParameterType.METRIC,
                     ParamIdRadius,
                     resources.getString(CoreBundles.Text, CoreResourceId.MetricRadius),
                     circle.Radius));
@@ -229,22 +229,22 @@ namespace Geometry.Core.Controllers
                 category.setLabel(resources.getString(CoreBundles.Text, resourceId) + " " + arc.Name);
 
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdX,
                     "X",
                     arc.Center.X));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdY,
                     "Y",
                     arc.Center.Y));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.numeric,
+                    ParameterType.METRIC,
                     ParamIdRadius,
                     resources.getString(CoreBundles.Text, CoreResourceId.MetricRadius),
                     arc.Radius));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdAngle,
                     resources.getString(CoreBundles.Text, CoreResourceId.MetricAngle),
                     GeometryTools.toDegree(arc.Angle)));
@@ -255,27 +255,27 @@ namespace Geometry.Core.Controllers
                 category.setLabel(resources.getString(CoreBundles.Text, CoreResourceId.TitleEllipse) + " " + ellipse.Name);
 
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdX,
                     "X",
                     ellipse.Center.X));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdY,
                     "Y",
                     ellipse.Center.Y));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.numeric,
+                    ParameterType.METRIC,
                     ParamIdMajorAxis,
                     resources.getString(CoreBundles.Text, CoreResourceId.PropSemiMajorAxis),
                     ellipse.MajorSemiAxis));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.numeric,
+                    ParameterType.METRIC,
                     ParamIdMinorAxis,
                     resources.getString(CoreBundles.Text, CoreResourceId.PropSemiMinorAxis),
                     ellipse.MinorSemiAxis));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.numeric,
+                    ParameterType.METRIC,
                     ParamIdFocus,
                     resources.getString(CoreBundles.Text, CoreResourceId.PropFocusDistance),
                     GeometryTools.calcEllipseFocus(ellipse.MajorSemiAxis, ellipse.MinorSemiAxis)));
@@ -287,17 +287,17 @@ namespace Geometry.Core.Controllers
 
                 var prbEq = prb.Equation as ParabolaEquation;
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdA,
                     "a",
                     prbEq.a));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdB,
                     "b",
                     prbEq.b));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdC,
                     "c",
                     prbEq.c));
@@ -309,12 +309,12 @@ namespace Geometry.Core.Controllers
 
                 var hprEq = hpr.Equation as HyperbolaEquation;
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdA,
                     "a",
                     hprEq.a));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdB,
                     "b",
                     hprEq.b));
@@ -326,17 +326,17 @@ namespace Geometry.Core.Controllers
 
                 var hprEq = hpr.Equation as PlainHyperbolaEquation;
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdA,
                     "a",
                     hprEq.a));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdB,
                     "b",
                     hprEq.b));
                 category.getParameters().Add(new ParameterMetaData(
-                    ParameterType.real,
+                    ParameterType.NUMBER,
                     ParamIdC,
                     "c",
                     hprEq.c));

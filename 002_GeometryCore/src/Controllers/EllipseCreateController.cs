@@ -39,7 +39,7 @@ namespace Geometry.Core.Controllers
 
                 // Center2AxisPoint needs only the centre and one axis point; the other two modes
                 // take a third point that fixes the minor axis.
-                var pointCount = (CreationMode == EllipseCreationMode.Center2AxisPoint) ? 2 : 3;
+                var pointCount = (CreationMode == EllipseCreationMode.TwoFoci) ? 2 : 3;
                 for (var i = 0; i < pointCount; i++)
                 {
                     var point = new PointGraphObject();
@@ -114,7 +114,7 @@ namespace Geometry.Core.Controllers
             {
                 foreach (var point in _points)
                 {
-                    Paper.RemoveObject(point);
+                    Paper.RemoveObject(point, null);
                 }
 
                 _points = null;
@@ -133,7 +133,7 @@ namespace Geometry.Core.Controllers
             // The helper point's index in _points decides which ellipse parameter it drives.
             var i = _points.IndexOf(point);
             var ellipse = getTargetEllipse();
-            if (CreationMode == EllipseCreationMode.Center2AxisPoint)
+            if (CreationMode == EllipseCreationMode.TwoFoci)
             {
                 if (i == 1)
                 {

@@ -4,7 +4,6 @@ using Geometry.Core.Calc;
 using Geometry.Core.Formatters;
 using Geometry.Core.Model;
 using Geometry.Core.Resources;
-using Geometry.Core.Rules;
 using Geometry.Core.Transformations;
 using Geometry.Core.UI.Objects;
 using System.Collections.Generic;
@@ -92,7 +91,7 @@ namespace Geometry.Core.Controllers
         {
             if (mCenter != null)
             {
-                Paper.RemoveObject(mCenter);
+                Paper.RemoveObject(mCenter, null);
                 mCenter = null;
             }
             base.Deactivate();

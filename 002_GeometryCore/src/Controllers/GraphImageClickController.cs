@@ -2,8 +2,6 @@ using System;
 using Geometry.Core.Model;
 using Common.Core;
 using Geometry.Core.Calc;
-using Geometry.Core.Controllers.Undo;
-using Geometry.Core.UI.Drawable;
 using Geometry.Core.UI.Objects;
 
 namespace Geometry.Core.Controllers

@@ -76,24 +76,24 @@ namespace Geometry.Core.Controllers
             {
                 GraphObjectLayerEntry entry = Paper.Objects[i];
 
-                if ((entry.Object.IsLocked) || (!entry.Object.Visible))
+                if ((entry.get_object().IsLocked) || (!entry.get_object().Visible))
                     continue;
 
                 lObject = null;
 
-                if (this.canHitTestObject(entry.Object))
+                if (this.canHitTestObject(entry.get_object()))
                 {
                     if (this.hitTestLayerObject(entry, aEvent.Touches[0].X, aEvent.Touches[0].Y, this.mObjectHitPoint))
                     {
-                        lObject = entry.Object;
+                        lObject = entry.get_object();
                     }
                 }
 
                 // Dependents are tested after the owner and overwrite it, so a hit dependent takes
                 // the place of its owner.
-                if (entry.Object.Dependents != null)
+                if (entry.get_object().Dependents != null)
                 {
-                    foreach (GraphObject lDependent in entry.Object.Dependents)
+                    foreach (GraphObject lDependent in entry.get_object().Dependents)
                     {
                         if (this.canHitTestObject(lDependent))
                         {
@@ -179,9 +179,9 @@ namespace Geometry.Core.Controllers
             {
                 GraphObjectLayerEntry entry = Paper.Objects[i];
 
-                if ((entry.Object.Type == aType) && (hitTestOverlayObject(entry.Object, x, y, aHitPoint)))
+                if ((entry.get_object().Type == aType) && (hitTestOverlayObject(entry.get_object(), x, y, aHitPoint)))
                 {
-                    return entry.Object;
+                    return entry.get_object();
                 }
             }
 
@@ -405,7 +405,7 @@ namespace Geometry.Core.Controllers
                 // counts only if it meets the first at exactly one point within hit distance of
                 // the touch.
                 foreach (GraphObjectLayerEntry entry in lNodes)
-                    if (snapToObjectBase(entry.Object, loHitLogicalPoint, adLocalX, adLocalY) && getSnappedObject() != null)
+                    if (snapToObjectBase(entry.get_object(), loHitLogicalPoint, adLocalX, adLocalY) && getSnappedObject() != null)
                     {
                         //Regular line object
                         if ((getSnappedObject() is LineGraphObject || getSnappedObject().Owner is LineGraphObject) && aObjects.Count < 2)
@@ -450,7 +450,7 @@ namespace Geometry.Core.Controllers
 
         protected virtual bool hitTestLayerObject(GraphObjectLayerEntry aObject, double x, double y, Point aObjectPoint = null)
         {
-            return hitTestObject(aObject.Object, x, y, aObjectPoint);
+            return hitTestObject(aObject.get_object(), x, y, aObjectPoint);
         }
 
         protected virtual bool hitTestObject(GraphObject aObject, double x, double y, Point aObjectPoint = null)
@@ -524,7 +524,7 @@ namespace Geometry.Core.Controllers
             {
                 foreach (GraphObjectLayerEntry node in nodes)
                 {
-                    GraphObject go = node.Object;
+                    GraphObject go = node.get_object();
 
                     switch (go.Type)
                     {
@@ -608,11 +608,11 @@ namespace Geometry.Core.Controllers
 
         protected bool isConnectionDependent(GraphObject aObject)
         {
-            List<Connections.GraphObjectConnection> loConnections = aObject.Connections;
+            List<Model.Connections.GraphObjectConnection> loConnections = aObject.Connections;
 
             if (loConnections != null)
             {
-                foreach (Connections.GraphObjectConnection loConnection in loConnections)
+                foreach (Model.Connections.GraphObjectConnection loConnection in loConnections)
                 {
                     if (loConnection.IsDependentObject(aObject))
                         return true;
@@ -841,7 +841,7 @@ namespace Geometry.Core.Controllers
         {
             // The active controller is dropped when no touches remain or the last one has ended or
             // been cancelled.
-            if ((e.Touches.Length == 0) || ((e.Touches.Length == 1) && ((e.Touches[0].Phase == CommonTouchPhase.Ended) || (e.Touches[0].Phase == CommonTouchPhase.Cancelled))))
+            if ((e.Touches.Length == 0) || ((e.Touches.Length == 1) && ((e.Touches[0].Phase == CommonTouchPhase.Ended) || (e.Touches[0].Phase == CommonTouchPhase.Canceled))))
             {
                 mActiveController = null;
             }

@@ -227,7 +227,7 @@ namespace Geometry.Core.Controllers
 			PointGraphObject marker = null;
 			if (_touchMarkersMap.TryGetValue(aiTouchID, out marker))
 			{
-				Paper.RemoveObject(marker);
+				Paper.RemoveObject(marker, null);
 				_touchMarkersMap.Remove(aiTouchID);
 			}
 		}
@@ -270,9 +270,9 @@ namespace Geometry.Core.Controllers
 			// tooltip cannot be pinned.
 			if (categories.Count == 0)
 			{
-				aLocation.X = snapCoordinate(Converter.ScreenXToLogical(x));
+				aLocation.X = snapCoordinate(Converter.ScreenXToLogical(x), true);
 				aLocation.Y = snapCoordinate(Converter.ScreenYToLogical(y), false);
-				categories.Add(MeasurementsBuilder.buildFreePointProperties(aLocation.X, aLocation.Y));
+				categories.Add(MeasurementsBuilder.buildFreePointProperties(aLocation.X, aLocation.Y, string.Empty));
 				meta.objectsAtPoint = null;
 				meta.tooltip.CanPin = false;
 			} else

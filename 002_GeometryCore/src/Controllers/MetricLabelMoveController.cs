@@ -31,7 +31,7 @@ namespace Geometry.Core.Controllers
 
 		protected override bool hitTestLayerObject(GraphObjectLayerEntry aObject, double x, double y, Point aObjectPoint)
 		{
-			if (aObject.@object is MetricLabelGraphObject)
+			if (aObject.get_object() is MetricLabelGraphObject)
 				return hitTestMetricLabel(aObject, x, y, aObjectPoint);
 			
 			return base.hitTestLayerObject(aObject, x, y, aObjectPoint);

@@ -4,7 +4,6 @@ using Common.Core.UndoRedo;
 using Geometry.Core.Model;
 using Geometry.Core.Model.Connections;
 using Geometry.Core.Painters;
-using Geometry.Core.UI.Mobile;
 using Geometry.Core.Undo;
 using Geometry.Core.Calc;
 using System;

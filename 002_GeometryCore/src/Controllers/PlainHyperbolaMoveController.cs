@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Geometry.Core.Model;
 using Common.Core.UndoRedo;
-using Common.Core.Directions;
 using Geometry.Core.Model.Connections;
 using Common.Core;
 using Geometry.Core.Calc;

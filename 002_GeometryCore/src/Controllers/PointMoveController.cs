@@ -6,7 +6,6 @@ using Geometry.Core.Model;
 using Geometry.Core.Model.Connections;
 using Geometry.Core.Model.Intersections;
 using Geometry.Core.UI.Objects;
-using Common.Core.Undo;
 using Common.Core;
 
 namespace Geometry.Core.Controllers

@@ -3,7 +3,6 @@ using System;
 using Common.Core;
 using Geometry.Core.Controllers.Tools;
 using Geometry.Core.Calc;
-using Geometry.Core.Controllers.Commands;
 using Geometry.Core.Model;
 using Geometry.Core.Painters;
 using Geometry.Core.UI;

@@ -1,7 +1,6 @@
 using System;
 
 using Common.Core;
-using Geometry.Core.Controllers.Commands;
 using Geometry.Core.Model;
 using Geometry.Core.Painters;
 

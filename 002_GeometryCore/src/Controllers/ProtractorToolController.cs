@@ -5,7 +5,6 @@ using Common.Core.UndoRedo;
 using Geometry.Core.Calc;
 using Geometry.Core.Model;
 using Geometry.Core.Painters;
-using Geometry.Core.UI.Mobile;
 using Geometry.Core.UI.Objects;
 using Geometry.Core.Undo;
 

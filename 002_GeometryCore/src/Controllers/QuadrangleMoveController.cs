@@ -155,12 +155,12 @@ namespace Geometry.Core.Controllers
 				// the square.
 				angle -= Math.PI / 2;
 				
-				PointGraphObject nextPoint = getPolygon().Vertices[idx];
-				nextPoint.X = prevPoint.X + Math.Cos (angle) * distance;
-				nextPoint.Y = prevPoint.Y + Math.Sin (angle) * distance;
-				nextPoint.CommitChanges();
+				PointGraphObject nextVertex = getPolygon().Vertices[idx];
+				nextVertex.X = prevPoint.X + Math.Cos (angle) * distance;
+				nextVertex.Y = prevPoint.Y + Math.Sin (angle) * distance;
+				nextVertex.CommitChanges();
 				
-				prevPoint = nextPoint;
+				prevPoint = nextVertex;
 			}
 		}
 

@@ -53,7 +53,7 @@ namespace Geometry.Core.Controllers
 			this.mPointEnd = new VertexGraphObject();
 			this.mPointEnd.Name = string.Empty;
 			this.mPointEnd.ShowCoordinates = false;
-			this.mPointEnd.Color = GraphObject.DefaultShapeColor;
+			this.mPointEnd.Color = DefaultShapeColor;
 
 			return mPolygon;
 		}

@@ -7,7 +7,6 @@ using Geometry.Core.UI;
 using Geometry.Core.Model;
 using Common.Core;
 using Geometry.Core.Calc;
-using Geometry.Core.Commands;
 
 
 namespace Geometry.Core.Controllers

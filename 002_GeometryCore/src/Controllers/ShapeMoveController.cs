@@ -78,7 +78,7 @@ namespace Geometry.Core.Controllers
 		}
 		protected void removeIncompleteShape() {
 			if(mbComplete == false && mObject != null) {
-				this.Paper.RemoveObject(mObject);
+				this.Paper.RemoveObject(mObject, null);
 				this.cancelNewShape();
 			}
 		}
@@ -555,7 +555,7 @@ namespace Geometry.Core.Controllers
 
 		public override GraphControllerPriority Priority {
 			get {
-				return getIsCreationModeActive() ? GraphControllerPriority.Overlaid : base.Priority;
+				return getIsCreationModeActive() ? GraphControllerPriority.High : base.Priority;
 			}
 		}
 
@@ -687,7 +687,7 @@ namespace Geometry.Core.Controllers
 			// keep the points already placed.
 			if(getIsCreationModeActive() == true && miPointCounter == 0) {
 				// Remove the object from the paper
-				this.Paper.RemoveObject(mObject);
+				this.Paper.RemoveObject(mObject, null);
 				mObject = null;
 			}
 			OnComplete();

@@ -5,9 +5,7 @@ using Geometry.Core.Resources;
 using Geometry.Core.UI;
 using Geometry.Core.UI.Objects;
 using Geometry.Core.Calc;
-using Geometry.Core.Operations.Undo;
 
-using Android.Views;
 
 namespace Geometry.Core.Controllers
 {

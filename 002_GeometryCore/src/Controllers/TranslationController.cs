@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Android.Graphics;
-using Android.Views;
 using Common.Core;
 using Geometry.Core.Formatters;
 using Geometry.Core.Model;

@@ -1,12 +1,9 @@
 using System;
 
 using Common.Core;
-using Common.Core.Commands;
 using Geometry.Core.Calc;
-using Geometry.Core.Commands;
 using Geometry.Core.Controllers.Tools;
 using Geometry.Core.Model;
-using Geometry.Core.Operations;
 using Geometry.Core.Transformations;
 
 namespace Geometry.Core.Controllers

@@ -1,15 +1,10 @@
 using Common.Core;
-using Common.Core.Commands;
 using Geometry.Core.Calc;
-using Geometry.Core.Commands;
 using Geometry.Core.Controllers.Tools;
 using Geometry.Core.Model;
-using Geometry.Core.Operations;
-using Geometry.Core.Operations.Undo;
 using Geometry.Core.UI.Objects;
 
 using System;
-using Android.Views;
 
 namespace Geometry.Core.Controllers
 {

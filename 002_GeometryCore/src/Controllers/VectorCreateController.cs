@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Android.Views;
 using Common.Core;
 using Geometry.Core.Calc;
 using Geometry.Core.Model;

@@ -30,10 +30,10 @@ namespace Geometry.Core.Edit
 			List<Common.Core.CategoryMetaData> properties = startPropertyList();
 			startCategory(createPropertiesCategory());
 
-			addParameter(Common.Core.ParameterType.Color, AnglePropertyId.Color, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
-			addParameter(Common.Core.ParameterType.Enum, AnglePropertyId.Style, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
-			addParameter(Common.Core.ParameterType.Double, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
-			addParameter(Common.Core.ParameterType.Bool, AnglePropertyId.ShowAngle, "ShowAngleValue", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowValue), obj.ShowAngleValue);
+			addParameter(Common.Core.ParameterType.COLOR, AnglePropertyId.Color, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
+			addParameter(Common.Core.ParameterType.LINE_STYLE, AnglePropertyId.Style, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
+			addParameter(Common.Core.ParameterType.LINE_WIDTH, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
+			addParameter(Common.Core.ParameterType.SWITCH, AnglePropertyId.ShowAngle, "ShowAngleValue", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowValue), obj.ShowAngleValue);
 
 			return properties;
 

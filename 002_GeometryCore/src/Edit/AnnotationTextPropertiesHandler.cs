@@ -34,13 +34,13 @@ namespace Geometry.Core.Edit
 			List<Common.Core.CategoryMetaData> properties = base.buildParameters(obj);
 
 			TextAnnotationGraphObject lasng = obj as TextAnnotationGraphObject;
-			addParameter(Common.Core.ParameterType.Color, (int)PropertyId.BackgroundColor, "BackgroundColor", getTextResource("PropBackgroundColor"), lasng.BackgroundColor);
-			ParameterMetaData lspm4 = addParameter(Common.Core.ParameterType.Number, (int)PropertyId.BackgroundAlpha, "BackgroundAlpha", getTextResource("PropBackgroundAlpha"), lasng.BackgroundAlpha);
+			addParameter(Common.Core.ParameterType.COLOR, (int)PropertyId.BackgroundColor, "BackgroundColor", getTextResource("PropBackgroundColor"), lasng.BackgroundColor);
+			ParameterMetaData lspm4 = addParameter(Common.Core.ParameterType.NUMBER_BOUND, (int)PropertyId.BackgroundAlpha, "BackgroundAlpha", getTextResource("PropBackgroundAlpha"), lasng.BackgroundAlpha);
 			// Opacity runs from 0 to 1 in discrete steps of 0.1, giving 11 positions.
 			lspm4.setMinimum(0d);
 			lspm4.setStep(0.1);
 			lspm4.setMaximum(1d);
-			lspm4.Flags = ParameterFlag.Discrete;
+			lspm4.Flags = ParameterFlag.Alpha;
 			lspm4.setValueLabelFunction(formatAlpha);
 			
 

@@ -38,19 +38,19 @@ namespace Geometry.Core.Edit
 			List<Common.Core.CategoryMetaData> properties = startPropertyList();
 			startCategory(createPropertiesCategory());
 
-			addParameter(Common.Core.ParameterType.Color, 0, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
-			addParameter(Common.Core.ParameterType.Enum, GraphPropertyId.Style, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
-			addParameter(Common.Core.ParameterType.Double, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
+			addParameter(Common.Core.ParameterType.COLOR, 0, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
+			addParameter(Common.Core.ParameterType.LINE_STYLE, GraphPropertyId.Style, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
+			addParameter(Common.Core.ParameterType.LINE_WIDTH, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
 			
 			if (!obj.IsServingObject)
 			{
 				// A center toggle is offered only for a plain arc, not for a sector.
 				if (!obj.IsSector)
 				{
-					addParameter(Common.Core.ParameterType.Bool, 2, "ShowCenter", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCenter), obj.ShowCenter);
+					addParameter(Common.Core.ParameterType.SWITCH, 2, "ShowCenter", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCenter), obj.ShowCenter);
 				}
 				
-				addParameter(Common.Core.ParameterType.Bool, 3, "ShowAngle", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowAngle), obj.ShowAngle);
+				addParameter(Common.Core.ParameterType.SWITCH, 3, "ShowAngle", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowAngle), obj.ShowAngle);
 			}
 			
             // Only a sector is filled, so only a sector gets an opacity setting.
@@ -63,12 +63,12 @@ namespace Geometry.Core.Edit
 				startCategory(createMetricsCategory());
                 // Length
                 double ldblLength = GeometryTools.calcArcLength(obj.Radius, obj.Angle);
-                addParameter(Common.Core.ParameterType.Label, 6, string.Empty, getTextResource(PropertyResourceId.MetricLength), FormatterUtil.formatUnitsDistance(ldblLength, getPaper().Converter), false);
+                addParameter(Common.Core.ParameterType.TEXT, 6, string.Empty, getTextResource(PropertyResourceId.MetricLength), FormatterUtil.formatUnitsDistance(ldblLength, getPaper().Converter), false);
 
                 // Area
                 double ldblArea = GeometryTools.calcSegmentArea(obj.Radius, obj.Angle);
                 if (obj.IsSector)
-                    addParameter(Common.Core.ParameterType.Label, 7, string.Empty, getTextResource(PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(ldblArea, getPaper().Converter), false);
+                    addParameter(Common.Core.ParameterType.TEXT, 7, string.Empty, getTextResource(PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(ldblArea, getPaper().Converter), false);
 			}
 			
 			

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Common.Core.Resources;
-using Geometry.Core.Edit.Tools;
 using Geometry.Core.Calc;
 using Geometry.Core.Formatters;
 using Geometry.Core.Model;
@@ -28,11 +27,11 @@ namespace Geometry.Core.Edit
 			List<Common.Core.CategoryMetaData> properties = startPropertyList();
 			startCategory(createPropertiesCategory());
 
-			addParameter(Common.Core.ParameterType.Color, CirclePropertyId.Color, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
-			addParameter(Common.Core.ParameterType.Enum, CirclePropertyId.Style, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
-			addParameter(Common.Core.ParameterType.Double, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
+			addParameter(Common.Core.ParameterType.COLOR, CirclePropertyId.Color, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
+			addParameter(Common.Core.ParameterType.LINE_STYLE, CirclePropertyId.Style, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
+			addParameter(Common.Core.ParameterType.LINE_WIDTH, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
 			addAlphaParameter(obj, CirclePropertyId.FillAlpha);
-			addParameter(Common.Core.ParameterType.Bool, CirclePropertyId.ShowCenter, "ShowCenter", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCenter), obj.ShowCenter);
+			addParameter(Common.Core.ParameterType.SWITCH, CirclePropertyId.ShowCenter, "ShowCenter", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCenter), obj.ShowCenter);
 			
 
 			// The metrics are read-only labels, passed false so they cannot be edited.
@@ -40,14 +39,14 @@ namespace Geometry.Core.Edit
 		
 			// Area
 			double ldblArea = GeometryTools.calcCircleArea(obj);
-			addParameter(Common.Core.ParameterType.Label, CirclePropertyId.Calc_Area, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(ldblArea, Converter), false);
+			addParameter(Common.Core.ParameterType.TEXT, CirclePropertyId.Calc_Area, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(ldblArea, Converter), false);
 			
 			// Perimeter
 			double ldblPerimeter = GeometryTools.calcCircleLength(obj);
-            addParameter(Common.Core.ParameterType.Label, CirclePropertyId.Calc_Perimeter, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropCircumference), FormatterUtil.formatUnitsDistance(ldblPerimeter, Converter), false);
+            addParameter(Common.Core.ParameterType.TEXT, CirclePropertyId.Calc_Perimeter, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropCircumference), FormatterUtil.formatUnitsDistance(ldblPerimeter, Converter), false);
 			
 			// Equation
-			addParameter(Common.Core.ParameterType.Label, 100, string.Empty,
+			addParameter(Common.Core.ParameterType.TEXT, 100, string.Empty,
 			             getTextResource(CoreResourceId.PropEquation),
 			             FormatterUtil.formatCircleEquation(obj),
 			             false);

@@ -38,14 +38,14 @@ namespace Geometry.Core.Edit
 			
 			// These plain ids are local to this handler; the width uses the shared
 			// GraphPropertyId.Width.
-			addParameter(Common.Core.ParameterType.Color, 5, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
-			addParameter(Common.Core.ParameterType.Enum, 9, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
-			addParameter(Common.Core.ParameterType.Double, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
+			addParameter(Common.Core.ParameterType.COLOR, 5, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
+			addParameter(Common.Core.ParameterType.LINE_STYLE, 9, "Style", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropStyle), obj.Style);
+			addParameter(Common.Core.ParameterType.LINE_WIDTH, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
 
 			addAlphaParameter(obj, 8);
 			
-			addParameter(Common.Core.ParameterType.Bool, 6, "ShowCenter", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCenter), obj.ShowCenter);
-			addParameter(Common.Core.ParameterType.Bool, 7, "ShowFocus", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowFocus), obj.ShowFocus);
+			addParameter(Common.Core.ParameterType.SWITCH, 6, "ShowCenter", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCenter), obj.ShowCenter);
+			addParameter(Common.Core.ParameterType.SWITCH, 7, "ShowFocus", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowFocus), obj.ShowFocus);
 
 			// Everything added after this call goes into the read-only metrics category.
 			startCategory(createMetricsCategory());
@@ -53,11 +53,11 @@ namespace Geometry.Core.Edit
 			// Perimeter
 			double ldblPerimeterValue = GeometryTools.calcEllipseLength(obj.MajorSemiAxis, obj.MinorSemiAxis);
 			
-            addParameter(Common.Core.ParameterType.Label, 1, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropCircumference), FormatterUtil.formatUnitsDistance(ldblPerimeterValue, Converter), false);
+            addParameter(Common.Core.ParameterType.TEXT, 1, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropCircumference), FormatterUtil.formatUnitsDistance(ldblPerimeterValue, Converter), false);
 				
 			// Area
 			double ldblArea = GeometryTools.calcEllipseArea(obj.MajorSemiAxis, obj.MinorSemiAxis);
-			addParameter(Common.Core.ParameterType.Label, 2, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(ldblArea, Converter), false);
+			addParameter(Common.Core.ParameterType.TEXT, 2, string.Empty, getTextResource(Geometry.Core.Resources.PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(ldblArea, Converter), false);
 			
 
 			return properties;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Common.Core;
 using Common.Core.Resources;
-using Geometry.Core.Edit.Tools;
 using Geometry.Core.Model;
 using Geometry.Core.Model.Connections;
 using Geometry.Core.Resources;
@@ -28,8 +27,8 @@ namespace Geometry.Core.Edit
 			List<Common.Core.CategoryMetaData> properties = startPropertyList();
 			startCategory(createPropertiesCategory());
 			
-			addParameter(Common.Core.ParameterType.Color, 0, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
-			addParameter(Common.Core.ParameterType.Double, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
+			addParameter(Common.Core.ParameterType.COLOR, 0, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
+			addParameter(Common.Core.ParameterType.LINE_WIDTH, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
 
 			return properties;
 		}

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Common.Core;
 using Common.Core.Resources;
 using Common.Core.UndoRedo;
-using Geometry.Core.Draw;
 using Geometry.Core.Resources;
 using Geometry.Core.UI;
 using Geometry.Core.Model;

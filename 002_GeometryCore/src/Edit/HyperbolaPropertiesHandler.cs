@@ -44,22 +44,22 @@ namespace Geometry.Core.Edit
 			startCategory(createPropertiesCategory());
 
 			
-			addParameter(Common.Core.ParameterType.Color, 5, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
-			addParameter(Common.Core.ParameterType.Double, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
+			addParameter(Common.Core.ParameterType.COLOR, 5, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
+			addParameter(Common.Core.ParameterType.LINE_WIDTH, GraphPropertyId.Width, "Width", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropThickness), obj.Width);
 
 			// Ids 6 to 8 are local to this handler; 100 is used for the equation label.
-			addParameter(Common.Core.ParameterType.Bool, 6, 
+			addParameter(Common.Core.ParameterType.SWITCH, 6, 
 			             "ShowFocus", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowFocusSingle), obj.ShowFocus);
 
-			addParameter(Common.Core.ParameterType.Bool, 7,  
+			addParameter(Common.Core.ParameterType.SWITCH, 7,  
 			             "ShowDirectrix", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowDirectrix), obj.ShowDirectrix);
 			
-			addParameter(Common.Core.ParameterType.Bool, 8,  
+			addParameter(Common.Core.ParameterType.SWITCH, 8,  
 			             "ShowAsymptote", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowAsymptote), obj.ShowAsymptote);
 			
 			// The equation is shown as a read-only label.
 			startCategory(createMetricsCategory());
-			addParameter(Common.Core.ParameterType.Label, 100, string.Empty,
+			addParameter(Common.Core.ParameterType.TEXT, 100, string.Empty,
 			             getTextResource(CoreResourceId.PropEquation),
 			             FormatterUtil.formatCurveEquation(obj),
 			             false);

@@ -29,11 +29,11 @@ namespace Geometry.Core.Edit
 			List<Common.Core.CategoryMetaData> properties = startPropertyList();
 			startCategory(createPropertiesCategory());
 
-			addParameter(Common.Core.ParameterType.Color, 1, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
-			addParameter(Common.Core.ParameterType.Bool, 2, "ShowCoordinates", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCoordinates), obj.ShowCoordinates);
+			addParameter(Common.Core.ParameterType.COLOR, 1, "Color", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropColor), obj.Color);
+			addParameter(Common.Core.ParameterType.SWITCH, 2, "ShowCoordinates", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropShowCoordinates), obj.ShowCoordinates);
 			ParameterMetaData lspm = null;
 			// Between 1 and 5 marks, in steps of 1.
-			lspm = addParameter(Common.Core.ParameterType.Number, 3, "AngleMarksCount", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropMarksCount), obj.AngleMarksCount);
+			lspm = addParameter(Common.Core.ParameterType.NUMBER_BOUND, 3, "AngleMarksCount", getTextResource(Geometry.Core.Resources.PropertyResourceId.PropMarksCount), obj.AngleMarksCount);
 			lspm.setMinimum(1);
 			lspm.setMaximum(5);
 			lspm.setStep(1);
@@ -100,7 +100,7 @@ namespace Geometry.Core.Edit
 				lsLabel += (aIdx + 1);
 			}
 			
-			return addParameter(Common.Core.ParameterType.Bool, 4 + aIdx, asProperty, lsLabel, ReflectionTools.GetProperty(aObject, asProperty));
+			return addParameter(Common.Core.ParameterType.SWITCH, 4 + aIdx, asProperty, lsLabel, ReflectionTools.GetProperty(aObject, asProperty));
 		}
 		
 		public override string getPropertiesTitle(GraphObject aObject)

@@ -43,44 +43,44 @@ namespace Geometry.Core.Edit
             startCategory(createPropertiesCategory());
             if (!angleSide)
             {
-                addParameter(ParameterType.Text, LinePropertyId.Name, "CustomName", getTextResource(PropertyResourceId.PropName), line.CustomName);
+                addParameter(ParameterType.TEXT, LinePropertyId.Name, "CustomName", getTextResource(PropertyResourceId.PropName), line.CustomName);
             }
             if (!slave && !tangent && !angleBisector)
             {
                 // These two rows are passed as premium, but addParameter marks every parameter
                 // premium regardless.
-                addParameter(ParameterType.Flag, LinePropertyId.ShowMidPoint, "ShowMidPoint", getTextResource(PropertyResourceId.PropShowMidPoint), line.ShowMidPoint, true, null, true);
-                addParameter(ParameterType.Flag, LinePropertyId.ShowGolden, "ShowGoldenSectionPoint", getTextResource("ShowGolden"), line.ShowGoldenSectionPoint, true, null, true);
+                addParameter(ParameterType.SWITCH, LinePropertyId.ShowMidPoint, "ShowMidPoint", getTextResource(PropertyResourceId.PropShowMidPoint), line.ShowMidPoint, true, null, true);
+                addParameter(ParameterType.SWITCH, LinePropertyId.ShowGolden, "ShowGoldenSectionPoint", getTextResource("ShowGolden"), line.ShowGoldenSectionPoint, true, null, true);
             }
 
             if (!slave && !angleSide && !curveSide)
             {
                 // Style
-                addParameter(ParameterType.Color, LinePropertyId.Color, "Color", getTextResource(PropertyResourceId.PropColor), line.Color);
-                addParameter(ParameterType.LineStyle, LinePropertyId.Style, "Style", getTextResource(PropertyResourceId.PropStyle), line.Style);
+                addParameter(ParameterType.COLOR, LinePropertyId.Color, "Color", getTextResource(PropertyResourceId.PropColor), line.Color);
+                addParameter(ParameterType.LINE_STYLE, LinePropertyId.Style, "Style", getTextResource(PropertyResourceId.PropStyle), line.Style);
                 // Width uses the shared id 1111 that other handlers also use; the id only has to
                 // be unique within one list, since the field map is per handler.
-                addParameter(ParameterType.LineWidth, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), line.Width);
+                addParameter(ParameterType.LINE_WIDTH, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), line.Width);
             }
             // extensions
-            addParameter(ParameterType.Flag, LinePropertyId.ExtendStart, "IsStartExtended", getTextResource(PropertyResourceId.PropExtendStart), line.IsStartExtended);
-            addParameter(ParameterType.Flag, LinePropertyId.ExtendEnd, "IsEndExtended", getTextResource(PropertyResourceId.PropExtendEnd), line.IsEndExtended);
-            addParameter(ParameterType.LineStyle, LinePropertyId.ExtensionStyle, "ExtensionStyle", getTextResource(PropertyResourceId.PropExtensionStyle), line.ExtensionStyle);
+            addParameter(ParameterType.SWITCH, LinePropertyId.ExtendStart, "IsStartExtended", getTextResource(PropertyResourceId.PropExtendStart), line.IsStartExtended);
+            addParameter(ParameterType.SWITCH, LinePropertyId.ExtendEnd, "IsEndExtended", getTextResource(PropertyResourceId.PropExtendEnd), line.IsEndExtended);
+            addParameter(ParameterType.LINE_STYLE, LinePropertyId.ExtensionStyle, "ExtensionStyle", getTextResource(PropertyResourceId.PropExtensionStyle), line.ExtensionStyle);
 
             if (!slave && !tangent && !angleBisector)
             {
-                addParameter(ParameterType.Flag, LinePropertyId.ShowLength, "ShowLength", getTextResource(PropertyResourceId.PropShowLength), line.ShowLength);
+                addParameter(ParameterType.SWITCH, LinePropertyId.ShowLength, "ShowLength", getTextResource(PropertyResourceId.PropShowLength), line.ShowLength);
             }
             var marksParam = null as ParameterMetaData;
             if (angleSide)
             {
                 // Marks are a whole number from 0 to 5 in steps of 1.
-                marksParam = addParameter(ParameterType.Number, LinePropertyId.MarksCount, "MarksCount", getTextResource(PropertyResourceId.PropMarksCount), (aObject as PolygonSideGraphObject).MarksCount);
+                marksParam = addParameter(ParameterType.NUMBER_BOUND, LinePropertyId.MarksCount, "MarksCount", getTextResource(PropertyResourceId.PropMarksCount), (aObject as PolygonSideGraphObject).MarksCount);
                 marksParam.setMinimum(0);
                 marksParam.setMaximum(5);
                 marksParam.setStep(1);
             }
-            addParameter(ParameterType.Flag, LinePropertyId.ShowParallel, "ShowParallelMarks", getTextResource("LbParallelMarks"), line.ShowParallelMarks);
+            addParameter(ParameterType.SWITCH, LinePropertyId.ShowParallel, "ShowParallelMarks", getTextResource("LbParallelMarks"), line.ShowParallelMarks);
 
             if (!slave)
             {
@@ -89,16 +89,16 @@ namespace Geometry.Core.Edit
                 angle = GeometryTools.toDegree(angle);
                 // Metric rows have an empty data field and are not editable, so nothing is
                 // committed for them.
-                addParameter(ParameterType.Text, LinePropertyId.Calc_Angle, "", getTextResource(PropertyResourceId.MetricAngle), FormatterUtil.formatAngle(angle), false);
+                addParameter(ParameterType.TEXT, LinePropertyId.Calc_Angle, "", getTextResource(PropertyResourceId.MetricAngle), FormatterUtil.formatAngle(angle), false);
 
                 var slope = GeometryTools.calcSlope(line.Start, line.End);
                 // A zero denominator means a vertical line, shown as the infinity label instead of
                 // a fraction.
                 var slopeStr = slope.Denominator == 0 ? getTextResource(CoreResourceId.LbInfinity) : slope.ToString();
-                addParameter(ParameterType.Text, LinePropertyId.Calc_Slope, "", getTextResource(PropertyResourceId.PropSlope), slopeStr, false);
+                addParameter(ParameterType.TEXT, LinePropertyId.Calc_Slope, "", getTextResource(PropertyResourceId.PropSlope), slopeStr, false);
                 // The id 100 sits outside LinePropertyId; it only needs to avoid clashing with the
                 // other ids in this list.
-                addParameter(ParameterType.Text, 100, "", getTextResource(CoreResourceId.PropEquation), FormatterUtil.formatLineEquation(line), false);
+                addParameter(ParameterType.TEXT, 100, "", getTextResource(CoreResourceId.PropEquation), FormatterUtil.formatLineEquation(line), false);
             }
             return categories;
         }

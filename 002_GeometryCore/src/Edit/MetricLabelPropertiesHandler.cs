@@ -21,7 +21,7 @@ namespace Geometry.Core.Edit
             var mltext = text as MetricLabelGraphObject;
             // Binds the text row to TemplateText, so commits write the template and not the
             // computed value.
-            return addParameter(ParameterType.Text, id, "TemplateText", getTextResource("MenuText"), mltext.TemplateText);
+            return addParameter(ParameterType.TEXT, id, "TemplateText", getTextResource("MenuText"), mltext.TemplateText);
         }
 
         public override string getPropertiesTitle(GraphObject aObject)

@@ -132,7 +132,7 @@ namespace Geometry.Core.Edit
             var p = new ParameterMetaData(asType, aiId, asLabel, aValue, abEditable, aLabelFunction, isPremiumParameter );
             mCurrentCategory.getParameters().Add(p);
             // Every width row is a whole number from 1 to 10, labelled through formatThickness.
-            if (asType == ParameterType.LineWidth)
+            if (asType == ParameterType.LINE_WIDTH)
             {
                 p.setMinimum(1);
                 p.setStep(1);
@@ -145,12 +145,12 @@ namespace Geometry.Core.Edit
         protected ParameterMetaData addAlphaParameter(EnclosedGraphObject obj, int id)
         {
             // Fill opacity goes from 0.0 to 1.0 in steps of 0.1.
-            var param = addParameter(ParameterType.Number, id, "FillAlpha", getTextResource(PropertyResourceId.PropFill), obj.FillAlpha);
+            var param = addParameter(ParameterType.NUMBER_BOUND, id, "FillAlpha", getTextResource(PropertyResourceId.PropFill), obj.FillAlpha);
             param.setMinimum(0.0);
             param.setStep(0.1);
             param.setMaximum(1.0);
             param.setValueLabelFunction(formatAlpha);
-            param.Flags = ParameterFlag.Premium;
+            param.Flags = ParameterFlag.Alpha;
             return param;
         }
 

@@ -38,17 +38,17 @@ namespace Geometry.Core.Edit
             List<CategoryMetaData> categories = startPropertyList();
             startCategory(createPropertiesCategory());
             // style
-            addParameter(ParameterType.Color, 5, "Color", getTextResource(PropertyResourceId.PropColor), parabola.Color);
-            addParameter(ParameterType.LineWidth, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), parabola.Width);
+            addParameter(ParameterType.COLOR, 5, "Color", getTextResource(PropertyResourceId.PropColor), parabola.Color);
+            addParameter(ParameterType.LINE_WIDTH, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), parabola.Width);
             // Ids 5 to 7 and 100 to 101 are local to this panel and not shared with
             // LinePropertyId.
-            addParameter(ParameterType.Flag, 6, "ShowFocus", getTextResource(PropertyResourceId.PropShowFocusSingle), parabola.ShowFocus);
-            addParameter(ParameterType.Flag, 7, "ShowDirectrix", getTextResource(PropertyResourceId.PropShowDirectrix), parabola.ShowDirectrix);
+            addParameter(ParameterType.SWITCH, 6, "ShowFocus", getTextResource(PropertyResourceId.PropShowFocusSingle), parabola.ShowFocus);
+            addParameter(ParameterType.SWITCH, 7, "ShowDirectrix", getTextResource(PropertyResourceId.PropShowDirectrix), parabola.ShowDirectrix);
             // metrics
             startCategory(createMetricsCategory());
-            addParameter(ParameterType.Text, 100, "", getTextResource(CoreResourceId.PropEquation), FormatterUtil.formatCurveEquation(parabola), false);
+            addParameter(ParameterType.TEXT, 100, "", getTextResource(CoreResourceId.PropEquation), FormatterUtil.formatCurveEquation(parabola), false);
             // The vertex form has an empty label and shows as a second line under the equation.
-            addParameter(ParameterType.Text, 101, "", "", FormatterUtil.formatParabolaVertexEquation(parabola), false);
+            addParameter(ParameterType.TEXT, 101, "", "", FormatterUtil.formatParabolaVertexEquation(parabola), false);
             return categories;
         }
     }

@@ -38,12 +38,12 @@ namespace Geometry.Core.Edit
             List<CategoryMetaData> categories = startPropertyList();
             startCategory(createPropertiesCategory());
             // style
-            addParameter(ParameterType.Color, 5, "Color", getTextResource(PropertyResourceId.PropColor), hyperbola.Color);
-            addParameter(ParameterType.LineWidth, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), hyperbola.Width);
+            addParameter(ParameterType.COLOR, 5, "Color", getTextResource(PropertyResourceId.PropColor), hyperbola.Color);
+            addParameter(ParameterType.LINE_WIDTH, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), hyperbola.Width);
             // metrics
             startCategory(createMetricsCategory());
             // The equation row is read-only and has no data field, so editing it commits nothing.
-            addParameter(ParameterType.Text, 100, "", getTextResource(CoreResourceId.PropEquation), FormatterUtil.formatCurveEquation(hyperbola), false);
+            addParameter(ParameterType.TEXT, 100, "", getTextResource(CoreResourceId.PropEquation), FormatterUtil.formatCurveEquation(hyperbola), false);
             return categories;
         }
     }

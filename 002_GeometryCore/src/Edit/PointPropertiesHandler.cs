@@ -25,11 +25,11 @@ namespace Geometry.Core.Edit
             List<CategoryMetaData> categories = startPropertyList();
             startCategory(createPropertiesCategory());
             // The name binds straight to Name, unlike lines, which use CustomName.
-            addParameter(ParameterType.Text, PointPropertyId.Name, "Name", getTextResource(PropertyResourceId.PropName), point.Name);
-            addParameter(ParameterType.Color, PointPropertyId.Color, "Color", getTextResource(PropertyResourceId.PropColor), point.Color);
+            addParameter(ParameterType.TEXT, PointPropertyId.Name, "Name", getTextResource(PropertyResourceId.PropName), point.Name);
+            addParameter(ParameterType.COLOR, PointPropertyId.Color, "Color", getTextResource(PropertyResourceId.PropColor), point.Color);
             // The width row gets its 1 to 10 range from the shared setup in addParameter.
-            addParameter(ParameterType.LineWidth, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), point.Width);
-            addParameter(ParameterType.Flag, PointPropertyId.ShowCoordinates, "ShowCoordinates", getTextResource(PropertyResourceId.PropShowCoordinates), point.ShowCoordinates);
+            addParameter(ParameterType.LINE_WIDTH, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), point.Width);
+            addParameter(ParameterType.SWITCH, PointPropertyId.ShowCoordinates, "ShowCoordinates", getTextResource(PropertyResourceId.PropShowCoordinates), point.ShowCoordinates);
             return categories;
         }
 

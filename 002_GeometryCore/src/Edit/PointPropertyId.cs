@@ -11,5 +11,6 @@ namespace Geometry.Core.Edit
         public const int Angle = 3;
         public const int ShowAngleValue = 4;
         public const int Style = 5;
+        public const int AngleMarksCount = 6;
     }
 }

@@ -34,9 +34,9 @@ namespace Geometry.Core.Edit
             double area = GeometryTools.calcArea(polygon);
             // Area and perimeter are formatted with the paper converter, so values appear in paper
             // units.
-            addParameter(ParameterType.Text, PolygonPropertyId.Calc_Area, string.Empty, getTextResource(PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(area, Converter), false);
+            addParameter(ParameterType.TEXT, PolygonPropertyId.Calc_Area, string.Empty, getTextResource(PropertyResourceId.PropArea), FormatterUtil.formatUnitsArea(area, Converter), false);
             double perimeter = GeometryTools.calcPerimeter(polygon);
-            addParameter(ParameterType.Text, PolygonPropertyId.Calc_Perimeter, string.Empty, getTextResource(PropertyResourceId.PropPerimeter), FormatterUtil.formatUnitsDistance(perimeter, Converter), false);
+            addParameter(ParameterType.TEXT, PolygonPropertyId.Calc_Perimeter, string.Empty, getTextResource(PropertyResourceId.PropPerimeter), FormatterUtil.formatUnitsDistance(perimeter, Converter), false);
             return categories;
         }
 
@@ -45,14 +45,14 @@ namespace Geometry.Core.Edit
             String polyType = FormatterUtil.formatPolygonType(polygon);
             // The type row appears only when the formatter recognises the shape.
             if (polyType != null)
-                addParameter(ParameterType.Text, PolygonPropertyId.Calc_Type, string.Empty, getTextResource(PropertyResourceId.PropType), polyType, false);
+                addParameter(ParameterType.TEXT, PolygonPropertyId.Calc_Type, string.Empty, getTextResource(PropertyResourceId.PropType), polyType, false);
             
             // style
-            addParameter(ParameterType.Text, PolygonPropertyId.Name, "Name", getTextResource(PropertyResourceId.PropName), polygon.Name);
-            addParameter(ParameterType.Color, PolygonPropertyId.Color, "Color", getTextResource(PropertyResourceId.PropColor), polygon.Color);
+            addParameter(ParameterType.TEXT, PolygonPropertyId.Name, "Name", getTextResource(PropertyResourceId.PropName), polygon.Name);
+            addParameter(ParameterType.COLOR, PolygonPropertyId.Color, "Color", getTextResource(PropertyResourceId.PropColor), polygon.Color);
             addAlphaParameter(polygon, PolygonPropertyId.FillAlpha);
-            addParameter(ParameterType.LineStyle, PolygonPropertyId.Style, "Style", getTextResource(PropertyResourceId.PropStyle), polygon.Style);
-            addParameter(ParameterType.LineWidth, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), polygon.Width);
+            addParameter(ParameterType.LINE_STYLE, PolygonPropertyId.Style, "Style", getTextResource(PropertyResourceId.PropStyle), polygon.Style);
+            addParameter(ParameterType.LINE_WIDTH, 1111, "Width", getTextResource(PropertyResourceId.PropThickness), polygon.Width);
         }
 
         private string getVertexLabel(ParameterMetaData aParam)

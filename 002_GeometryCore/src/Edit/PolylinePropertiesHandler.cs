@@ -32,7 +32,7 @@ namespace Geometry.Core.Edit
             startCategory(createMetricsCategory());
             double value = GeometryTools.calcPolylineLength(obj);
             // The length is shown as formatted text in paper units and cannot be edited.
-            addParameter(ParameterType.Data, 1, string.Empty,
+            addParameter(ParameterType.TEXT, 1, string.Empty,
                                              getTextResource(PropertyResourceId.MetricLength),
                                              FormatterUtil.formatUnitsDistance(value, Converter),
                                              false, null, false);
@@ -42,18 +42,18 @@ namespace Geometry.Core.Edit
 
         protected virtual void buildGeneralCategory(PolylineGraphObject line)
         {
-            addParameter(ParameterType.Data, 7, "Name",
+            addParameter(ParameterType.TEXT, 7, "Name",
                          getTextResource(PropertyResourceId.PropName), line.Name,
                          true, null, false);
-            addParameter(ParameterType.Color, 2, "Color",
+            addParameter(ParameterType.COLOR, 2, "Color",
                         getTextResource(PropertyResourceId.PropColor), line.Color,
                         true, null, false);
-            addParameter(ParameterType.LineStyle, 3, "Style",
+            addParameter(ParameterType.LINE_STYLE, 3, "Style",
                          getTextResource(PropertyResourceId.PropStyle), line.Style,
                          true, null, false);
             // Ids 7, 2, 3 and 1111 identify these properties in commitParameter, so they must stay
             // stable.
-            addParameter(ParameterType.Thickness, 1111, "Width",
+            addParameter(ParameterType.LINE_WIDTH, 1111, "Width",
                          getTextResource(PropertyResourceId.PropThickness), line.Width,
                          true, null, false);
         }

@@ -25,12 +25,12 @@ namespace Geometry.Core.Edit
             // vertex count; both share the VertexControl id.
             if (RegularPolygonGraphObject.VertexControlEnabled)
             {
-                addParameter(ParameterType.Flag, PolygonPropertyId.VertexControl, "ShowVertexControl",
+                addParameter(ParameterType.SWITCH, PolygonPropertyId.VertexControl, "ShowVertexControl",
                     getTextResource(PropertyResourceId.PropVertexControl), (polygon as RegularPolygonGraphObject).ShowVertexControl);
             }
             else
             {
-                var vertexCountParam = addParameter(ParameterType.Number, PolygonPropertyId.VertexControl,
+                var vertexCountParam = addParameter(ParameterType.NUMBER_BOUND, PolygonPropertyId.VertexControl,
                     "VertexCount", getTextResource("CategoryVertices"),
                     (polygon as RegularPolygonGraphObject).VertexCount);
                 // A regular polygon has from 3 to 50 vertices.

@@ -50,27 +50,27 @@ namespace Geometry.Core.Edit
 			RegisterTextParameter(text, (int)PropertyId.Text);
 			// The property name strings must match real property names, since commitProperty reads
 			// and writes them by reflection.
-			addParameter(ParameterType.ColorField,
+			addParameter(ParameterType.COLOR,
 				(int)PropertyId.TextColor, "TextColor", getTextResource(PropertyResourceId.PropColor),
 				text.TextColor);
 
-			addParameter(ParameterType.BoolField,
+			addParameter(ParameterType.SWITCH,
 				(int)PropertyId.IsBold, "Bold", getTextResource("LbBold"),
 				text.Format.Bold);
 
-			addParameter(ParameterType.BoolField, (int)PropertyId.IsItalic,
+			addParameter(ParameterType.SWITCH, (int)PropertyId.IsItalic,
 				"Italic", getTextResource("LbItalic"),
 				text.Format.Italic);
 
 			// Declared as an integer field but bounded with fractional limits, so the value is a
 			// scale factor such as 0.5 to 5.0 in steps of 0.1.
-			ParameterMetaData sizeField = addParameter(ParameterType.IntegerField, (int)PropertyId.FontSize,
+			ParameterMetaData sizeField = addParameter(ParameterType.NUMBER_BOUND, (int)PropertyId.FontSize,
 				"SizeFactor", getTextResource("LbFontSize"),
 				text.Format.SizeFactor);
 			sizeField.setMinimum(0.5);
 			sizeField.setStep(0.1);
 			sizeField.setMaximum(5.0);
-			sizeField.Flags = ParameterFlag.RestartRequired;
+			sizeField.Flags = ParameterFlag.Scale;
 			sizeField.setValueLabelFunction(FormatFontSize);
 
 			return resultList;
@@ -82,7 +82,7 @@ namespace Geometry.Core.Edit
 		/// </summary>
 		protected virtual ParameterMetaData RegisterTextParameter(StyledTextGraphObject text, int id)
 		{
-			return addParameter(ParameterType.TextField,
+			return addParameter(ParameterType.TEXT_MULTYLINE,
 				id, "Text", getTextResource("MenuText"), text.Text);
 		}
 

@@ -54,26 +54,26 @@ namespace Geometry.Core.Edit
 					break;
 			}
 			startCategory(createPropertiesCategory());
-			addParameter(ParameterType.String, (int)PropertyId.Name,
+			addParameter(ParameterType.TEXT, (int)PointPropertyId.Name,
 				"Name", getTextResource(PropertyResourceId.PropName),
 				obj.Name);
-			addParameter(ParameterType.BoolField, (int)PropertyId.ShowCoordinates,
+			addParameter(ParameterType.SWITCH, (int)PointPropertyId.ShowCoordinates,
 				"ShowCoordinates", getTextResource(PropertyResourceId.PropShowCoordinates),
 				obj.ShowCoordinates);
 
 			// Point style is offered for vertices of polygons, polylines and lines only.
 			if (showAngles || aObject.Owner as LineGraphObject != null)
 			{
-				addParameter(ParameterType.PointStyle, (int)PropertyId.PointStyle,
+				addParameter(ParameterType.POINT_STYLE, (int)PointPropertyId.Style,
 					"PointStyle", getTextResource(PropertyResourceId.PropStyle),
 					obj.PointStyle);
 			}
 			if (showAngleMarks)
 			{
-				addParameter(ParameterType.BoolField, (int)PropertyId.ShowAngleValue,
+				addParameter(ParameterType.SWITCH, (int)PointPropertyId.ShowAngleValue,
 					"ShowAngleValue", getTextResource(PropertyResourceId.PropShowAngle),
 					obj.ShowAngleValue);
-				ParameterMetaData marksCount = addParameter(ParameterType.IntegerField, (int)PropertyId.AngleMarksCount,
+				ParameterMetaData marksCount = addParameter(ParameterType.NUMBER_BOUND, (int)PointPropertyId.AngleMarksCount,
 					"AngleMarksCount", getTextResource(PropertyResourceId.PropMarksCount),
 					obj.AngleMarksCount);
 				// Angle marks count is limited to whole numbers from 0 to 5.

@@ -6,10 +6,7 @@ using Geometry.Core.Resources;
 using Geometry.Core.FileSystem;
 using Common.Core;
 using Geometry.Core.Calc;
-using Geometry.Core.Items;
-using Geometry.Core.Plot;
 using Geometry.Core.Controllers.Tools;
-using Common.Core.FileSystem;
 
 namespace Geometry.Core.Measure
 {

@@ -1,11 +1,9 @@
 using System;
 using Geometry.Core.UI;
 using Geometry.Core.Calc;
-using Common.Core.UI.Graphics;
 using Geometry.Core.Undo;
 using Common.Core.UndoRedo;
 using Geometry.Core.Controllers;
-using Geometry.Core.Attributes;
 using Geometry.Core.Painters;
 
 namespace Geometry.Core.Model

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using Geometry.Core.UI;
 using Geometry.Core.UI.Objects;
 using Geometry.Core.Controllers;
-using Geometry.Core.Attributes;
 using Common.Core.UndoRedo;
 using Geometry.Core.Undo;
 using Geometry.Core.Model.Connections;
 using Geometry.Core.Painters;
-using Common.Core.UI.Graphics;
 using Geometry.Core.Transformations;
 
 namespace Geometry.Core.Model
@@ -35,9 +33,9 @@ namespace Geometry.Core.Model
 		{
 			foreach (GraphObjectLayerEntry entry in paper.Objects)
 			{
-				if (entry.@object.Type == GraphObjectType.Image)
+				if (entry.get_object().Type == GraphObjectType.Image)
 				{
-					ImageGraphObject obj = entry.@object as ImageGraphObject;
+					ImageGraphObject obj = entry.get_object() as ImageGraphObject;
 					if (obj.Kind == ImageKind.Map)
 					{
 						paper.RemoveObject(obj, new UndoRedoCommand());

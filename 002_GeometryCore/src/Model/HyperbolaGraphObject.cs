@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Geometry.Core.Calc;
 using Geometry.Core.Painters;
-using Common.Core.UI.Graphics;
 
 namespace Geometry.Core.Model
 {

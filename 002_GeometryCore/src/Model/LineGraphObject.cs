@@ -232,7 +232,7 @@ namespace Geometry.Core.Model
 			_nameLabel.AxisAngle = Start.Label.AxisAngle;
 			// Only the "vector" subtype draws an arrow under the name; the name label shows only a
 			// custom name, never the fallback.
-			_nameLabel.Decoration = SubType == "vector" ? LabelDecoration.Arrow : LabelDecoration.None;
+			_nameLabel.Decoration = SubType == "vector" ? LabelDecoration.Vector : LabelDecoration.None;
 			_nameLabel.Text = _name;
 		}
 

@@ -254,7 +254,7 @@ namespace Geometry.Core.Painters
         {
             // Closes the d attribute before style attributes are added to the path element.
             EndAttribute();
-            if ((mode == FillMode.Outline) || (mode == FillMode.FillStroke))
+            if ((mode == FillMode.Stroke) || (mode == FillMode.FillStroke))
                 AppendStrokeParameters();
             if ((mode == FillMode.Fill) || (mode == FillMode.FillStroke))
                 AppendFillParameters();
@@ -303,7 +303,7 @@ namespace Geometry.Core.Painters
             AddAttribute("font-size", fontSize.ToString() + "pt");
             AddAttribute("font-family", _fontFamily);
             AddAttribute("font-weight", (label.Style.FontWeight == FontWeight.Bold) ? "bold" : "400");
-            if (label.Style.FontStyle == Common.Core.UI.FontStyle.FontItalic)
+            if (label.Style.FontStyle == Common.Core.UI.FontStyle.Italic)
                 AddAttribute("font-style", "italic");
             _builder.Append(">");
             // U+2028, the line separator, splits a label into several tspans, each starting again

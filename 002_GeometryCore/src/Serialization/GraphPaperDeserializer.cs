@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Geometry.Core.Common;
 using Geometry.Core.Model;
 using Geometry.Core.Model.Connections;
 using Geometry.Core.Painters;
@@ -155,7 +154,7 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 			string				lsType = mDeserializer.readProperty("type");
 			GraphObjectType		kind = EnumFormatters.FGraphObjectType.FromString(lsType);
 
-			if(kind == GraphObjectType.Invalid) {
+			if(kind == GraphObjectType.None) {
 				return false;
 			}
 
@@ -304,7 +303,7 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 		string				lsType = mDeserializer.readProperty("type");
 		GraphObjectConnectionType	type = EnumFormatters.FGraphObjectConnectionType.FromString(lsType);
 
-		if(type == GraphObjectConnectionType.Invalid) {
+		if(type == GraphObjectConnectionType.None) {
 			return false;
 		}
 
@@ -605,7 +604,7 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 			return;
 		}
 		PolygonLineType		kind = EnumFormatters.FPolygonLineType.FromString(mDeserializer.readProperty("lineType"));
-		if(kind == PolygonLineType.Unknown) {
+		if(kind == PolygonLineType.None) {
 			return;
 		}
 		line.Kind = kind;
@@ -759,11 +758,11 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 
 	private PolygonGraphObject createPolygon(String asType, int aiVertexCount = 0) {
 		TriangleType	triangle = EnumFormatters.FTriangleType.FromString(asType);
-		if(triangle != TriangleType.Unknown && aiVertexCount == 3) {
+		if(triangle != TriangleType.None && aiVertexCount == 3) {
 			return new TriangleGraphObject() {Kind = triangle};
 		} else {
 			QuadrangleType	quad = EnumFormatters.FQuadrangleType.FromString(asType);
-			if(quad != QuadrangleType.Unknown && aiVertexCount == 4) {
+			if(quad != QuadrangleType.None && aiVertexCount == 4) {
 				return new QuadrangleGraphObject() {Kind = quad};
 			}
 		}

@@ -49,7 +49,7 @@ namespace Geometry.Core.Serialization
 
 			if(aPaper.Objects != null)
 				foreach (GraphObjectLayerEntry entry in aPaper.Objects)
-					saveObject(entry.@object);
+					saveObject(entry.get_object());
 
 			// Connections are written only after every object, because their "objects" list refers
 			// to positions in maSerializedObjects, which is complete only once all objects have

@@ -106,7 +106,7 @@ namespace Geometry.Core.Transformations
 			for (int i = 0; i < aPaper.Objects.Count; i++)
 			{
 				GraphObjectLayerEntry layerObj = aPaper.Objects[i];
-				GraphObject obj = layerObj.@object;
+				GraphObject obj = layerObj.get_object();
 				if (obj.IsToolObject || !obj.Visible || obj.IsLocked)
 				{
 					continue;

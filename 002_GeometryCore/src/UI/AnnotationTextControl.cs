@@ -1,11 +1,8 @@
-using Android.Graphics;
-using Android.Text;
 using Geometry.Core.Calc;
 using Geometry.Core.Model;
 using Geometry.Core.Painters;
 using Geometry.Core.Style;
 using Geometry.Core.UI.Objects;
-using Geometry.Core.Utils.Android;
 namespace Geometry.Core.UI
 {
     public class AnnotationTextControl

@@ -4,7 +4,6 @@ namespace Geometry.Core.UI
 	
 	using System.Collections.Generic;
 	
-	using Common.Core.IO;
 	using Common.Core.UndoRedo;
 	
 	using Geometry.Core.Controllers;
@@ -19,9 +18,6 @@ namespace Geometry.Core.UI
 	using Geometry.Core.Style;
 	using Geometry.Core.Undo;
 	using Geometry.Core.UI.Objects;
-	using Geometry.Core.UI.Renderers;
-	using Geometry.Core.UI.Renderers.Objects;
-	using Geometry.Core.UI.Renderers.Properties;
 	using Geometry.Core.Measure;
 
 	public class GraphPaper

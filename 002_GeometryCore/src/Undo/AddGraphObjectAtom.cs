@@ -21,7 +21,7 @@ namespace Geometry.Core.Undo
 
         public void undo()
         {
-            mPaper.RemoveObject(mObject);
+            mPaper.RemoveObject(mObject, null);
             if (mObject.Owner != null)
             {
                 mObject.Owner.RemoveDependent(mObject);

@@ -60,7 +60,7 @@ namespace Geometry.Core.Undo
 
         public void redo()
         {
-            mPaper.RemoveObject(mObject);
+            mPaper.RemoveObject(mObject, null);
             if (mObject.Owner != null)
             {
                 mObject.Owner.RemoveDependent(mObject);

@@ -12,7 +12,7 @@ namespace Geometry.Core.View {
       paper.RotateObject += (object sender, ObjectRotateEventArgs e) => {
         // The rotation hint is shown only at the start of a gesture while hints are enabled, and
         // is hidden on reset; other stages leave the current hint as it is.
-        if (e.RotationStage == ObjectRotateEventArgs.Stage.Start && IsTipEnabled) {
+        if (e.RotationStage == ObjectRotateEventArgs.Stage.Wait && IsTipEnabled) {
           ShowTip(Common.Core.Resources.ResourceManager.Instance.getString(string.Empty, "TipStretchRotate"));
         } else if (e.RotationStage == ObjectRotateEventArgs.Stage.Reset) {
           HideTip();

@@ -27,7 +27,7 @@ namespace Geometry.Core.View {
     public static List <Group> Build(GraphPaper paper) {
       Dictionary <GraphObjectType, Group> sectionMap = new Dictionary <GraphObjectType, Group>();
       foreach (GraphObjectLayerEntry objectEntry in paper.Objects) {
-        GraphObject obj = objectEntry.@object;
+        GraphObject obj = objectEntry.get_object();
         // Temporary objects of the active tool are never listed.
         if (obj.IsToolObject) {
           continue;

@@ -106,7 +106,7 @@ namespace Geometry.Core.View
 
                 // On the General page, an object without categories is skipped before
                 // categories[0] is indexed.
-                if (categories.Count == 0 && page == GraphObjectPropertyCategory.General)
+                if (categories.Count == 0 && page == GraphObjectPropertyCategory.Styles)
                     continue;
                 
                 CategoryMetaData category = null;
@@ -198,14 +198,14 @@ namespace Geometry.Core.View
 
             switch (param.getDataType())
             {
-                case ParameterType.ValueOption:
-                case ParameterType.UnitsBasedDistance:
+                case ParameterType.NUMBER:
+                case ParameterType.METRIC:
                     double value = (double)param.value;
                     MetricPresentation preferredPres = MetricPresentation.Normal;
                     double metersPerUnits = _controller.getPaper().Converter.MetersPerUnit;
                     // A zero meters-per-unit scale leaves the value unconverted and without a unit
                     // suffix.
-                    bool formatAsUnitsValue = param.getDataType() == ParameterType.UnitsBasedDistance
+                    bool formatAsUnitsValue = param.getDataType() == ParameterType.METRIC
                                            && metersPerUnits != 0;
 
                     if (formatAsUnitsValue)

@@ -1,5 +1,4 @@
 using System;
-using Geometry.Core.Draw;
 using Geometry.Core.Edit;
 using Geometry.Core.Model;
 using Geometry.Core.Model.Connections;

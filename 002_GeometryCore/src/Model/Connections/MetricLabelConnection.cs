@@ -118,7 +118,7 @@ namespace Geometry.Core.Model.Connections
 																new Point (line.End.X, line.End.Y),
 																metrics.Origin.X,
 																metrics.Origin.Y,
-																0.0);
+																0.0, false, false);
 
 					double d = GeometryTools.distance (proj.X, proj.Y, metrics.Origin.X, metrics.Origin.Y);
 
@@ -158,7 +158,7 @@ namespace Geometry.Core.Model.Connections
 														new Point (line.End.X, line.End.Y),
 														label.Origin.X,
 														label.Origin.Y,
-														0.0);
+														0.0, false, false);
 			mdLineRatio = GeometryTools.linePointRatio(proj, line);
 
 			// The angle is relative to the line's direction, so the label keeps its side of the

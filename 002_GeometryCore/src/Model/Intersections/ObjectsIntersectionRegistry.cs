@@ -50,7 +50,7 @@ namespace Geometry.Core.Model.Intersections
 			if (objects == null)
 				return;
 			foreach (GraphObjectLayerEntry graphObjectLayerEntry in objects)
-				maIntersections.Add(new ObjectsIntersection(graphObjectLayerEntry.@object, aObject));
+				maIntersections.Add(new ObjectsIntersection(graphObjectLayerEntry.get_object(), aObject));
 		}
 
 		public void RemoveObject(GraphObject aObject)

@@ -5,10 +5,7 @@ using Geometry.Core.Painters;
 using Geometry.Core.Style;
 using Common.Core;
 using Common.Core.UI;
-using Common.Core.Geom;
-using Geometry.Core.Builders;
 using Geometry.Core.Formatters;
-using Common.Core.Utilities;
 
 namespace Geometry.Core.UI.Objects {
 	public class GraphPaperGrid : GraphLayerObjectBase {
@@ -174,17 +171,17 @@ namespace Geometry.Core.UI.Objects {
 				graphics.LineStyle(mdGridThickness, mnGridColor, 1, false, null, CapsStyle.None, JointStyle.Round);
 				graphics.BeginFill(mnGridColor, 1.0);
 				drawVerticalLines(graphics, aConverter, x0, screenStep * 2);
-				graphics.FillPath();
+				graphics.FillPath(FillMode.FillStroke);
 				graphics.LineStyle(mdGridThickness, mnLightGridColor, 1, false, null, CapsStyle.None, JointStyle.Round);
 				graphics.BeginFill(mnLightGridColor, 1.0);
 				drawVerticalLines(graphics, aConverter, x0 + screenStep, screenStep * 2);
-				graphics.FillPath();
+				graphics.FillPath(FillMode.FillStroke);
 			} else {
 				// Draw each vertical line darker
 				graphics.LineStyle(mdGridThickness, mnGridColor, 1, false, null, CapsStyle.None, JointStyle.Round);
 				graphics.BeginFill(mnGridColor, 1.0);
 				drawVerticalLines(graphics, aConverter, x0, screenStep);
-				graphics.FillPath();
+				graphics.FillPath(FillMode.FillStroke);
 			}
 
 
@@ -194,17 +191,17 @@ namespace Geometry.Core.UI.Objects {
 				graphics.LineStyle(mdGridThickness, mnGridColor, 1, false, null, CapsStyle.None, JointStyle.Round);
 				graphics.BeginFill(mnGridColor, 1);
 				drawHorizontalLines(graphics, aConverter, y0, screenStep * 2);
-				graphics.FillPath();
+				graphics.FillPath(FillMode.FillStroke);
 				graphics.LineStyle(mdGridThickness, mnLightGridColor, 1, false, null, CapsStyle.None, JointStyle.Round);
 				graphics.BeginFill(mnLightGridColor, 1);
 				drawHorizontalLines(graphics, aConverter, y0 + screenStep, screenStep * 2);
-				graphics.FillPath();
+				graphics.FillPath(FillMode.FillStroke);
 			} else {
 				// Draw each horizontal line darker
 				graphics.LineStyle(mdGridThickness, mnGridColor, 1, false, null, CapsStyle.None, JointStyle.Round);
 				graphics.BeginFill(mnGridColor, 1);
 				drawHorizontalLines(graphics, aConverter, y0, screenStep);
-				graphics.FillPath();
+				graphics.FillPath(FillMode.FillStroke);
 			}
 
 		}
@@ -274,7 +271,7 @@ namespace Geometry.Core.UI.Objects {
                 }
                 shiftRow = !shiftRow;
             }
-            graphics.FillPath();
+            graphics.FillPath(FillMode.FillStroke);
         }
 	}
 
@@ -603,7 +600,7 @@ namespace Geometry.Core.UI.Objects {
 				style.SizeFactor = format.SizeFactor;
 				style.FontWeight = format.Bold ? FontWeight.Bold : FontWeight.Normal;
 				style.FontStyle = format.Italic ? FontStyle.Italic : FontStyle.Normal;
-				style.FontDecoration = format.Underlined ? FontDecoration.Underline : FontDecoration.None;
+				style.FontDecoration = format.Underlined ? FontDecoration.Underlined : FontDecoration.None;
 			}
 
 			style.Color = mLabelObject.Color;

@@ -3,7 +3,6 @@ using Geometry.Core.Calc;
 using Geometry.Core.Painters;
 using Geometry.Core.Formatters;
 using Geometry.Core.Style;
-using Geometry.Core.UI.Mobile;
 using Geometry.Core.Model;
 
 namespace Geometry.Core.UI.Objects

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common.Core;
 using Common.Core.UI;
-using Common.Core.UI.Views;
 using Geometry.Core.Calc;
 using Geometry.Core.Model;
 using Geometry.Core.Painters;

@@ -62,7 +62,7 @@ namespace Geometry.UI.Core.Builders
         /// </summary>
         protected ParameterMetaData CreateMetric(CategoryMetaData category, string name, double value, int id)
         {
-            ParameterMetaData ret = new ParameterMetaData(ParameterType.UnitsBasedDistance, id, name, value, true, null, true);
+            ParameterMetaData ret = new ParameterMetaData(ParameterType.METRIC, id, name, value, true, null, true);
             category.getParameters().Add(ret);
             return ret;
         }

@@ -49,7 +49,7 @@ namespace Geometry.UI.Core.Builders
             categories.Add(category);
             // The option value 0.0 means Default and any other value means Quadratic, mirrored in
             // CommitParameter.
-            ParameterMetaData par = new ParameterMetaData(ParameterType.ValueOption, (int)HyperbolaParameter.Type, GetString("PropType"), _mode == HyperbolaMode.Default ? 0.0 : 1.0, true, null, true);
+            ParameterMetaData par = new ParameterMetaData(ParameterType.NUMBER, (int)HyperbolaParameter.Type, GetString("PropType"), _mode == HyperbolaMode.Default ? 0.0 : 1.0, true, null, true);
             par.getOptions().Add(new ParameterValueOption(HyperbolaDefault, 0.0));
             par.getOptions().Add(new ParameterValueOption(HyperbolaQuadratic, 1.0));
             category.getParameters().Add(par);

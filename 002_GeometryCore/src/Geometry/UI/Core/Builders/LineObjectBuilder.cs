@@ -44,7 +44,7 @@ namespace Geometry.UI.Core.Builders
             categories.Add(category);
             // The option value 0.0 means Simple and 1.0 means Full, and CommitParameter maps them
             // back the same way.
-            ParameterMetaData par = new ParameterMetaData(ParameterType.ValueOption, (int)LineParameter.Type, GetString("PropEquation"), _mode == LineMode.Simple ? 0.0 : 1.0, true, null, true);
+            ParameterMetaData par = new ParameterMetaData(ParameterType.NUMBER, (int)LineParameter.Type, GetString("PropEquation"), _mode == LineMode.Simple ? 0.0 : 1.0, true, null, true);
             par.getOptions().Add(new ParameterValueOption(EquationSimple, 0.0));
             par.getOptions().Add(new ParameterValueOption(EquationFull, 1.0));
             category.getParameters().Add(par);

@@ -46,7 +46,7 @@ namespace Geometry.UI.Core.Builders
             CategoryMetaData category = new CategoryMetaData(GetString("PropEquation"));
             categories.Add(category);
             // The option value 0.0 means Default and 1.0 means Center, matching CommitParameter.
-            ParameterMetaData par = new ParameterMetaData(ParameterType.ValueOption, (int)ParabolaParameter.Type, GetString("PropType"), _mode == ParabolaMode.Default ? 0.0 : 1.0, true, null, true);
+            ParameterMetaData par = new ParameterMetaData(ParameterType.NUMBER, (int)ParabolaParameter.Type, GetString("PropType"), _mode == ParabolaMode.Default ? 0.0 : 1.0, true, null, true);
             par.getOptions().Add(new ParameterValueOption(ParabolaDefault, 0.0));
             par.getOptions().Add(new ParameterValueOption(ParabolaCenter, 1.0));
             category.getParameters().Add(par);

@@ -67,7 +67,7 @@ namespace Geometry.UI.Core.Builders
             categories.Add(category);
             // The selected option is the mode's index in _modeList, not its enum value, because
             // BySides is enum 0 but option 1.
-            ParameterMetaData par = new ParameterMetaData(ParameterType.ValueOption, (int)TriangleParameter.Type, GetString("PropType"), (double)Array.IndexOf(_modeList, _mode), true, null, true);
+            ParameterMetaData par = new ParameterMetaData(ParameterType.NUMBER, (int)TriangleParameter.Type, GetString("PropType"), (double)Array.IndexOf(_modeList, _mode), true, null, true);
             par.getOptions().Add(new ParameterValueOption(GetString("LbByAngles"), 0.0));
             par.getOptions().Add(new ParameterValueOption(GetString("LbBySides"), 1.0));
             par.getOptions().Add(new ParameterValueOption(GetString("LbBySidesAndAngle"), 2.0));
