@@ -427,6 +427,8 @@ namespace Geometry.Core.Controllers
 			measurementController.initialize();
 			Paper.AddMeasurementTip(measurementController);
 			releaseTouch(tipInfo.touchID, false);
+			if (Change != null)
+				Change(this, new GraphControllerEventArgs(GraphControllerEventArgs.Stage.COMPLETE, ConstructionToolId.Unknown));
 		}
 
 	}

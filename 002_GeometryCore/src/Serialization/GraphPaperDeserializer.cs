@@ -89,8 +89,8 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 					}
 					if(polygon is RegularPolygonGraphObject) {
 						RegularPolygonGraphObject rectangle = lParent as RegularPolygonGraphObject;
-						if(asId == "center")  readVertex(rectangle.Center);
-						else if(asId == "origin")  readVertex(rectangle.Origin);
+						if(asId == "center")  { lObject = rectangle.Center; readVertex(rectangle.Center); }
+						else if(asId == "origin")  { lObject = rectangle.Origin; readVertex(rectangle.Origin); }
 					}
 				} break;
 				case GraphObjectType.Freehand: {
@@ -569,6 +569,7 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 	}
 
 	private void readVertex(VertexGraphObject point) {
+		readCommon(point);
 		point.X = readNumber("x");
 		point.Y = readNumber("y");
 		point.Name = mDeserializer.readProperty("name");
@@ -694,6 +695,7 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 	}
 
 	private void readStyledText(StyledTextGraphObject textObj) {
+		readCommon(textObj);
 		textObj.TextColor = readColor("textColor");
 		textObj.Format.Bold = readBoolean("format.bold", false);
 		textObj.Format.Italic = readBoolean("format.italic", false);

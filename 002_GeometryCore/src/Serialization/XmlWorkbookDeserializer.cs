@@ -24,6 +24,7 @@ namespace Geometry.Core.Serialization
 			}
 			catch (Exception)
 			{
+				mCurrentNode = new XElement("graph-workbook");
 				aCallback.startDocument();
 				aCallback.endDocument();
 				return;
