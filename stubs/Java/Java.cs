@@ -27,10 +27,30 @@ namespace Java.Lang
 		public Exception() { }
 		public Exception(string message) : base(message) { }
 	}
+
+	public class RuntimeException : Exception
+	{
+		public RuntimeException(string message) : base(message) { }
+	}
+
+	public class IllegalStateException : RuntimeException
+	{
+		public IllegalStateException(string message) : base(message) { }
+	}
 }
 
 namespace Java.IO
 {
+	public class IOException : Java.Lang.Exception
+	{
+		public IOException(string message) : base(message) { }
+	}
+
+	public class FileNotFoundException : IOException
+	{
+		public FileNotFoundException(string message) : base(message) { }
+	}
+
 	public class File : Java.Lang.Object
 	{
 		readonly string _path;

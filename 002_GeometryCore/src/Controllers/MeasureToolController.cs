@@ -428,7 +428,7 @@ namespace Geometry.Core.Controllers
 			Paper.AddMeasurementTip(measurementController);
 			releaseTouch(tipInfo.touchID, false);
 			if (Change != null)
-				Change(this, new GraphControllerEventArgs(GraphControllerEventArgs.Stage.COMPLETE, ConstructionToolId.Unknown));
+				Change(this, new GraphControllerEventArgs(GraphControllerEventArgs.Stage.COMPLETE, Geometry.Core.Player.ConstructionToolId.Unknown));
 		}
 
 	}
