@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
+using Orientation = Android.Widget.Orientation;
 using Android.Host;
 using Android.OS;
 using Android.Runtime;
