@@ -663,8 +663,8 @@ namespace Geometry
 		public partial class String
 		{
 			
-			// aapt resource value: 0x7f0a0083
-			public const int ActionCalculator = 0x7f0a0083;
+			// aapt resource value: 0x7f0a0081
+			public const int ActionCalculator = 0x7f0a0081;
 			
 			// aapt resource value: 0x7f0a0004
 			public const int ActionCancel = 0x7f0a0004;
@@ -705,26 +705,26 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0008
 			public const int ButtonYes = 0x7f0a0008;
 			
-			// aapt resource value: 0x7f0a00e8
-			public const int CategoryAngles = 0x7f0a00e8;
-			
-			// aapt resource value: 0x7f0a00e5
-			public const int CategoryLines = 0x7f0a00e5;
-			
-			// aapt resource value: 0x7f0a00e6
-			public const int CategoryLines2 = 0x7f0a00e6;
-			
-			// aapt resource value: 0x7f0a00e3
-			public const int CategoryMetrics = 0x7f0a00e3;
-			
-			// aapt resource value: 0x7f0a00e4
-			public const int CategoryPoints = 0x7f0a00e4;
-			
 			// aapt resource value: 0x7f0a00e2
-			public const int CategoryProperties = 0x7f0a00e2;
+			public const int CategoryAngles = 0x7f0a00e2;
 			
-			// aapt resource value: 0x7f0a00e7
-			public const int CategoryVertices = 0x7f0a00e7;
+			// aapt resource value: 0x7f0a00df
+			public const int CategoryLines = 0x7f0a00df;
+			
+			// aapt resource value: 0x7f0a00e0
+			public const int CategoryLines2 = 0x7f0a00e0;
+			
+			// aapt resource value: 0x7f0a00dd
+			public const int CategoryMetrics = 0x7f0a00dd;
+			
+			// aapt resource value: 0x7f0a00de
+			public const int CategoryPoints = 0x7f0a00de;
+			
+			// aapt resource value: 0x7f0a00dc
+			public const int CategoryProperties = 0x7f0a00dc;
+			
+			// aapt resource value: 0x7f0a00e1
+			public const int CategoryVertices = 0x7f0a00e1;
 			
 			// aapt resource value: 0x7f0a003f
 			public const int InstrumentStoreBuy = 0x7f0a003f;
@@ -738,65 +738,65 @@ namespace Geometry
 			// aapt resource value: 0x7f0a003d
 			public const int InstrumentStorePremiumTitle = 0x7f0a003d;
 			
+			// aapt resource value: 0x7f0a008d
+			public const int LINE_DASH = 0x7f0a008d;
+			
 			// aapt resource value: 0x7f0a008f
-			public const int LINE_DASH = 0x7f0a008f;
-			
-			// aapt resource value: 0x7f0a0091
-			public const int LINE_DASHDOT = 0x7f0a0091;
-			
-			// aapt resource value: 0x7f0a0090
-			public const int LINE_DOT = 0x7f0a0090;
+			public const int LINE_DASHDOT = 0x7f0a008f;
 			
 			// aapt resource value: 0x7f0a008e
-			public const int LINE_SOLID = 0x7f0a008e;
+			public const int LINE_DOT = 0x7f0a008e;
 			
-			// aapt resource value: 0x7f0a0125
-			public const int LbBold = 0x7f0a0125;
-			
-			// aapt resource value: 0x7f0a0129
-			public const int LbByAngles = 0x7f0a0129;
-			
-			// aapt resource value: 0x7f0a012a
-			public const int LbBySides = 0x7f0a012a;
-			
-			// aapt resource value: 0x7f0a012b
-			public const int LbBySidesAndAngle = 0x7f0a012b;
-			
-			// aapt resource value: 0x7f0a0121
-			public const int LbDiameter = 0x7f0a0121;
-			
-			// aapt resource value: 0x7f0a0127
-			public const int LbFontSize = 0x7f0a0127;
-			
-			// aapt resource value: 0x7f0a0122
-			public const int LbFunction = 0x7f0a0122;
-			
-			// aapt resource value: 0x7f0a0123
-			public const int LbImage = 0x7f0a0123;
-			
-			// aapt resource value: 0x7f0a011d
-			public const int LbInfinity = 0x7f0a011d;
-			
-			// aapt resource value: 0x7f0a0126
-			public const int LbItalic = 0x7f0a0126;
-			
-			// aapt resource value: 0x7f0a0124
-			public const int LbMap = 0x7f0a0124;
-			
-			// aapt resource value: 0x7f0a011c
-			public const int LbNone = 0x7f0a011c;
-			
-			// aapt resource value: 0x7f0a0128
-			public const int LbParallelMarks = 0x7f0a0128;
+			// aapt resource value: 0x7f0a008c
+			public const int LINE_SOLID = 0x7f0a008c;
 			
 			// aapt resource value: 0x7f0a011f
-			public const int LbScaleFactor = 0x7f0a011f;
+			public const int LbBold = 0x7f0a011f;
 			
-			// aapt resource value: 0x7f0a011e
-			public const int LbTextPrompt = 0x7f0a011e;
+			// aapt resource value: 0x7f0a0123
+			public const int LbByAngles = 0x7f0a0123;
+			
+			// aapt resource value: 0x7f0a0124
+			public const int LbBySides = 0x7f0a0124;
+			
+			// aapt resource value: 0x7f0a0125
+			public const int LbBySidesAndAngle = 0x7f0a0125;
+			
+			// aapt resource value: 0x7f0a011b
+			public const int LbDiameter = 0x7f0a011b;
+			
+			// aapt resource value: 0x7f0a0121
+			public const int LbFontSize = 0x7f0a0121;
+			
+			// aapt resource value: 0x7f0a011c
+			public const int LbFunction = 0x7f0a011c;
+			
+			// aapt resource value: 0x7f0a011d
+			public const int LbImage = 0x7f0a011d;
+			
+			// aapt resource value: 0x7f0a0117
+			public const int LbInfinity = 0x7f0a0117;
 			
 			// aapt resource value: 0x7f0a0120
-			public const int LbThickness = 0x7f0a0120;
+			public const int LbItalic = 0x7f0a0120;
+			
+			// aapt resource value: 0x7f0a011e
+			public const int LbMap = 0x7f0a011e;
+			
+			// aapt resource value: 0x7f0a0116
+			public const int LbNone = 0x7f0a0116;
+			
+			// aapt resource value: 0x7f0a0122
+			public const int LbParallelMarks = 0x7f0a0122;
+			
+			// aapt resource value: 0x7f0a0119
+			public const int LbScaleFactor = 0x7f0a0119;
+			
+			// aapt resource value: 0x7f0a0118
+			public const int LbTextPrompt = 0x7f0a0118;
+			
+			// aapt resource value: 0x7f0a011a
+			public const int LbThickness = 0x7f0a011a;
 			
 			// aapt resource value: 0x7f0a002a
 			public const int LbVersion = 0x7f0a002a;
@@ -804,110 +804,110 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0027
 			public const int MenuAbout = 0x7f0a0027;
 			
-			// aapt resource value: 0x7f0a00c7
-			public const int MenuAltitude = 0x7f0a00c7;
-			
-			// aapt resource value: 0x7f0a00ca
-			public const int MenuArc = 0x7f0a00ca;
-			
-			// aapt resource value: 0x7f0a00c5
-			public const int MenuBisector = 0x7f0a00c5;
-			
-			// aapt resource value: 0x7f0a00c9
-			public const int MenuChord = 0x7f0a00c9;
+			// aapt resource value: 0x7f0a00c1
+			public const int MenuAltitude = 0x7f0a00c1;
 			
 			// aapt resource value: 0x7f0a00c4
-			public const int MenuCircle = 0x7f0a00c4;
+			public const int MenuArc = 0x7f0a00c4;
+			
+			// aapt resource value: 0x7f0a00bf
+			public const int MenuBisector = 0x7f0a00bf;
+			
+			// aapt resource value: 0x7f0a00c3
+			public const int MenuChord = 0x7f0a00c3;
+			
+			// aapt resource value: 0x7f0a00be
+			public const int MenuCircle = 0x7f0a00be;
 			
 			// aapt resource value: 0x7f0a0029
 			public const int MenuDelete = 0x7f0a0029;
 			
-			// aapt resource value: 0x7f0a00cc
-			public const int MenuEllipse = 0x7f0a00cc;
-			
-			// aapt resource value: 0x7f0a00da
-			public const int MenuEquilateral = 0x7f0a00da;
-			
-			// aapt resource value: 0x7f0a00ce
-			public const int MenuHyperbola = 0x7f0a00ce;
-			
-			// aapt resource value: 0x7f0a00d9
-			public const int MenuIsosceles = 0x7f0a00d9;
-			
-			// aapt resource value: 0x7f0a00d6
-			public const int MenuLine = 0x7f0a00d6;
-			
 			// aapt resource value: 0x7f0a00c6
-			public const int MenuMedian = 0x7f0a00c6;
-			
-			// aapt resource value: 0x7f0a00d7
-			public const int MenuMetricLabel = 0x7f0a00d7;
-			
-			// aapt resource value: 0x7f0a00d5
-			public const int MenuPBisector = 0x7f0a00d5;
-			
-			// aapt resource value: 0x7f0a00cd
-			public const int MenuParabola = 0x7f0a00cd;
-			
-			// aapt resource value: 0x7f0a00de
-			public const int MenuParallelogram = 0x7f0a00de;
-			
-			// aapt resource value: 0x7f0a00cf
-			public const int MenuPlainHyperbola = 0x7f0a00cf;
-			
-			// aapt resource value: 0x7f0a00e0
-			public const int MenuQuadrangle = 0x7f0a00e0;
-			
-			// aapt resource value: 0x7f0a00c8
-			public const int MenuRadius = 0x7f0a00c8;
+			public const int MenuEllipse = 0x7f0a00c6;
 			
 			// aapt resource value: 0x7f0a00d4
-			public const int MenuRay = 0x7f0a00d4;
+			public const int MenuEquilateral = 0x7f0a00d4;
 			
-			// aapt resource value: 0x7f0a00dd
-			public const int MenuRectangle = 0x7f0a00dd;
+			// aapt resource value: 0x7f0a00c8
+			public const int MenuHyperbola = 0x7f0a00c8;
 			
-			// aapt resource value: 0x7f0a00c3
-			public const int MenuRegularPolygon = 0x7f0a00c3;
+			// aapt resource value: 0x7f0a00d3
+			public const int MenuIsosceles = 0x7f0a00d3;
 			
-			// aapt resource value: 0x7f0a00df
-			public const int MenuRhombus = 0x7f0a00df;
+			// aapt resource value: 0x7f0a00d0
+			public const int MenuLine = 0x7f0a00d0;
 			
-			// aapt resource value: 0x7f0a00db
-			public const int MenuRight = 0x7f0a00db;
+			// aapt resource value: 0x7f0a00c0
+			public const int MenuMedian = 0x7f0a00c0;
+			
+			// aapt resource value: 0x7f0a00d1
+			public const int MenuMetricLabel = 0x7f0a00d1;
+			
+			// aapt resource value: 0x7f0a00cf
+			public const int MenuPBisector = 0x7f0a00cf;
+			
+			// aapt resource value: 0x7f0a00c7
+			public const int MenuParabola = 0x7f0a00c7;
+			
+			// aapt resource value: 0x7f0a00d8
+			public const int MenuParallelogram = 0x7f0a00d8;
+			
+			// aapt resource value: 0x7f0a00c9
+			public const int MenuPlainHyperbola = 0x7f0a00c9;
+			
+			// aapt resource value: 0x7f0a00da
+			public const int MenuQuadrangle = 0x7f0a00da;
+			
+			// aapt resource value: 0x7f0a00c2
+			public const int MenuRadius = 0x7f0a00c2;
+			
+			// aapt resource value: 0x7f0a00ce
+			public const int MenuRay = 0x7f0a00ce;
+			
+			// aapt resource value: 0x7f0a00d7
+			public const int MenuRectangle = 0x7f0a00d7;
+			
+			// aapt resource value: 0x7f0a00bd
+			public const int MenuRegularPolygon = 0x7f0a00bd;
+			
+			// aapt resource value: 0x7f0a00d9
+			public const int MenuRhombus = 0x7f0a00d9;
+			
+			// aapt resource value: 0x7f0a00d5
+			public const int MenuRight = 0x7f0a00d5;
 			
 			// aapt resource value: 0x7f0a0028
 			public const int MenuSave = 0x7f0a0028;
 			
-			// aapt resource value: 0x7f0a00cb
-			public const int MenuSector = 0x7f0a00cb;
+			// aapt resource value: 0x7f0a00c5
+			public const int MenuSector = 0x7f0a00c5;
 			
-			// aapt resource value: 0x7f0a00d3
-			public const int MenuSegment = 0x7f0a00d3;
+			// aapt resource value: 0x7f0a00cd
+			public const int MenuSegment = 0x7f0a00cd;
 			
-			// aapt resource value: 0x7f0a00dc
-			public const int MenuSquare = 0x7f0a00dc;
+			// aapt resource value: 0x7f0a00d6
+			public const int MenuSquare = 0x7f0a00d6;
 			
-			// aapt resource value: 0x7f0a00d0
-			public const int MenuTangent = 0x7f0a00d0;
+			// aapt resource value: 0x7f0a00ca
+			public const int MenuTangent = 0x7f0a00ca;
+			
+			// aapt resource value: 0x7f0a00cc
+			public const int MenuText = 0x7f0a00cc;
 			
 			// aapt resource value: 0x7f0a00d2
-			public const int MenuText = 0x7f0a00d2;
+			public const int MenuTriangle = 0x7f0a00d2;
 			
-			// aapt resource value: 0x7f0a00d8
-			public const int MenuTriangle = 0x7f0a00d8;
+			// aapt resource value: 0x7f0a00cb
+			public const int MenuVector = 0x7f0a00cb;
 			
-			// aapt resource value: 0x7f0a00d1
-			public const int MenuVector = 0x7f0a00d1;
+			// aapt resource value: 0x7f0a0114
+			public const int MetricAngle = 0x7f0a0114;
 			
-			// aapt resource value: 0x7f0a011a
-			public const int MetricAngle = 0x7f0a011a;
+			// aapt resource value: 0x7f0a0115
+			public const int MetricAngleObtuse = 0x7f0a0115;
 			
-			// aapt resource value: 0x7f0a011b
-			public const int MetricAngleObtuse = 0x7f0a011b;
-			
-			// aapt resource value: 0x7f0a0119
-			public const int MetricLength = 0x7f0a0119;
+			// aapt resource value: 0x7f0a0113
+			public const int MetricLength = 0x7f0a0113;
 			
 			// aapt resource value: 0x7f0a0038
 			public const int MgsDropboxConnectionFailure = 0x7f0a0038;
@@ -918,8 +918,8 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0039
 			public const int MsgDropboxAuthorizeFailure = 0x7f0a0039;
 			
-			// aapt resource value: 0x7f0a012d
-			public const int MsgInvalidTriangle = 0x7f0a012d;
+			// aapt resource value: 0x7f0a0127
+			public const int MsgInvalidTriangle = 0x7f0a0127;
 			
 			// aapt resource value: 0x7f0a002c
 			public const int MsgOpenThemeMismatch = 0x7f0a002c;
@@ -933,320 +933,320 @@ namespace Geometry
 			// aapt resource value: 0x7f0a002b
 			public const int MsgSaveChanges = 0x7f0a002b;
 			
-			// aapt resource value: 0x7f0a00a1
-			public const int NotAvailable = 0x7f0a00a1;
+			// aapt resource value: 0x7f0a009b
+			public const int NotAvailable = 0x7f0a009b;
 			
-			// aapt resource value: 0x7f0a00a0
-			public const int ObjectPropMetricList = 0x7f0a00a0;
+			// aapt resource value: 0x7f0a009a
+			public const int ObjectPropMetricList = 0x7f0a009a;
 			
-			// aapt resource value: 0x7f0a009f
-			public const int ObjectPropStyleList = 0x7f0a009f;
+			// aapt resource value: 0x7f0a0099
+			public const int ObjectPropStyleList = 0x7f0a0099;
 			
-			// aapt resource value: 0x7f0a00e9
-			public const int OptShapes = 0x7f0a00e9;
+			// aapt resource value: 0x7f0a00e3
+			public const int OptShapes = 0x7f0a00e3;
 			
-			// aapt resource value: 0x7f0a00ea
-			public const int Parameters = 0x7f0a00ea;
-			
-			// aapt resource value: 0x7f0a0106
-			public const int PropAnglePoint = 0x7f0a0106;
-			
-			// aapt resource value: 0x7f0a00eb
-			public const int PropArea = 0x7f0a00eb;
-			
-			// aapt resource value: 0x7f0a0118
-			public const int PropAsymptote = 0x7f0a0118;
-			
-			// aapt resource value: 0x7f0a010b
-			public const int PropBackgroundAlpha = 0x7f0a010b;
-			
-			// aapt resource value: 0x7f0a010a
-			public const int PropBackgroundColor = 0x7f0a010a;
-			
-			// aapt resource value: 0x7f0a00fd
-			public const int PropCenter = 0x7f0a00fd;
-			
-			// aapt resource value: 0x7f0a00fb
-			public const int PropCircumference = 0x7f0a00fb;
-			
-			// aapt resource value: 0x7f0a00ff
-			public const int PropColor = 0x7f0a00ff;
-			
-			// aapt resource value: 0x7f0a0116
-			public const int PropDirectrix = 0x7f0a0116;
-			
-			// aapt resource value: 0x7f0a00f3
-			public const int PropDistance = 0x7f0a00f3;
-			
-			// aapt resource value: 0x7f0a00f6
-			public const int PropEnd = 0x7f0a00f6;
-			
-			// aapt resource value: 0x7f0a00f7
-			public const int PropEquation = 0x7f0a00f7;
-			
-			// aapt resource value: 0x7f0a00f8
-			public const int PropEquationV = 0x7f0a00f8;
-			
-			// aapt resource value: 0x7f0a0104
-			public const int PropExtendEnd = 0x7f0a0104;
-			
-			// aapt resource value: 0x7f0a0103
-			public const int PropExtendStart = 0x7f0a0103;
-			
-			// aapt resource value: 0x7f0a0102
-			public const int PropExtensionStyle = 0x7f0a0102;
-			
-			// aapt resource value: 0x7f0a0110
-			public const int PropFill = 0x7f0a0110;
-			
-			// aapt resource value: 0x7f0a0114
-			public const int PropFocus = 0x7f0a0114;
-			
-			// aapt resource value: 0x7f0a00fc
-			public const int PropFocusDistance = 0x7f0a00fc;
-			
-			// aapt resource value: 0x7f0a0108
-			public const int PropMarksCount = 0x7f0a0108;
-			
-			// aapt resource value: 0x7f0a00f4
-			public const int PropMidPoint = 0x7f0a00f4;
-			
-			// aapt resource value: 0x7f0a00fe
-			public const int PropName = 0x7f0a00fe;
-			
-			// aapt resource value: 0x7f0a00ec
-			public const int PropPerimeter = 0x7f0a00ec;
-			
-			// aapt resource value: 0x7f0a010c
-			public const int PropPinned = 0x7f0a010c;
-			
-			// aapt resource value: 0x7f0a00f2
-			public const int PropPointN = 0x7f0a00f2;
-			
-			// aapt resource value: 0x7f0a00ef
-			public const int PropPosition = 0x7f0a00ef;
-			
-			// aapt resource value: 0x7f0a00f9
-			public const int PropSemiMajorAxis = 0x7f0a00f9;
-			
-			// aapt resource value: 0x7f0a00fa
-			public const int PropSemiMinorAxis = 0x7f0a00fa;
-			
-			// aapt resource value: 0x7f0a010f
-			public const int PropShowAngle = 0x7f0a010f;
-			
-			// aapt resource value: 0x7f0a0117
-			public const int PropShowAsymptote = 0x7f0a0117;
-			
-			// aapt resource value: 0x7f0a010e
-			public const int PropShowCenter = 0x7f0a010e;
+			// aapt resource value: 0x7f0a00e4
+			public const int Parameters = 0x7f0a00e4;
 			
 			// aapt resource value: 0x7f0a0100
-			public const int PropShowCoordinates = 0x7f0a0100;
+			public const int PropAnglePoint = 0x7f0a0100;
 			
-			// aapt resource value: 0x7f0a0115
-			public const int PropShowDirectrix = 0x7f0a0115;
+			// aapt resource value: 0x7f0a00e5
+			public const int PropArea = 0x7f0a00e5;
 			
 			// aapt resource value: 0x7f0a0112
-			public const int PropShowFocus = 0x7f0a0112;
-			
-			// aapt resource value: 0x7f0a0113
-			public const int PropShowFocusSingle = 0x7f0a0113;
+			public const int PropAsymptote = 0x7f0a0112;
 			
 			// aapt resource value: 0x7f0a0105
-			public const int PropShowLength = 0x7f0a0105;
+			public const int PropBackgroundAlpha = 0x7f0a0105;
 			
-			// aapt resource value: 0x7f0a010d
-			public const int PropShowMidPoint = 0x7f0a010d;
+			// aapt resource value: 0x7f0a0104
+			public const int PropBackgroundColor = 0x7f0a0104;
 			
-			// aapt resource value: 0x7f0a0107
-			public const int PropShowValue = 0x7f0a0107;
-			
-			// aapt resource value: 0x7f0a00f1
-			public const int PropSideN = 0x7f0a00f1;
-			
-			// aapt resource value: 0x7f0a00ee
-			public const int PropSlope = 0x7f0a00ee;
+			// aapt resource value: 0x7f0a00f7
+			public const int PropCenter = 0x7f0a00f7;
 			
 			// aapt resource value: 0x7f0a00f5
-			public const int PropStart = 0x7f0a00f5;
+			public const int PropCircumference = 0x7f0a00f5;
 			
-			// aapt resource value: 0x7f0a0101
-			public const int PropStyle = 0x7f0a0101;
+			// aapt resource value: 0x7f0a00f9
+			public const int PropColor = 0x7f0a00f9;
 			
-			// aapt resource value: 0x7f0a0109
-			public const int PropTextColor = 0x7f0a0109;
+			// aapt resource value: 0x7f0a0110
+			public const int PropDirectrix = 0x7f0a0110;
 			
 			// aapt resource value: 0x7f0a00ed
-			public const int PropType = 0x7f0a00ed;
-			
-			// aapt resource value: 0x7f0a0111
-			public const int PropVertexControl = 0x7f0a0111;
+			public const int PropDistance = 0x7f0a00ed;
 			
 			// aapt resource value: 0x7f0a00f0
-			public const int PropVertexN = 0x7f0a00f0;
+			public const int PropEnd = 0x7f0a00f0;
 			
-			// aapt resource value: 0x7f0a012c
-			public const int ShowGolden = 0x7f0a012c;
+			// aapt resource value: 0x7f0a00f1
+			public const int PropEquation = 0x7f0a00f1;
 			
-			// aapt resource value: 0x7f0a012e
-			public const int SuffixFeet = 0x7f0a012e;
+			// aapt resource value: 0x7f0a00f2
+			public const int PropEquationV = 0x7f0a00f2;
 			
-			// aapt resource value: 0x7f0a0131
-			public const int SuffixKilometers = 0x7f0a0131;
+			// aapt resource value: 0x7f0a00fe
+			public const int PropExtendEnd = 0x7f0a00fe;
 			
-			// aapt resource value: 0x7f0a0130
-			public const int SuffixMeters = 0x7f0a0130;
+			// aapt resource value: 0x7f0a00fd
+			public const int PropExtendStart = 0x7f0a00fd;
 			
-			// aapt resource value: 0x7f0a012f
-			public const int SuffixMiles = 0x7f0a012f;
+			// aapt resource value: 0x7f0a00fc
+			public const int PropExtensionStyle = 0x7f0a00fc;
 			
-			// aapt resource value: 0x7f0a014e
-			public const int Tip3PointCircle = 0x7f0a014e;
+			// aapt resource value: 0x7f0a010a
+			public const int PropFill = 0x7f0a010a;
 			
-			// aapt resource value: 0x7f0a014b
-			public const int TipAltitude = 0x7f0a014b;
+			// aapt resource value: 0x7f0a010e
+			public const int PropFocus = 0x7f0a010e;
 			
-			// aapt resource value: 0x7f0a0135
-			public const int TipAngle = 0x7f0a0135;
+			// aapt resource value: 0x7f0a00f6
+			public const int PropFocusDistance = 0x7f0a00f6;
 			
-			// aapt resource value: 0x7f0a0144
-			public const int TipArc = 0x7f0a0144;
+			// aapt resource value: 0x7f0a0102
+			public const int PropMarksCount = 0x7f0a0102;
 			
-			// aapt resource value: 0x7f0a014a
-			public const int TipBisector = 0x7f0a014a;
+			// aapt resource value: 0x7f0a00ee
+			public const int PropMidPoint = 0x7f0a00ee;
 			
-			// aapt resource value: 0x7f0a0141
-			public const int TipChord = 0x7f0a0141;
+			// aapt resource value: 0x7f0a00f8
+			public const int PropName = 0x7f0a00f8;
 			
-			// aapt resource value: 0x7f0a013f
-			public const int TipCircle = 0x7f0a013f;
+			// aapt resource value: 0x7f0a00e6
+			public const int PropPerimeter = 0x7f0a00e6;
 			
-			// aapt resource value: 0x7f0a0146
-			public const int TipEllipse = 0x7f0a0146;
+			// aapt resource value: 0x7f0a0106
+			public const int PropPinned = 0x7f0a0106;
 			
-			// aapt resource value: 0x7f0a0153
-			public const int TipEnlargeTool = 0x7f0a0153;
+			// aapt resource value: 0x7f0a00ec
+			public const int PropPointN = 0x7f0a00ec;
 			
-			// aapt resource value: 0x7f0a0139
-			public const int TipEquilateralTriangle = 0x7f0a0139;
+			// aapt resource value: 0x7f0a00e9
+			public const int PropPosition = 0x7f0a00e9;
 			
-			// aapt resource value: 0x7f0a0138
-			public const int TipIsoscelesTriangle = 0x7f0a0138;
+			// aapt resource value: 0x7f0a00f3
+			public const int PropSemiMajorAxis = 0x7f0a00f3;
 			
-			// aapt resource value: 0x7f0a0133
-			public const int TipLine = 0x7f0a0133;
+			// aapt resource value: 0x7f0a00f4
+			public const int PropSemiMinorAxis = 0x7f0a00f4;
 			
-			// aapt resource value: 0x7f0a0149
-			public const int TipMedian = 0x7f0a0149;
+			// aapt resource value: 0x7f0a0109
+			public const int PropShowAngle = 0x7f0a0109;
 			
-			// aapt resource value: 0x7f0a014d
-			public const int TipMetricLabel = 0x7f0a014d;
+			// aapt resource value: 0x7f0a0111
+			public const int PropShowAsymptote = 0x7f0a0111;
 			
-			// aapt resource value: 0x7f0a0147
-			public const int TipPBisector = 0x7f0a0147;
+			// aapt resource value: 0x7f0a0108
+			public const int PropShowCenter = 0x7f0a0108;
 			
-			// aapt resource value: 0x7f0a0150
-			public const int TipParallelLine = 0x7f0a0150;
+			// aapt resource value: 0x7f0a00fa
+			public const int PropShowCoordinates = 0x7f0a00fa;
 			
-			// aapt resource value: 0x7f0a013c
-			public const int TipParallelogram = 0x7f0a013c;
+			// aapt resource value: 0x7f0a010f
+			public const int PropShowDirectrix = 0x7f0a010f;
 			
-			// aapt resource value: 0x7f0a0151
-			public const int TipPerpendicularFrom = 0x7f0a0151;
+			// aapt resource value: 0x7f0a010c
+			public const int PropShowFocus = 0x7f0a010c;
 			
-			// aapt resource value: 0x7f0a0152
-			public const int TipPerpendicularTo = 0x7f0a0152;
+			// aapt resource value: 0x7f0a010d
+			public const int PropShowFocusSingle = 0x7f0a010d;
 			
-			// aapt resource value: 0x7f0a0134
-			public const int TipPoint = 0x7f0a0134;
+			// aapt resource value: 0x7f0a00ff
+			public const int PropShowLength = 0x7f0a00ff;
 			
-			// aapt resource value: 0x7f0a0142
-			public const int TipPolygon = 0x7f0a0142;
+			// aapt resource value: 0x7f0a0107
+			public const int PropShowMidPoint = 0x7f0a0107;
 			
-			// aapt resource value: 0x7f0a014f
-			public const int TipPolyline = 0x7f0a014f;
+			// aapt resource value: 0x7f0a0101
+			public const int PropShowValue = 0x7f0a0101;
 			
-			// aapt resource value: 0x7f0a013a
-			public const int TipQuadilateral = 0x7f0a013a;
+			// aapt resource value: 0x7f0a00eb
+			public const int PropSideN = 0x7f0a00eb;
 			
-			// aapt resource value: 0x7f0a0140
-			public const int TipRadius = 0x7f0a0140;
+			// aapt resource value: 0x7f0a00e8
+			public const int PropSlope = 0x7f0a00e8;
 			
-			// aapt resource value: 0x7f0a013d
-			public const int TipRectangle = 0x7f0a013d;
+			// aapt resource value: 0x7f0a00ef
+			public const int PropStart = 0x7f0a00ef;
 			
-			// aapt resource value: 0x7f0a0156
-			public const int TipReflectionTool = 0x7f0a0156;
+			// aapt resource value: 0x7f0a00fb
+			public const int PropStyle = 0x7f0a00fb;
 			
-			// aapt resource value: 0x7f0a0143
-			public const int TipRegularPolygon = 0x7f0a0143;
+			// aapt resource value: 0x7f0a0103
+			public const int PropTextColor = 0x7f0a0103;
 			
-			// aapt resource value: 0x7f0a013e
-			public const int TipRhombus = 0x7f0a013e;
+			// aapt resource value: 0x7f0a00e7
+			public const int PropType = 0x7f0a00e7;
 			
-			// aapt resource value: 0x7f0a0137
-			public const int TipRightTriangle = 0x7f0a0137;
+			// aapt resource value: 0x7f0a010b
+			public const int PropVertexControl = 0x7f0a010b;
 			
-			// aapt resource value: 0x7f0a0154
-			public const int TipRotateTool = 0x7f0a0154;
+			// aapt resource value: 0x7f0a00ea
+			public const int PropVertexN = 0x7f0a00ea;
 			
-			// aapt resource value: 0x7f0a0145
-			public const int TipSector = 0x7f0a0145;
+			// aapt resource value: 0x7f0a0126
+			public const int ShowGolden = 0x7f0a0126;
 			
-			// aapt resource value: 0x7f0a013b
-			public const int TipSquare = 0x7f0a013b;
+			// aapt resource value: 0x7f0a0128
+			public const int SuffixFeet = 0x7f0a0128;
 			
-			// aapt resource value: 0x7f0a0132
-			public const int TipStretchRotate = 0x7f0a0132;
+			// aapt resource value: 0x7f0a012b
+			public const int SuffixKilometers = 0x7f0a012b;
+			
+			// aapt resource value: 0x7f0a012a
+			public const int SuffixMeters = 0x7f0a012a;
+			
+			// aapt resource value: 0x7f0a0129
+			public const int SuffixMiles = 0x7f0a0129;
 			
 			// aapt resource value: 0x7f0a0148
-			public const int TipTangent = 0x7f0a0148;
+			public const int Tip3PointCircle = 0x7f0a0148;
 			
-			// aapt resource value: 0x7f0a014c
-			public const int TipText = 0x7f0a014c;
+			// aapt resource value: 0x7f0a0145
+			public const int TipAltitude = 0x7f0a0145;
 			
-			// aapt resource value: 0x7f0a0155
-			public const int TipTranslationTool = 0x7f0a0155;
+			// aapt resource value: 0x7f0a012f
+			public const int TipAngle = 0x7f0a012f;
+			
+			// aapt resource value: 0x7f0a013e
+			public const int TipArc = 0x7f0a013e;
+			
+			// aapt resource value: 0x7f0a0144
+			public const int TipBisector = 0x7f0a0144;
+			
+			// aapt resource value: 0x7f0a013b
+			public const int TipChord = 0x7f0a013b;
+			
+			// aapt resource value: 0x7f0a0139
+			public const int TipCircle = 0x7f0a0139;
+			
+			// aapt resource value: 0x7f0a0140
+			public const int TipEllipse = 0x7f0a0140;
+			
+			// aapt resource value: 0x7f0a014d
+			public const int TipEnlargeTool = 0x7f0a014d;
+			
+			// aapt resource value: 0x7f0a0133
+			public const int TipEquilateralTriangle = 0x7f0a0133;
+			
+			// aapt resource value: 0x7f0a0132
+			public const int TipIsoscelesTriangle = 0x7f0a0132;
+			
+			// aapt resource value: 0x7f0a012d
+			public const int TipLine = 0x7f0a012d;
+			
+			// aapt resource value: 0x7f0a0143
+			public const int TipMedian = 0x7f0a0143;
+			
+			// aapt resource value: 0x7f0a0147
+			public const int TipMetricLabel = 0x7f0a0147;
+			
+			// aapt resource value: 0x7f0a0141
+			public const int TipPBisector = 0x7f0a0141;
+			
+			// aapt resource value: 0x7f0a014a
+			public const int TipParallelLine = 0x7f0a014a;
 			
 			// aapt resource value: 0x7f0a0136
-			public const int TipTriangle = 0x7f0a0136;
+			public const int TipParallelogram = 0x7f0a0136;
 			
-			// aapt resource value: 0x7f0a00ba
-			public const int TitleAngleProperties = 0x7f0a00ba;
+			// aapt resource value: 0x7f0a014b
+			public const int TipPerpendicularFrom = 0x7f0a014b;
 			
-			// aapt resource value: 0x7f0a00be
-			public const int TitleAngleSide = 0x7f0a00be;
+			// aapt resource value: 0x7f0a014c
+			public const int TipPerpendicularTo = 0x7f0a014c;
 			
-			// aapt resource value: 0x7f0a00c1
-			public const int TitleFreehand = 0x7f0a00c1;
+			// aapt resource value: 0x7f0a012e
+			public const int TipPoint = 0x7f0a012e;
 			
-			// aapt resource value: 0x7f0a00bf
-			public const int TitleIntersection = 0x7f0a00bf;
+			// aapt resource value: 0x7f0a013c
+			public const int TipPolygon = 0x7f0a013c;
 			
-			// aapt resource value: 0x7f0a00b9
-			public const int TitleLineProperties = 0x7f0a00b9;
+			// aapt resource value: 0x7f0a0149
+			public const int TipPolyline = 0x7f0a0149;
+			
+			// aapt resource value: 0x7f0a0134
+			public const int TipQuadilateral = 0x7f0a0134;
+			
+			// aapt resource value: 0x7f0a013a
+			public const int TipRadius = 0x7f0a013a;
+			
+			// aapt resource value: 0x7f0a0137
+			public const int TipRectangle = 0x7f0a0137;
+			
+			// aapt resource value: 0x7f0a0150
+			public const int TipReflectionTool = 0x7f0a0150;
+			
+			// aapt resource value: 0x7f0a013d
+			public const int TipRegularPolygon = 0x7f0a013d;
+			
+			// aapt resource value: 0x7f0a0138
+			public const int TipRhombus = 0x7f0a0138;
+			
+			// aapt resource value: 0x7f0a0131
+			public const int TipRightTriangle = 0x7f0a0131;
+			
+			// aapt resource value: 0x7f0a014e
+			public const int TipRotateTool = 0x7f0a014e;
+			
+			// aapt resource value: 0x7f0a013f
+			public const int TipSector = 0x7f0a013f;
+			
+			// aapt resource value: 0x7f0a0135
+			public const int TipSquare = 0x7f0a0135;
+			
+			// aapt resource value: 0x7f0a012c
+			public const int TipStretchRotate = 0x7f0a012c;
+			
+			// aapt resource value: 0x7f0a0142
+			public const int TipTangent = 0x7f0a0142;
+			
+			// aapt resource value: 0x7f0a0146
+			public const int TipText = 0x7f0a0146;
+			
+			// aapt resource value: 0x7f0a014f
+			public const int TipTranslationTool = 0x7f0a014f;
+			
+			// aapt resource value: 0x7f0a0130
+			public const int TipTriangle = 0x7f0a0130;
+			
+			// aapt resource value: 0x7f0a00b4
+			public const int TitleAngleProperties = 0x7f0a00b4;
 			
 			// aapt resource value: 0x7f0a00b8
-			public const int TitlePointProperties = 0x7f0a00b8;
+			public const int TitleAngleSide = 0x7f0a00b8;
 			
 			// aapt resource value: 0x7f0a00bb
-			public const int TitlePolygonProperties = 0x7f0a00bb;
+			public const int TitleFreehand = 0x7f0a00bb;
 			
-			// aapt resource value: 0x7f0a00c2
-			public const int TitlePolyline = 0x7f0a00c2;
+			// aapt resource value: 0x7f0a00b9
+			public const int TitleIntersection = 0x7f0a00b9;
 			
-			// aapt resource value: 0x7f0a00bd
-			public const int TitleQuadrangleProperties = 0x7f0a00bd;
+			// aapt resource value: 0x7f0a00b3
+			public const int TitleLineProperties = 0x7f0a00b3;
 			
-			// aapt resource value: 0x7f0a00c0
-			public const int TitleTouch1And2 = 0x7f0a00c0;
+			// aapt resource value: 0x7f0a00b2
+			public const int TitlePointProperties = 0x7f0a00b2;
+			
+			// aapt resource value: 0x7f0a00b5
+			public const int TitlePolygonProperties = 0x7f0a00b5;
 			
 			// aapt resource value: 0x7f0a00bc
-			public const int TitleTriangleProperties = 0x7f0a00bc;
+			public const int TitlePolyline = 0x7f0a00bc;
 			
-			// aapt resource value: 0x7f0a00e1
-			public const int TypeGeneric = 0x7f0a00e1;
+			// aapt resource value: 0x7f0a00b7
+			public const int TitleQuadrangleProperties = 0x7f0a00b7;
+			
+			// aapt resource value: 0x7f0a00ba
+			public const int TitleTouch1And2 = 0x7f0a00ba;
+			
+			// aapt resource value: 0x7f0a00b6
+			public const int TitleTriangleProperties = 0x7f0a00b6;
+			
+			// aapt resource value: 0x7f0a00db
+			public const int TypeGeneric = 0x7f0a00db;
 			
 			// aapt resource value: 0x7f0a0037
 			public const int alert_caption_delete = 0x7f0a0037;
@@ -1281,14 +1281,14 @@ namespace Geometry
 			// aapt resource value: 0x7f0a007f
 			public const int connect_intersect_label2 = 0x7f0a007f;
 			
-			// aapt resource value: 0x7f0a0099
-			public const int copy_objects = 0x7f0a0099;
+			// aapt resource value: 0x7f0a0093
+			public const int copy_objects = 0x7f0a0093;
 			
-			// aapt resource value: 0x7f0a0097
-			public const int default_line_color = 0x7f0a0097;
+			// aapt resource value: 0x7f0a0091
+			public const int default_line_color = 0x7f0a0091;
 			
-			// aapt resource value: 0x7f0a0096
-			public const int default_line_style = 0x7f0a0096;
+			// aapt resource value: 0x7f0a0090
+			public const int default_line_style = 0x7f0a0090;
 			
 			// aapt resource value: 0x7f0a0013
 			public const int dialog_cancel = 0x7f0a0013;
@@ -1296,14 +1296,8 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0012
 			public const int dialog_ok = 0x7f0a0012;
 			
-			// aapt resource value: 0x7f0a0081
-			public const int editor_help = 0x7f0a0081;
-			
 			// aapt resource value: 0x7f0a0080
-			public const int editor_undo = 0x7f0a0080;
-			
-			// aapt resource value: 0x7f0a0082
-			public const int enter_number = 0x7f0a0082;
+			public const int enter_number = 0x7f0a0080;
 			
 			// aapt resource value: 0x7f0a0020
 			public const int equationImageShareTitle = 0x7f0a0020;
@@ -1533,119 +1527,107 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0015
 			public const int menu_undo = 0x7f0a0015;
 			
-			// aapt resource value: 0x7f0a0088
-			public const int mode_grid = 0x7f0a0088;
-			
-			// aapt resource value: 0x7f0a0087
-			public const int mode_lines = 0x7f0a0087;
-			
 			// aapt resource value: 0x7f0a0086
-			public const int mode_points = 0x7f0a0086;
-			
-			// aapt resource value: 0x7f0a009a
-			public const int new_intersection_create = 0x7f0a009a;
-			
-			// aapt resource value: 0x7f0a008d
-			public const int no_objects = 0x7f0a008d;
-			
-			// aapt resource value: 0x7f0a0084
-			public const int number_editor_minus = 0x7f0a0084;
+			public const int mode_grid = 0x7f0a0086;
 			
 			// aapt resource value: 0x7f0a0085
-			public const int number_editor_plus = 0x7f0a0085;
+			public const int mode_lines = 0x7f0a0085;
 			
-			// aapt resource value: 0x7f0a008b
-			public const int object_category_map = 0x7f0a008b;
-			
-			// aapt resource value: 0x7f0a008c
-			public const int object_category_picture = 0x7f0a008c;
-			
-			// aapt resource value: 0x7f0a008a
-			public const int objects_mode_lock_unlock = 0x7f0a008a;
-			
-			// aapt resource value: 0x7f0a0089
-			public const int objects_mode_show_hide = 0x7f0a0089;
-			
-			// aapt resource value: 0x7f0a009e
-			public const int paste_delete = 0x7f0a009e;
-			
-			// aapt resource value: 0x7f0a009d
-			public const int paste_down = 0x7f0a009d;
-			
-			// aapt resource value: 0x7f0a009b
-			public const int paste_select = 0x7f0a009b;
-			
-			// aapt resource value: 0x7f0a009c
-			public const int paste_up = 0x7f0a009c;
-			
-			// aapt resource value: 0x7f0a0093
-			public const int point_style_diamond = 0x7f0a0093;
-			
-			// aapt resource value: 0x7f0a0092
-			public const int point_style_dot = 0x7f0a0092;
-			
-			// aapt resource value: 0x7f0a00b2
-			public const int point_style_name_circle = 0x7f0a00b2;
-			
-			// aapt resource value: 0x7f0a00b3
-			public const int point_style_name_empty = 0x7f0a00b3;
-			
-			// aapt resource value: 0x7f0a00b4
-			public const int point_style_name_square = 0x7f0a00b4;
+			// aapt resource value: 0x7f0a0084
+			public const int mode_points = 0x7f0a0084;
 			
 			// aapt resource value: 0x7f0a0094
-			public const int point_style_square = 0x7f0a0094;
+			public const int new_intersection_create = 0x7f0a0094;
+			
+			// aapt resource value: 0x7f0a008b
+			public const int no_objects = 0x7f0a008b;
+			
+			// aapt resource value: 0x7f0a0082
+			public const int number_editor_minus = 0x7f0a0082;
+			
+			// aapt resource value: 0x7f0a0083
+			public const int number_editor_plus = 0x7f0a0083;
+			
+			// aapt resource value: 0x7f0a0089
+			public const int object_category_map = 0x7f0a0089;
+			
+			// aapt resource value: 0x7f0a008a
+			public const int object_category_picture = 0x7f0a008a;
+			
+			// aapt resource value: 0x7f0a0088
+			public const int objects_mode_lock_unlock = 0x7f0a0088;
+			
+			// aapt resource value: 0x7f0a0087
+			public const int objects_mode_show_hide = 0x7f0a0087;
+			
+			// aapt resource value: 0x7f0a0098
+			public const int paste_delete = 0x7f0a0098;
+			
+			// aapt resource value: 0x7f0a0097
+			public const int paste_down = 0x7f0a0097;
 			
 			// aapt resource value: 0x7f0a0095
-			public const int point_style_triangle = 0x7f0a0095;
+			public const int paste_select = 0x7f0a0095;
 			
-			// aapt resource value: 0x7f0a00a4
-			public const int pref_of_pointstyle_summary = 0x7f0a00a4;
-			
-			// aapt resource value: 0x7f0a00a6
-			public const int pref_of_precision_summary = 0x7f0a00a6;
-			
-			// aapt resource value: 0x7f0a00ad
-			public const int pref_summary_lockView = 0x7f0a00ad;
-			
-			// aapt resource value: 0x7f0a00b1
-			public const int pref_summary_showTips = 0x7f0a00b1;
-			
-			// aapt resource value: 0x7f0a00af
-			public const int pref_summary_useLoupe = 0x7f0a00af;
-			
-			// aapt resource value: 0x7f0a00aa
-			public const int pref_title_assignLabels = 0x7f0a00aa;
-			
-			// aapt resource value: 0x7f0a00a9
-			public const int pref_title_isometricDotPaper = 0x7f0a00a9;
+			// aapt resource value: 0x7f0a0096
+			public const int paste_up = 0x7f0a0096;
 			
 			// aapt resource value: 0x7f0a00ac
-			public const int pref_title_lockView = 0x7f0a00ac;
+			public const int point_style_name_circle = 0x7f0a00ac;
 			
-			// aapt resource value: 0x7f0a00a3
-			public const int pref_title_pointStyle = 0x7f0a00a3;
-			
-			// aapt resource value: 0x7f0a00a5
-			public const int pref_title_precision = 0x7f0a00a5;
-			
-			// aapt resource value: 0x7f0a00a8
-			public const int pref_title_showAxes = 0x7f0a00a8;
-			
-			// aapt resource value: 0x7f0a00a7
-			public const int pref_title_showGrid = 0x7f0a00a7;
-			
-			// aapt resource value: 0x7f0a00ab
-			public const int pref_title_showIntersections = 0x7f0a00ab;
-			
-			// aapt resource value: 0x7f0a00b0
-			public const int pref_title_showTips = 0x7f0a00b0;
-			
-			// aapt resource value: 0x7f0a00a2
-			public const int pref_title_theme = 0x7f0a00a2;
+			// aapt resource value: 0x7f0a00ad
+			public const int point_style_name_empty = 0x7f0a00ad;
 			
 			// aapt resource value: 0x7f0a00ae
-			public const int pref_title_useLoupe = 0x7f0a00ae;
+			public const int point_style_name_square = 0x7f0a00ae;
+			
+			// aapt resource value: 0x7f0a009e
+			public const int pref_of_pointstyle_summary = 0x7f0a009e;
+			
+			// aapt resource value: 0x7f0a00a0
+			public const int pref_of_precision_summary = 0x7f0a00a0;
+			
+			// aapt resource value: 0x7f0a00a7
+			public const int pref_summary_lockView = 0x7f0a00a7;
+			
+			// aapt resource value: 0x7f0a00ab
+			public const int pref_summary_showTips = 0x7f0a00ab;
+			
+			// aapt resource value: 0x7f0a00a9
+			public const int pref_summary_useLoupe = 0x7f0a00a9;
+			
+			// aapt resource value: 0x7f0a00a4
+			public const int pref_title_assignLabels = 0x7f0a00a4;
+			
+			// aapt resource value: 0x7f0a00a3
+			public const int pref_title_isometricDotPaper = 0x7f0a00a3;
+			
+			// aapt resource value: 0x7f0a00a6
+			public const int pref_title_lockView = 0x7f0a00a6;
+			
+			// aapt resource value: 0x7f0a009d
+			public const int pref_title_pointStyle = 0x7f0a009d;
+			
+			// aapt resource value: 0x7f0a009f
+			public const int pref_title_precision = 0x7f0a009f;
+			
+			// aapt resource value: 0x7f0a00a2
+			public const int pref_title_showAxes = 0x7f0a00a2;
+			
+			// aapt resource value: 0x7f0a00a1
+			public const int pref_title_showGrid = 0x7f0a00a1;
+			
+			// aapt resource value: 0x7f0a00a5
+			public const int pref_title_showIntersections = 0x7f0a00a5;
+			
+			// aapt resource value: 0x7f0a00aa
+			public const int pref_title_showTips = 0x7f0a00aa;
+			
+			// aapt resource value: 0x7f0a009c
+			public const int pref_title_theme = 0x7f0a009c;
+			
+			// aapt resource value: 0x7f0a00a8
+			public const int pref_title_useLoupe = 0x7f0a00a8;
 			
 			// aapt resource value: 0x7f0a0041
 			public const int premium_store_text = 0x7f0a0041;
@@ -1674,14 +1656,14 @@ namespace Geometry
 			// aapt resource value: 0x7f0a001d
 			public const int share_svg = 0x7f0a001d;
 			
-			// aapt resource value: 0x7f0a00b6
-			public const int theme_name_blackboard = 0x7f0a00b6;
+			// aapt resource value: 0x7f0a00b0
+			public const int theme_name_blackboard = 0x7f0a00b0;
 			
-			// aapt resource value: 0x7f0a00b7
-			public const int theme_name_green = 0x7f0a00b7;
+			// aapt resource value: 0x7f0a00b1
+			public const int theme_name_green = 0x7f0a00b1;
 			
-			// aapt resource value: 0x7f0a00b5
-			public const int theme_name_white = 0x7f0a00b5;
+			// aapt resource value: 0x7f0a00af
+			public const int theme_name_white = 0x7f0a00af;
 			
 			// aapt resource value: 0x7f0a002e
 			public const int title_open = 0x7f0a002e;
@@ -1689,8 +1671,8 @@ namespace Geometry
 			// aapt resource value: 0x7f0a002f
 			public const int title_save = 0x7f0a002f;
 			
-			// aapt resource value: 0x7f0a0098
-			public const int transformation_objects = 0x7f0a0098;
+			// aapt resource value: 0x7f0a0092
+			public const int transformation_objects = 0x7f0a0092;
 			
 			private String()
 			{

@@ -3,6 +3,7 @@ namespace Geometry.Core.Painters {
         /// <summary>
         /// Reports whether a graphics target implements the FillStroke fill mode.
         /// </summary>
-        FillStrokeColors // if it implements FillStroke fill mode
+        FillStrokeColors, // if it implements FillStroke fill mode
+        FillText
     }
 }

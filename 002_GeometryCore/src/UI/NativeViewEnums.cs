@@ -14,6 +14,11 @@ namespace Geometry.Core.UI {
         CompassDrawIcon,
         CompassLinkIcon,
         CompassUnlinkIcon,
-        CompassResizeIcon
+        CompassResizeIcon,
+        RulerHorz,
+        RulerVert,
+        IconHandMale,
+        IconHandFemale,
+        AddNoteImage
     }
 }

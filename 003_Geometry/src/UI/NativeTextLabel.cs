@@ -16,7 +16,7 @@ namespace Geometry.UI
 
 		public NativeTextLabel ()
 		{
-			Style = new Common.Core.UI.TextLabelStyle(0, Common.Core.UI.FontWeight.Regular, Common.Core.UI.FontStyle.Normal, Common.Core.UI.FontDecoration.None, 1.0);
+			Style = new Common.Core.UI.TextLabelStyle(0, Common.Core.UI.FontWeight.Normal, Common.Core.UI.FontStyle.Normal, Common.Core.UI.FontDecoration.None, 1.0);
 			Text = string.Empty;
 			MeasuredSize = new Common.Core.UI.Size(1, 1);
 			IsMeasured = false;

@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Util;
 using Android.Widget;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 

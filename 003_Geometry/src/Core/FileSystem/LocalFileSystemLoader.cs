@@ -20,7 +20,7 @@ namespace Geometry.Core.FileSystem
             {
                 // Reads synchronously, so the callback runs before LoadData returns.
                 var data = File.ReadAllBytes(_fs.FullPath(file.Path));
-                callback(data, true);
+                callback(data, true, null);
             }
             catch (Exception ex)
             {

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using Android.OS;
 using Android.Support.V4.App;
-using Android.Support.V4.Widget;
 using Android.Support.V7.App;
 using Android.Util;
 using Android.Content.Res;
@@ -14,13 +13,8 @@ using Geometry.UI.Core.Options;
 using Geometry.Core.Model;
 using Geometry.UI.Controls;
 using Geometry.Core.UI;
-using Geometry.Core.Scenes;
-using Geometry.Core.Commands;
-using Geometry.UI.Core.Localization;
 
 using Common.Core;
-using Common.Core.Library;
-using Common.Core.IO;
 
 namespace Geometry.UI.Activities
 {

@@ -6,11 +6,9 @@ using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.OS;
-using Android.Print;
 using Android.Widget;
 using Android.Support.V7.App;
 using Android.Util;
-using Android.Nfc;
 using Android.Views;
 using Android.Graphics;
 using Xamarin;
@@ -23,7 +21,6 @@ using Geometry.Core.UI;
 using Geometry.UI.Fragments;
 using Geometry.UI.Activities;
 
-using Android.Provider;
 
 namespace Geometry.UI.Activities
 {

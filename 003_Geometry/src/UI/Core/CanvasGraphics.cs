@@ -274,10 +274,10 @@ namespace Geometry.UI.Core
 		public void FillPath (FillMode mode)
 		{
 			switch (mode) {
-			case FillMode.NonZero:
+			case FillMode.Fill:
 				_paint.SetStyle(Paint.Style.Fill);
 				break;
-			case FillMode.EvenOdd:
+			case FillMode.FillStroke:
 				_paint.SetStyle(Paint.Style.FillAndStroke);
 				break;
 			default:

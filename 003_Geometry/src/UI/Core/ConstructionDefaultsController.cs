@@ -9,7 +9,7 @@ using Android.Widget;
 using Geometry.UI.Activities;
 using Geometry.Core.Model;
 using Geometry.Core.UI;
-using Geometry.Core.EnumFormatters;
+using static Geometry.Core.EnumFormatters;
 using Geometry.Core.Painters;
 using Geometry.Core.Events;
 using Geometry.Core.Player;
@@ -30,18 +30,11 @@ namespace Geometry.UI.Core
 		/// </summary>
 		private readonly ConstructionToolId[] ShapelessTools = new ConstructionToolId[] {
 			ConstructionToolId.Circle,
-			ConstructionToolId.NGon,
-			ConstructionToolId.RoundRectangle2p,
-			ConstructionToolId.RoundRectangle2c,
-			ConstructionToolId.FloatingRectangle,
-			ConstructionToolId.Rectangle3p,
-			ConstructionToolId.Rectangle2c,
-			ConstructionToolId.RoundRectangle3p,
-			ConstructionToolId.RoundRectangle2c_r,
+			ConstructionToolId.RegularPolygon,
 			ConstructionToolId.Rectangle,
 			ConstructionToolId.Ellipse,
-			ConstructionToolId.Ellipse3p,
-			ConstructionToolId.Ellipse2c1e
+			ConstructionToolId.EllipseFociPoint,
+			ConstructionToolId.EllipseCenterAxisPoint
 		};
 		
 		/// <summary>
@@ -49,17 +42,23 @@ namespace Geometry.UI.Core
 		/// </summary>
 		private readonly ConstructionToolId[] ConstructionTools = new ConstructionToolId[] {
 			ConstructionToolId.Line,
-			ConstructionToolId.LineSegment,
+			ConstructionToolId.Segment,
 			ConstructionToolId.Compass,
 			ConstructionToolId.ParallelLine, 
-			ConstructionToolId.PerpendicularLine,
-			ConstructionToolId.AngleBisector,
-			ConstructionToolId.CompassLock
+			ConstructionToolId.PerpendicularFrom,
+			ConstructionToolId.Bisector
 		};
 		
 		private ActionMode _actionMode;
 		private bool _showStyleControls;
 		private bool _compass;
+
+		public ConstructionDefaultsController(BaseActivity activity, GraphPaper paper)
+		{
+			_activity = activity;
+			_paper = paper;
+			_paper.ControllerChange += OnControllerChange;
+		}
 		
 		#region Callback
 		public bool OnCreateActionMode (ActionMode mode, IMenu menu)
@@ -245,10 +244,10 @@ namespace Geometry.UI.Core
 		private void OnControllerChange(object sender, GraphControllerEventArgs e)
 		{
 			bool showit = false;
-			// Only ToolRelax can open the bar. Any other stage, or a tool in neither list, closes
+			// Only ACTIVATE can open the bar. Any other stage, or a tool in neither list, closes
 			// an open bar.
-			if (e.ActiveStage == GraphControllerEventArgs.Stage.ToolRelax) {
-				_showStyleControls = e.getToolId () != ConstructionToolId.None 
+			if (e.ActiveStage == GraphControllerEventArgs.Stage.ACTIVATE) {
+				_showStyleControls = e.getToolId () != ConstructionToolId.Unknown 
 					&&  Array.IndexOf (ConstructionTools, e.getToolId ()) >= 0;
 				
 				showit = _showStyleControls ||
@@ -268,7 +267,7 @@ namespace Geometry.UI.Core
 			}
 			
 			// special case - default tool
-			if (e.ActiveStage == GraphControllerEventArgs.Stage.ToolActivate &&
+			if (e.ActiveStage == GraphControllerEventArgs.Stage.ACTIVATE &&
 			    e.getToolId() == ConstructionToolId.Default) {
 				_paper.Instruments.DefaultInstrument();
 			}

@@ -52,7 +52,7 @@ namespace Geometry.UI.Core
             // Action bar height from the theme, 0 if undefined; the toast is placed below it plus
             // menu_offset.
             var actionBarHeight = attrs.GetDimension(0, 0);
-            _tip.SetGravity(GravityFlags.CenterHorizontal | GravityFlags.Top, 0, (int)(_view.Context.Resources.GetDimension(Rez.Dimen.menu_offset) + actionBarHeight));
+            _tip.SetGravity(GravityFlags.CenterHorizontal | GravityFlags.Top, 0, (int)(_view.Context.Resources.GetDimension(Resource.Dimension.menu_offset) + actionBarHeight));
             _tip.Show();
         }
     }

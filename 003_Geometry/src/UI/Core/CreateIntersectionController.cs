@@ -6,7 +6,6 @@ using Android.Widget;
 using Geometry.Core.Events;
 using Geometry.Core.Model;
 using Geometry.Core.UI;
-using Geometry.Core.UI.Instruments;
 
 namespace Geometry.UI.Core
 {

@@ -121,7 +121,7 @@ namespace Geometry.UI.Core
             AttachToDefaultFile(); // meaning there is no file attached.
             this._modified = true;
             OnFileNameChange();
-            _paper.Validate();
+            _paper.Validate(null);
         }
 
         public void OpenDocument(String fileSystemId, String path, Action completeAction)

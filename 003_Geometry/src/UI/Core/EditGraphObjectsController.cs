@@ -5,10 +5,8 @@ using Android.Views;
 using Android.Widget;
 using Android.OS;
 
-using Geometry.Core.Graph;
 using Geometry.Core.Edit;
 using Geometry.Core.Model;
-using Geometry.Core.Interfaces;
 using Geometry.Core.Events;
 
 using Geometry.UI.Fragments;

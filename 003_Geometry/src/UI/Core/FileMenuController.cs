@@ -4,13 +4,11 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Android.Print;
 using System.IO;
 using Geometry.Core.UI;
 using Geometry.Core.FileSystem;
 using Geometry.UI.Activities;
 using Android.Support.V7.App;
-using Android.Support.V7.Widget;
 using Common.Core.Resources;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 

@@ -16,7 +16,6 @@ using Geometry.UI.Core.Options;
 using Geometry.UI.Controls;
 using Geometry.Core.UI;
 using Common.Core.UndoRedo;
-using Geometry.UI.Core.StoreServices;
 
 namespace Geometry.UI.Core
 {
@@ -50,9 +49,9 @@ namespace Geometry.UI.Core
 				// including an empty country code, gets international units.
 				string country = Java.Util.Locale.Default.Country;
 				if(country == "US" || country == "LR" || country == "MM") {
-					Geometry.Core.Calc.MetricSystem.Kind =  Geometry.Core.Calc.MetricSystemKind.American;
+					Geometry.Core.Calc.MetricSystem.Kind =  Geometry.Core.Calc.MetricSystemKind.Imperial;
 				} else {
-					Geometry.Core.Calc.MetricSystem.Kind =  Geometry.Core.Calc.MetricSystemKind.International;
+					Geometry.Core.Calc.MetricSystem.Kind =  Geometry.Core.Calc.MetricSystemKind.Metric;
 				}
 				// Themes are parsed only once; if loading throws, the flag stays false and the
 				// next Context assignment retries.

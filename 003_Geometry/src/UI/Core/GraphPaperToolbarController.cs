@@ -205,7 +205,7 @@ namespace Geometry.UI.Core
 			case GraphCommand.Altitude:							
 				Instruments.CreatePolygonLine(PolygonLineType.Altitude); break;
 			case GraphCommand.Triangle:	
-				Instruments.CreateTriangle(TriangleType.Scalene); break;	
+				Instruments.CreateTriangle(TriangleType.Default); break;	
 			case GraphCommand.TriangleRight:	
 				Instruments.CreateTriangle(TriangleType.Right); break;	
 			case GraphCommand.TriangleIsosceles:	
@@ -213,7 +213,7 @@ namespace Geometry.UI.Core
 			case GraphCommand.TriangleEquilateral:	
 				Instruments.CreateTriangle(TriangleType.Equilateral); break;	
 			case GraphCommand.Quadrilateral:	
-				Instruments.CreateQuadrangle(QuadrangleType.Generic); break;	
+				Instruments.CreateQuadrangle(QuadrangleType.Default); break;	
 			case GraphCommand.Square:	
 				Instruments.CreateQuadrangle(QuadrangleType.Square); break;	
 			case GraphCommand.Parallelogram:	
@@ -238,11 +238,11 @@ namespace Geometry.UI.Core
 			case GraphCommand.Sector:	
 				Instruments.CreateSector(); break;
 			case GraphCommand.EllipseFoci:	
-				Instruments.CreateEllipse(EllipseCreationMode.Foci); break;
+				Instruments.CreateEllipse(EllipseCreationMode.TwoFoci); break;
 			case GraphCommand.EllipseFociPoint:	
-				Instruments.CreateEllipse(EllipseCreationMode.FociAndPoint); break;
+				Instruments.CreateEllipse(EllipseCreationMode.TwoFociPoint); break;
 			case GraphCommand.EllipseCenterAxisPoint:	
-				Instruments.CreateEllipse(EllipseCreationMode.CenterAxisAndPoint); break;
+				Instruments.CreateEllipse(EllipseCreationMode.CenterMajorAxisPoint); break;
 			case GraphCommand.Rotation:
 				if(CheckPremium()) { Instruments.Rotate(); }					
 				else {

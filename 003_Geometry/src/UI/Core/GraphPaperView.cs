@@ -149,7 +149,7 @@ namespace Geometry.UI.Core
 				touch.Phase = e.ActionIndex == idx ? CommonTouchPhase.Ended : CommonTouchPhase.Stationary;
 				break;
 			case MotionEventActions.Cancel:
-				touch.Phase = CommonTouchPhase.Cancelled;
+				touch.Phase = CommonTouchPhase.Canceled;
 				break;
 			}
 			touch.Id = (long)id;
@@ -255,15 +255,15 @@ namespace Geometry.UI.Core
 			int index = -1;
 			switch (loc)
 			{
-			case GraphLayerLocation.Background:
+			case GraphLayerLocation.Bottom:
 				// Relies on the first two layers being background and mark; Background goes below
 				// layer 0, Mark below layer 1, Object just above layer 1.
 				index = IndexOfChild (_layers [0]);
 				break;
-			case GraphLayerLocation.Mark:
+			case GraphLayerLocation.AboveGrid:
 				index = IndexOfChild (_layers [1]);
 				break;
-			case GraphLayerLocation.Object:
+			case GraphLayerLocation.Top:
 				index = IndexOfChild (_layers [1]) + 1;
 				break;
 			}
@@ -379,16 +379,16 @@ namespace Geometry.UI.Core
 			{
 			case NativeControlKind.Loupe:
 				return new NativeLoupe(this);
-			case NativeControlKind.ButtonUndo:{
-					Button btn = CreateButton (Resource.String.editor_undo);
+			case NativeControlKind.FinishPolygonButton:{
+					Button btn = CreateButton (Resource.String.ButtonDone);
 					NativeButton nbtn = new NativeButton (btn);
 					return nbtn;
 				}
-			case NativeControlKind.ButtonHelp:{
-					Button btn = CreateButton (Resource.String.editor_help);
+			case NativeControlKind.FlipButton:{
+					Button btn = CreateButton (Resource.String.ButtonFlip);
 					return new NativeButton (btn);
 				}
-			case NativeControlKind.Stepper:{
+			case NativeControlKind.VertexControl:{
 					NumberEditor numEd = NumberEditor.CreateFrom (Context as Activity, Resource.Layout.number_ctrl);
 					// Stepper range is 3 to 50.
 					numEd.MinValue = 3;
@@ -401,9 +401,9 @@ namespace Geometry.UI.Core
 					(ParentLayout).AddView (view, (ParentLayout).IndexOfChild(this) + 1);
 					return view;
 				}
-			case NativeControlKind.TouchImage:
+			case NativeControlKind.Image:
 				return new NativeGraphImage (this);
-			case NativeControlKind.StepperButton:{
+			case NativeControlKind.NumberInput:{
 					Button btn = CreateButton (0);
 					NativeNumberControl nbtn = new NativeNumberControl (btn, Paper.Converter);
 					return nbtn;

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using Geometry.Core.Model;
 using Geometry.Core.UI;
-using Geometry.Core.UI.Instruments;
 using Geometry.UI.Activities;
 using Android.Runtime;
 using Android;

@@ -17,7 +17,7 @@ namespace Geometry.UI.Core
             _border = border;
             _borderPaint = new Android.Graphics.Paint();
             _borderPaint.AntiAlias = true;
-            _borderPaint.Color = Context.Resources.GetColor(Rez.Color.loupeBorder);
+            _borderPaint.Color = Context.Resources.GetColor(Resource.Color.loupeBorder);
             _borderPaint.SetStyle(Paint.Style.Fill);
         }
 

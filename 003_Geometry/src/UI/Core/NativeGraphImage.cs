@@ -122,7 +122,7 @@ namespace Geometry.UI.Core
         public void MoveLayerUp()
         {
             var location = _object.LayerLocation;
-            if (location != GraphLayerLocation.Above2)
+            if (location != GraphLayerLocation.Top)
             {
                 // Position is restored after InsertImage because moving the view to another layer
                 // rebuilds its layout params.
@@ -140,7 +140,7 @@ namespace Geometry.UI.Core
         public void MoveLayerDown()
         {
             var location = _object.LayerLocation;
-            if (location != GraphLayerLocation.Background)
+            if (location != GraphLayerLocation.Bottom)
             {
                 var p = Position;
                 location = (GraphLayerLocation)((int)location - 1);
@@ -346,7 +346,7 @@ namespace Geometry.UI.Core
                 _imageView.Alpha = 0.6f;
 
                 // Camera images get their own menu resource.
-                int menuResource = (_object.Kind == ImageKind.ImageFromCamera) ? Resource.Menu.paste_camera_context : Resource.Menu.paste_context;
+                int menuResource = (_object.Kind == ImageKind.Image) ? Resource.Menu.paste_camera_context : Resource.Menu.paste_context;
 
                 var popup = _view.Document.CreateMenuAt((int)e.getLocalX(), (int)e.getLocalY(),
                                                         menuResource);

@@ -18,9 +18,9 @@ namespace Geometry.UI.Core
         {
             _paper = paper;
             // Dimensions come from resources, so the loupe scales with screen density.
-            _touchOffset = paper.Resources.GetDimension(Rez.Dimen.loupe_margin_size);
-            _radius = paper.Context.Resources.GetDimension(Rez.Dimen.loupe_size);
-            _border = paper.Context.Resources.GetDimension(Rez.Dimen.loupe_border_width);
+            _touchOffset = paper.Resources.GetDimension(Resource.Dimension.loupe_margin_size);
+            _radius = paper.Context.Resources.GetDimension(Resource.Dimension.loupe_size);
+            _border = paper.Context.Resources.GetDimension(Resource.Dimension.loupe_border_width);
             _loupe = new LoupeView(paper.Context, _radius, _border);
             View = _loupe;
             _loupe.Visibility = ViewStates.Invisible;

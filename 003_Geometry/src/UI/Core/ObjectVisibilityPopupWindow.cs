@@ -78,7 +78,7 @@ namespace Geometry.UI.Core
 			var sectionMap = new Dictionary<GraphObjectType, Section> ();
 
 			foreach (GraphObjectLayerEntry layerEntry in _paper.Objects) {
-				GraphObject obj = layerEntry.@object;
+				GraphObject obj = layerEntry.get_object();
 				// Tool objects are never listed.
 				if (obj.IsToolObject)
 					continue;
@@ -89,7 +89,7 @@ namespace Geometry.UI.Core
 				// mode.
 				bool initialValue = mode == Mode.ShowHide ? obj.Visible : obj.IsLocked;
 				
-				var item = new ObjectPropertyItem (PropertyViewType.Switch, obj, new ParameterMetaData (ParameterType.Logical, 0, string.Empty,
+				var item = new ObjectPropertyItem (PropertyViewType.Switch, obj, new ParameterMetaData (ParameterType.SWITCH, 0, string.Empty,
 					initialValue, true, null, true), GetObjectTitle (obj) + " " + GetObjectInfo (obj), null);
 				item.Checked = initialValue;
 				section.Items.Add (item);
@@ -158,24 +158,17 @@ namespace Geometry.UI.Core
 		}
 
 		/// <summary>
-		/// Returns null for types that are left out of the list; curve-like types (print, graph,
-		/// trace) share the curve section, and other types get one section each, created on first
-		/// use.
+		/// Returns null for types that are left out of the list; plane curves share the curve
+		/// section, and other types get one section each, created on first use.
 		/// </summary>
 		private Section GetSectionFrom (GraphObject obj, Dictionary<GraphObjectType, Section> sectionMap)
 		{
-			var type = GraphObjectType.Invalid;
+			var type = GraphObjectType.None;
 			switch (obj.Type) {
-			case GraphObjectType.Area:
-			case GraphObjectType.NarrowLine:
-			case GraphObjectType.Text:
 			case GraphObjectType.Image:
 				return null; // Do not add
-			case GraphObjectType.Curve:
-			case GraphObjectType.Print:
-			case GraphObjectType.Graph:
-			case GraphObjectType.Trace:
-				type = GraphObjectType.Curve;
+			case GraphObjectType.PlaneCurve:
+				type = GraphObjectType.PlaneCurve;
 				break;
 			default:
 				type = obj.Type;

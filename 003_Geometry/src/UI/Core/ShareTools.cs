@@ -3,7 +3,6 @@ using Android.Content;
 using Android.App;
 using Android.Views;
 using Android.Net;
-using Java.Interop;
 using Common.Core;
 using Android.Graphics;
 using System.Text;
@@ -23,7 +22,7 @@ namespace Geometry.UI.Core
         {
             // Serialises the paper to bytes and shares it as an application/x-geom file.
             byte[] data = DocumentTools.SaveDocumentToBytes(view.Paper);
-            ShareData(activity, data, fileName, "application/x-geom", activity.Resources.GetString(Rez.String.shareTitle));
+            ShareData(activity, data, fileName, "application/x-geom", activity.Resources.GetString(Resource.String.shareTitle));
         }
 
         public static void ShareAsPDF(Activity activity, GraphPaperView view, string fileName)
@@ -44,7 +43,7 @@ namespace Geometry.UI.Core
                 doc.WriteTo(fout);
                 doc.Close();
 
-                ShareFile(activity, fileName, "application/pdf", activity.Resources.GetString(Rez.String.shareTitle));
+                ShareFile(activity, fileName, "application/pdf", activity.Resources.GetString(Resource.String.shareTitle));
             }
             catch(Exception ex)
             {
@@ -59,7 +58,7 @@ namespace Geometry.UI.Core
             {
                 var svgdata = view.RenderToSVG();
                 // The SVG text is written as UTF-8 bytes.
-                ShareData(activity, Encoding.UTF8.GetBytes(svgdata), fileName, "image/svg+xml", activity.Resources.GetString(Rez.String.equationImageShareTitle));
+                ShareData(activity, Encoding.UTF8.GetBytes(svgdata), fileName, "image/svg+xml", activity.Resources.GetString(Resource.String.equationImageShareTitle));
             }
             catch(Exception ex)
             {
@@ -80,7 +79,7 @@ namespace Geometry.UI.Core
                 bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
                 stream.Flush();
                 stream.Close();
-                ShareFile(activity, fileName, "image/png", activity.Resources.GetString(Rez.String.shareAsImageShareTitle));
+                ShareFile(activity, fileName, "image/png", activity.Resources.GetString(Resource.String.shareAsImageShareTitle));
             }
             catch(Exception ex)
             {

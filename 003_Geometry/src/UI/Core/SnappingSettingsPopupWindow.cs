@@ -38,8 +38,8 @@ namespace Geometry.UI.Core
 		/// against it.
 		/// </summary>
 		static SnappingOption[] _options = new SnappingOption[] {
-			new SnappingOption(Resource.String.mode_points, GraphControllerOption.SnapToPoint),
-			new SnappingOption(Resource.String.mode_lines, GraphControllerOption.SnapToLine),
+			new SnappingOption(Resource.String.mode_points, GraphControllerOption.SnapToObjects),
+			new SnappingOption(Resource.String.mode_lines, GraphControllerOption.SnapToPerpendicular | GraphControllerOption.SnapToParallel | GraphControllerOption.SnapToTangent),
 			new SnappingOption(Resource.String.mode_grid, GraphControllerOption.SnapToGrid),
 		};
 

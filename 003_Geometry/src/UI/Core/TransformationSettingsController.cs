@@ -4,16 +4,12 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using Android.Content.PM;
 
-using Common.Core.Actions;
 using Geometry.Core.Edit;
 using Geometry.Core.UI;
 using Geometry.Core.Model;
 using Geometry.Core.Formatters;
 using Geometry.Core.Calc;
-using Geometry.Core.Data;
-using Geometry.Core.Graph.Actions;
 using Geometry.Core.Controllers;
 using Geometry.Core.Events;
 using Geometry.UI.Core;
@@ -31,12 +27,19 @@ namespace Geometry.UI.Core
 		private Activity _activity;
 		private ActionMode _actionMode;
 		private readonly ConstructionToolId[] TransformationTools = { 
-			ConstructionToolId.MIRROR, 
-			ConstructionToolId.ROTATE, 
-			ConstructionToolId.SHIFT 
+			ConstructionToolId.Reflection, 
+			ConstructionToolId.Rotation, 
+			ConstructionToolId.Translation 
 		};
 		private TransformationCustomSettings _settings;
 		private PopupWindow _settingsPopup;
+
+		public TransformationSettingsController(Geometry.UI.Activities.BaseActivity activity, GraphPaper paper)
+		{
+			_activity = activity;
+			_paper = paper;
+			_paper.ControllerChange += OnControllerChange;
+		}
 		
 		public void Dispose()
 		{
@@ -78,7 +81,7 @@ namespace Geometry.UI.Core
 			bool startActionMode = false;
 			// Only a START stage can open the action mode; any other stage leaves startActionMode
 			// false and finishes an open one.
-			if (e.ActiveStage == GraphControllerEventArgs.Stage.START) {
+			if (e.ActiveStage == GraphControllerEventArgs.Stage.ACTIVATE) {
 				startActionMode = 
 					(int) e.getToolId() > 0 && 
 					Array.IndexOf(TransformationTools, e.getToolId()) >= 0;

@@ -114,12 +114,12 @@ namespace Geometry.UI.Fragments
             _list.Adapter = adapter;
         }
 
-        // Some objects have no numeric fields (e.g. Function)
+        // Some objects have no numeric fields (e.g. Freehand)
         private bool HasMetrics(GraphObject obj)
         {
             switch(obj.Type)
             {
-                case Geometry.Core.Model.GraphObjectType.Function:
+                case Geometry.Core.Model.GraphObjectType.Freehand:
                 case Geometry.Core.Model.GraphObjectType.Label:
                     return false;
             }

@@ -12,11 +12,8 @@ using Android.Views;
 using Android.Widget;
 
 using Common.Core;
-using Common.Math;
 using Geometry.Core.Edit;
 using Geometry.Core.Model;
-using Geometry.Core.Graph;
-using Geometry.Core.Graph.Actions;
 using Geometry.Core.Controllers;
 using Geometry.Core.Calc;
 using Geometry.Core.Formatters;
@@ -51,7 +48,7 @@ namespace Geometry.UI.Fragments
 				List<CategoryMetaData> categories = _controller.buildParameters(gobj);
 				// Objects without categories are skipped only on the general page; the metrics
 				// page may still list their measurements.
-				if (categories.Count == 0 && page == ObjectPropertyPage.General) {
+				if (categories.Count == 0 && page == ObjectPropertyPage.Styles) {
 					// skip objects that don't have a general page
 					continue;
 				}
@@ -114,7 +111,7 @@ namespace Geometry.UI.Fragments
 					var type = PropertyViewType.TextValue;
 					bool parChecked = false;
 					switch (par.getDataType()) {
-					case ParameterType.Boolean: {
+					case ParameterType.SWITCH: {
                             type = PropertyViewType.Switch;
 							// The value is cast straight to bool, so a Boolean parameter must hold
 							// a bool value.
@@ -123,10 +120,10 @@ namespace Geometry.UI.Fragments
 							}
                             break;
                         }
-					case ParameterType.Color: 
-					case ParameterType.HorzAlignment:
-					case ParameterType.VertAlignment:
-					case ParameterType.Label:
+					case ParameterType.COLOR: 
+					case ParameterType.LINE_STYLE:
+					case ParameterType.LINE_WIDTH:
+					case ParameterType.POINT_STYLE:
 						type = PropertyViewType.Image;
                         break;
 					}
@@ -156,26 +153,26 @@ namespace Geometry.UI.Fragments
 			string str = String.Empty;
 			var par = item.Parameter;
 			switch (par.getDataType()) {
-			case ParameterType.Real:
-			case ParameterType.Length:
+			case ParameterType.NUMBER:
+			case ParameterType.METRIC:
 				// Real and Length values must hold a double, or the cast throws.
 				double value = (double)par.value;
-				MetricPresentation presentation = MetricPresentation.INTEGER;
+				MetricPresentation presentation = MetricPresentation.Normal;
 				
 				double meters_per_unit = _controller.getPaper().Converter.MetersPerUnit;
 				// A zero scale means no unit conversion, so the value is shown bare with no
 				// suffix.
-				bool isMetricSpecified = par.getDataType() == ParameterType.Length && meters_per_unit != 0;
+				bool isMetricSpecified = par.getDataType() == ParameterType.METRIC && meters_per_unit != 0;
 				if (isMetricSpecified) {
 					// Concert value to standard metric units
-					value = GeometryTools.unitsToMeters(value, meters_per_unit, MeasureUnitKind.LENGTH);
-					value = MetricSystem.FromMeters(value, MeasureUnitKind.LENGTH);
+					value = GeometryTools.unitsToMeters(value, meters_per_unit, MeasureUnitKind.Distance);
+					value = MetricSystem.FromMeters(value, MeasureUnitKind.Distance);
 					
 					// The unit suffix comes from the presentation chosen here, and switching to
 					// larger units divides the value to match.
-					presentation = MetricSystem.PreferrablePresentation(value, MeasureUnitKind.LENGTH);
-					if (presentation == MetricPresentation.LARGER_UNIT) {
-						value = MetricSystem.ToLargerUnits(value, MeasureUnitKind.LENGTH);
+					presentation = MetricSystem.PreferrablePresentation(value, MeasureUnitKind.Distance);
+					if (presentation == MetricPresentation.Large) {
+						value = MetricSystem.ToLargerUnits(value, MeasureUnitKind.Distance);
 					}
 				}
 

@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Graphics;
 using Android.Content.Res;
-using Android.Database;
 using Android.Util;
 using Geometry.Core.Controllers;
 using Geometry.UI.Controls;

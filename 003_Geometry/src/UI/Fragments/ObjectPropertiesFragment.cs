@@ -4,7 +4,6 @@ using Android.App;
 using Android.Widget;
 using Android.OS;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 

@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Widget;
 
 using Common.Core;
-using Geometry.Core.Graph.Actions;
 using Geometry.Core.Model;
 
 namespace Geometry.UI.Fragments

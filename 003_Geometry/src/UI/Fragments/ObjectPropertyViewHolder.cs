@@ -9,10 +9,7 @@ using Android.Extra;
 using Android.Graphics;
 
 using Common.Core;
-using Common.Core.IO;
 using Geometry.UI.Core;
-using Geometry.Core.Commands;
-using Geometry.UI.Core.Localization;
 using Geometry.Core.Model;
 using Geometry.Core.Painters;
 
@@ -116,7 +113,7 @@ namespace Geometry.UI.Fragments
 						view.Click += OnImageClick;
 						break;
 					case PropertyViewType.TextValue:
-						if (item.Parameter.getDataType() == ParameterType.Percent) {
+						if (item.Parameter.getDataType() == ParameterType.NUMBER_BOUND) {
 							view.Click += OnBoundNumberClick;
 						}
 						else if (item.Parameter.getIsEditable()) {
@@ -166,21 +163,21 @@ namespace Geometry.UI.Fragments
 
 		void OnImageClick (object sender, EventArgs e)
 		{
-			if (item.Parameter.getDataType() == ParameterType.LineStyle) {
+			if (item.Parameter.getDataType() == ParameterType.LINE_STYLE) {
 				ShowLineStyleDialog (itemView);
 				return;
 			}
-			if (item.Parameter.getDataType() == ParameterType.LineWidth) {
+			if (item.Parameter.getDataType() == ParameterType.LINE_WIDTH) {
 				// Line width picker falls back to 1..10 only when the parameter has no minimum or
 				// maximum of its own.
 				ShowNumberDialog (itemView, 1, 10);
 				return;
 			}
-			if (item.Parameter.getDataType() == ParameterType.PointStyle) {
+			if (item.Parameter.getDataType() == ParameterType.POINT_STYLE) {
 				ShowPointStyleDialog (itemView);
 				return;
 			}
-			if (item.Parameter.getDataType() == ParameterType.Color) {
+			if (item.Parameter.getDataType() == ParameterType.COLOR) {
 				ShowColorDialog (itemView);
 				return;
 			}
@@ -203,14 +200,14 @@ namespace Geometry.UI.Fragments
 		void OnEditableValueClick (object sender, EventArgs e)
 		{
 			ParameterType dataType = item.Parameter.getDataType();
-			if (dataType == ParameterType.Text) {
+			if (dataType == ParameterType.TEXT) {
 				ShowTextDialog (itemView);
 			}
-			else if (dataType == ParameterType.MultilineText) {
+			else if (dataType == ParameterType.TEXT_MULTYLINE) {
 				ShowTextDialog (itemView, 5);
 			}
-			else if (dataType == ParameterType.Metric
-				|| dataType == ParameterType.NumberNoLimit)
+			else if (dataType == ParameterType.METRIC
+				|| dataType == ParameterType.NUMBER)
 			{
 				ShowMetricDialog (itemView);
 			}
@@ -233,24 +230,24 @@ namespace Geometry.UI.Fragments
 			StrokedGraphObject obj = item.Object as StrokedGraphObject;
 
 			switch (item.Parameter.getDataType()) {
-			case ParameterType.Color:
+			case ParameterType.COLOR:
 				// Colour parameters hold a packed uint; a value of another boxed type makes this
 				// unboxing cast throw.
 				image = ImageTools.RenderColorPicker(imageWidth, imageHeight, (uint)item.Parameter.value);
 				break;
-			case ParameterType.PointStyle:
+			case ParameterType.POINT_STYLE:
 				// Point icons are drawn square, using the height for both sides.
 				image = ImageTools.RenderPoint (imageHeight, imageHeight,
 					context.Resources.GetDimension (Resource.Dimension.settingsLineWidth),
 					(PointStyle)item.Parameter.value,
 					obj.Color);
 				break;
-			case ParameterType.LineWidth:
+			case ParameterType.LINE_WIDTH:
 				if (obj != null) {
 					image = ImageTools.RenderLineStyle(imageWidth, imageHeight, (float)(double)item.Parameter.value, LineStyle.Solid, obj.Color);
 				}
 				break;
-			case ParameterType.LineStyle:
+			case ParameterType.LINE_STYLE:
 				if (obj != null) {
 					image = ImageTools.RenderLineStyle (imageWidth, imageHeight, (float)obj.Width, (LineStyle)item.Parameter.value, obj.Color);
 				}
@@ -301,10 +298,9 @@ namespace Geometry.UI.Fragments
 		/// table.
 		/// </summary>
 		static PointStyle[] _pointStyles = new PointStyle[] {
-			PointStyle.BigDot,
-			PointStyle.Diamond,
-			PointStyle.Square,
-			PointStyle.Triangle
+			PointStyle.Circle,
+			PointStyle.Empty,
+			PointStyle.Square
 		};
 
 		void ShowPointStyleDialog (View viewFrom)

@@ -22,7 +22,7 @@ namespace Geometry.UI.Controls.Icons
             // drawn in the corner.
             float offset = Width * 4;
             // The marker uses a stroke one pixel thinner than the shape lines.
-            Graphics.LineStyle(Width - 1, Color, 1.0, false, null, CapsStyle.round, JointStyle.round);
+            Graphics.LineStyle(Width - 1, Color, 1.0, false, null, CapsStyle.Round, JointStyle.Round);
             Graphics.MoveTo(margin, IconSize - offset - BorderPadding);
             Graphics.LineTo(margin + offset, IconSize - offset - BorderPadding, false);
             Graphics.LineTo(margin + offset, IconSize - BorderPadding, false);

@@ -18,12 +18,12 @@ namespace Geometry.UI.Controls.Icons
             Graphics.LineTo(IconSize - Width, horzY, true);
             // Half circle from 0 to pi on the horizontal baseline.
             Graphics.AddArc(IconSize / 2, horzY, radius, 0, Math.PI, true);
-            Graphics.FillPath();
+            Graphics.FillPath(Geometry.Core.Painters.FillMode.Stroke);
 
             Graphics.BeginFill(Color);
             // A solid bar across the full width just below the baseline, topMargin high.
             Graphics.DrawRect(0, horzY + Width * 2, IconSize, topMargin, true);
-            Graphics.FillPath(Geometry.Core.Painters.FillMode.NonZero);
+            Graphics.FillPath(Geometry.Core.Painters.FillMode.Fill);
 
 
         }

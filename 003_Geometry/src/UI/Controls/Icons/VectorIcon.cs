@@ -18,10 +18,11 @@ namespace Geometry.UI.Controls.Icons
             PainterUtils.drawStyledPoint(Graphics,
                                          IconSize - 1,
                                          1,
-                                         PointStyle.CLOSED_ARROW,
+                                         PointStyle.Arrow,
                                          Color,
                                          Math.PI / 4,
-                                         Width);
+                                         Width,
+                                         1);
         }
     }
 }

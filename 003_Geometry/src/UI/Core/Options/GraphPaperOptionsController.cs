@@ -5,6 +5,7 @@ using Geometry.Core.UI.Objects;
 using Geometry.Core.Formatters;
 using Geometry.UI.Core.Options;
 using Common.Core.UndoRedo;
+using static Geometry.Core.EnumFormatters;
 
 namespace Geometry.UI.Core.Options
 {
@@ -158,7 +159,7 @@ namespace Geometry.UI.Core.Options
 			UndoRedoCommand cmd = new UndoRedoCommand();
 			foreach(GraphObjectLayerEntry e in _paper.Objects) 
 			{
-				var o = e.@object;
+				var o = e.get_object();
 				if (o.SubType == "vector") {
 					continue;
 				}
@@ -186,7 +187,7 @@ namespace Geometry.UI.Core.Options
 			// enforce commit changes for all objects, because some of them may have
 			// fixed text representation which depends on precision (e.g. vectors)
 			foreach(GraphObjectLayerEntry e in _paper.Objects) {
-				e.@object.CommitChanges();
+				e.get_object().CommitChanges();
 			}
 			_paper.InvalidateAll();
 		}

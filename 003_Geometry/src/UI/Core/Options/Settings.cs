@@ -1,7 +1,7 @@
 using System;
 using Geometry.Core.Model;
 using Android.Content;
-using Geometry.Core.EnumFormatters;
+using static Geometry.Core.EnumFormatters;
 
 namespace Geometry.UI.Core.Options
 {
