@@ -345,7 +345,8 @@ namespace Android.Host
 				int hg = (int)gravity & 7, vg = (int)gravity & 0x70;
 				int px = hg == ((int)GravityFlags.Left & 7) ? x : hg == ((int)GravityFlags.Right & 7) ? ScreenWidth - w - x : (ScreenWidth - w) / 2 + x;
 				int py = vg == (int)GravityFlags.Top ? y : vg == (int)GravityFlags.Bottom ? ScreenHeight - h - y : (ScreenHeight - h) / 2 + y;
-				return new ScreenPoint(px, py);
+				// A popup is kept on the screen, as Android clips popup windows to it.
+				return new ScreenPoint(Math.Max(0, Math.Min(px, ScreenWidth - w)), Math.Max(0, Math.Min(py, ScreenHeight - h)));
 			});
 		}
 
@@ -590,7 +591,8 @@ namespace Android.Host
 			var views = ShownViews().ToList();
 			if (target.StartsWith("@id/") || target.StartsWith("@+id/") || target.StartsWith("@android:id/"))
 			{
-				var id = Resources.Table.IdOf(target);
+				int id;
+				if (!int.TryParse(target.Substring(target.IndexOf('/') + 1), out id)) id = Resources.Table.IdOf(target);
 				return views.FirstOrDefault(v => v.Id == id && id != 0);
 			}
 			return views.FirstOrDefault(v => v.VisibleText == target)
@@ -716,7 +718,7 @@ namespace Android.Host
 		{
 			if (v.Visibility != ViewStates.Visible) return;
 			var at = LocationOnScreen(v);
-			var name = v.Id != 0 ? Resources.Table.IdName(v.Id) : null;
+			var name = v.Id != 0 ? Resources.Table.IdName(v.Id) ?? v.Id.ToString() : null;
 			sb.Append(new string(' ', depth * 2)).Append(v.GetType().Name);
 			if (name != null) sb.Append(" @id/").Append(name.Replace("android:", ""));
 			if (!string.IsNullOrEmpty(v.VisibleText)) sb.Append(" \"").Append(v.VisibleText.Replace("\n", "\\n")).Append('"');

@@ -18,6 +18,14 @@ namespace Android.Host
 		public static readonly Color Bar = Color.Argb(255, 245, 245, 245);
 		public static readonly Color Window = Color.Argb(255, 255, 255, 255);
 
+		/// <summary>The outline of a button, whatever its background.</summary>
+		public static void DrawFrame(Canvas canvas, Android.Views.View view)
+		{
+			var p = new Paint { StrokeWidth = 1, Color = view.Enabled ? Border : Disabled };
+			p.SetStyle(Paint.Style.Stroke);
+			canvas.DrawRect(0.5f, 0.5f, view.Width - 0.5f, view.Height - 0.5f, p);
+		}
+
 		/// <summary>A check box (or a radio circle) whose left edge is at x, centred on y.</summary>
 		public static void DrawMark(Canvas canvas, float x, float y, float size, bool round, bool isChecked)
 		{

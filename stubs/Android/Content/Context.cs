@@ -13,7 +13,7 @@ namespace Android.Content
 	{
 		public const string LayoutInflaterService = "layout_inflater";
 
-		public virtual Resources Resources { get { return Device.App.Resources; } }
+		public virtual Resources Resources { get { return Device.Resources; } }
 
 		public virtual Context ApplicationContext { get { return Device.App; } }
 

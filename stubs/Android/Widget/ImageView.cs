@@ -108,5 +108,11 @@ namespace Android.Widget
 
 		public ImageButton(Context context, IAttributeSet attrs) : this(context) { }
 		public ImageButton(Context context, IAttributeSet attrs, int defStyle) : this(context) { }
+
+		protected override void OnDraw(Canvas canvas)
+		{
+			base.OnDraw(canvas);
+			Theme.DrawFrame(canvas, this);
+		}
 	}
 }

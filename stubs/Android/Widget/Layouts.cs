@@ -90,7 +90,8 @@ namespace Android.Widget
 		internal override void ApplyAttributes(AttributeSet a)
 		{
 			base.ApplyAttributes(a);
-			if (a.GetAttributeValue("orientation") == "vertical") Orientation = Orientation.Vertical;
+			var orientation = a.GetAttributeValue("orientation");
+			if (orientation != null) Orientation = orientation == "vertical" ? Orientation.Vertical : Orientation.Horizontal;
 			if (a.Gravity("gravity") != null) Gravity = a.Gravity("gravity").Value;
 		}
 

@@ -155,6 +155,12 @@ namespace Android.Widget
 
 		public Button(Context context, IAttributeSet attrs) : this(context) { }
 		public Button(Context context, IAttributeSet attrs, int defStyle) : this(context) { }
+
+		protected override void OnDraw(Canvas canvas)
+		{
+			base.OnDraw(canvas);
+			if (GetType() == typeof(Button)) Theme.DrawFrame(canvas, this);
+		}
 	}
 
 	public class EditText : TextView
