@@ -6,12 +6,12 @@ namespace Android.OS
 {
 	public enum BuildVersionCodes { IceCreamSandwich = 14, JellyBean = 16, Kitkat = 19, Lollipop = 21 }
 
-	/// <summary>Build facts of the stand-in device.</summary>
+	/// <summary>Build facts of the stand-in device: a tablet of Android 4.4, whose processors were 32-bit.</summary>
 	public static class Build
 	{
 		public static string Model { get { return "stand-in"; } }
-		public static string CpuAbi { get { return System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture == System.Runtime.InteropServices.Architecture.Arm64 ? "arm64-v8a" : "x86_64"; } }
-		public static string CpuAbi2 { get { return string.Empty; } }
+		public static string CpuAbi { get { return "armeabi-v7a"; } }
+		public static string CpuAbi2 { get { return "armeabi"; } }
 
 		public static class VERSION
 		{

@@ -57,8 +57,9 @@ namespace Android.Support.V7.App
 		{
 			SelectedNavigationIndex = position;
 			Changed();
+			// The listener hears of the choice from the main thread's queue, once the activity is on.
 			if (_mode == NavigationModeList && NavigationListener != null && NavigationAdapter != null && position >= 0 && position < NavigationAdapter.Count)
-				NavigationListener.OnNavigationItemSelected(position, NavigationAdapter.GetItemId(position));
+				Android.OS.Looper.Main.Post(() => NavigationListener.OnNavigationItemSelected(position, NavigationAdapter.GetItemId(position)), 0);
 		}
 
 		void Changed() { if (_activity.Window != null) _activity.Window.UpdateActionBar(); }
