@@ -134,6 +134,8 @@ namespace Android.Host
 			}
 			_toasts.Clear();
 			_focus = null;
+			_framePending = false;
+			Looper.Main.Clear();
 		}
 
 		public static Activity TopActivity { get { return _stack.Count == 0 ? null : _stack[_stack.Count - 1].Window.Activity; } }
@@ -274,7 +276,22 @@ namespace Android.Host
 			}
 		}
 
-		internal static void Invalidate() { }
+		static bool _framePending;
+		static Canvas _frame;
+
+		/// <summary>A view asks to be drawn again: the next frame draws the screen, as the display does.</summary>
+		internal static void Invalidate()
+		{
+			if (_framePending || _main == null) return;
+			_framePending = true;
+			Looper.Main.Post(() =>
+			{
+				_framePending = false;
+				if (_frame == null || _frame.Width != ScreenWidth || _frame.Height != ScreenHeight)
+					_frame = new Canvas(Bitmap.CreateBitmap(ScreenWidth, ScreenHeight, Bitmap.Config.Argb8888));
+				Draw(_frame);
+			}, 16);
+		}
 
 		// --- windows above the activity ---
 
@@ -462,9 +479,14 @@ namespace Android.Host
 		/// <summary>The screen as a picture: the activity, then dialogs, popups and toasts.</summary>
 		public static Bitmap Screen()
 		{
-			Layout();
 			var bitmap = Bitmap.CreateBitmap(ScreenWidth, ScreenHeight, Bitmap.Config.Argb8888);
-			var canvas = new Canvas(bitmap);
+			Draw(new Canvas(bitmap));
+			return bitmap;
+		}
+
+		static void Draw(Canvas canvas)
+		{
+			Layout();
 			canvas.DrawColor(Color.Black);
 			var w = TopWindow;
 			if (w != null) w.Decor.Draw(canvas);
@@ -481,7 +503,6 @@ namespace Android.Host
 				o.Root.Draw(canvas);
 				canvas.Restore();
 			}
-			return bitmap;
 		}
 
 		public static void Shot(string file)

@@ -68,6 +68,12 @@ namespace Android.OS
 			}
 		}
 
+		/// <summary>Drops what is queued (the app has ended).</summary>
+		internal void Clear()
+		{
+			lock (_lock) _queue.Clear();
+		}
+
 		/// <summary>Runs every action due within the given time, moving the clock on.</summary>
 		public void RunFor(long millis)
 		{
