@@ -194,7 +194,8 @@ namespace Android.Host
 				SetSelection(bar.SelectedNavigationIndex);
 				ItemSelected += (s, e) =>
 				{
-					if (e.Position != _bar.SelectedNavigationIndex) _bar.SetSelectedNavigationItem(e.Position);
+					// A replaced list, or a choice it has since left, still hears of it from the queue.
+					if (Parent != null && e.Position == SelectedItemPosition && e.Position != _bar.SelectedNavigationIndex) _bar.SetSelectedNavigationItem(e.Position);
 				};
 			}
 		}

@@ -41,6 +41,8 @@ namespace Android.Views
 				}
 				attrs = new AttributeSet(xml, Context);
 				view = CreateView(xml, attrs);
+				if (view is ViewGroup)
+					InflateChildren((ViewGroup)view, xml);
 			}
 			if (root != null)
 			{
@@ -58,8 +60,6 @@ namespace Android.Views
 				Attributes.ApplyMargins(lp, attrs, Context);
 				view.LayoutParameters = lp;
 			}
-			if (xml != null && view is ViewGroup)
-				InflateChildren((ViewGroup)view, xml);
 			return view;
 		}
 

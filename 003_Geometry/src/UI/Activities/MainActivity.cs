@@ -371,6 +371,10 @@ namespace Geometry.UI.Activities
 			{
 				_fileMenuController.ProcessActivityResult(requestCode, data);
 			}
+			else if (resultCode == Result.Canceled)
+			{
+				_documentTools.CancelFileOperation();
+			}
 				
 			base.OnActivityResult (requestCode, resultCode, data);
 

@@ -88,6 +88,7 @@ namespace Geometry.UI.Core
 				var fs = FileSystemFactory.Create(_context, loc.FileSystem);
 
 				_documents.SaveAs(fs, fs.Resolve(fs.Root, loc.Path));
+				_documents.ContinueFileOperation();
 				
 				return true;
 			}
