@@ -190,8 +190,8 @@ namespace Android.Host
 			public NavigationSpinner(Context context, Android.Support.V7.App.ActionBar bar) : base(context)
 			{
 				_bar = bar;
-				Adapter = bar.NavigationAdapter;
 				SetSelection(bar.SelectedNavigationIndex);
+				Adapter = bar.NavigationAdapter;
 				ItemSelected += (s, e) =>
 				{
 					if (e.Position != _bar.SelectedNavigationIndex) _bar.SetSelectedNavigationItem(e.Position);

@@ -274,7 +274,15 @@ namespace Android.Host
 			}
 		}
 
-		internal static void Invalidate() { }
+		static bool _framePending;
+
+		/// <summary>A view asks to be drawn again: the next frame draws the screen, as the display does.</summary>
+		internal static void Invalidate()
+		{
+			if (_framePending || _main == null) return;
+			_framePending = true;
+			Looper.Main.Post(() => { _framePending = false; Screen(); }, 16);
+		}
 
 		// --- windows above the activity ---
 

@@ -35,8 +35,8 @@ namespace Android.Widget
 		public void SetImageResource(int resId) { SetImageDrawable(resId == 0 ? null : Resources.GetDrawable(resId)); ImageResource = resId; }
 		public void SetColorFilter(Color color) { SetColorFilter(color, PorterDuff.Mode.SrcAtop); }
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) { SetColorFilter(new PorterDuffColorFilter(color, mode)); }
-		public void SetColorFilter(ColorFilter filter) { _filter = filter; Invalidate(); }
-		public void ClearColorFilter() { _filter = null; Invalidate(); }
+		public void SetColorFilter(ColorFilter filter) { if (_filter == filter) return; _filter = filter; Invalidate(); }
+		public void ClearColorFilter() { SetColorFilter((ColorFilter)null); }
 		public void SetAlpha(int alpha) { _alpha = alpha; Invalidate(); }
 
 		internal override void ApplyAttributes(AttributeSet a)

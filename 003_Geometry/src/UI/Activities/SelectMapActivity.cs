@@ -34,11 +34,10 @@ namespace Geometry.UI.Activities
         LocationClient _location;
 
         /// <summary>
-        /// These must be in the same order as the navigation list items. The list shows hybrid,
-        /// map, satellite while this array holds normal, hybrid, satellite, so a selection picks
-        /// this array's entry at the same index.
+        /// These must be in the same order as the navigation list items (hybrid, map, satellite);
+        /// a selection picks this array's entry at the same index.
         /// </summary>
-        static readonly int[] MapTypes = new int[] { GoogleMap.MapTypeNormal, GoogleMap.MapTypeHybrid, GoogleMap.MapTypeSatellite };
+        static readonly int[] MapTypes = new int[] { GoogleMap.MapTypeHybrid, GoogleMap.MapTypeNormal, GoogleMap.MapTypeSatellite };
         /// <summary>
         /// Intent extra key for the map width in metres, as a float.
         /// </summary>
