@@ -260,8 +260,20 @@ namespace Android.Host
 			else Looper.Main.Post(action, 0);
 		}
 
-		/// <summary>Lets time pass: runs what the main thread has queued for that long.</summary>
-		public static void Pump(long millis) { Looper.Main.RunFor(millis); }
+		/// <summary>Lets time pass: runs what the main thread has queued for that long, then draws a frame if a view asked for one.</summary>
+		public static void Pump(long millis)
+		{
+			Looper.Main.RunFor(millis);
+			if (!_dirty || TopWindow == null) return;
+			_dirty = false;
+			if (_frame == null || _frame.Width != ScreenWidth || _frame.Height != ScreenHeight)
+				_frame = new Canvas(Bitmap.CreateBitmap(ScreenWidth, ScreenHeight, Bitmap.Config.Argb8888));
+			Layout();
+			TopWindow.Decor.Draw(_frame);
+		}
+
+		static bool _dirty;
+		static Canvas _frame;
 
 		/// <summary>Waits for real time (the app's timers run in it) while the main thread runs its queue.</summary>
 		public static void Wait(int millis)
@@ -274,7 +286,7 @@ namespace Android.Host
 			}
 		}
 
-		internal static void Invalidate() { }
+		internal static void Invalidate() { _dirty = true; }
 
 		// --- windows above the activity ---
 
@@ -378,13 +390,17 @@ namespace Android.Host
 				list.AddView(row, new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
 			}
 			Remove(owner);
-			var at = anchor != null ? LocationOnScreen(anchor) : new ScreenPoint(0, 0);
-			int anchorHeight = anchor != null ? anchor.Height : 0;
 			Show(new Overlay
 			{
 				Owner = owner, Root = list, Frame = new FrameDrawable(Theme.Window, Theme.Border), Modal = true,
 				WidthSpec = View.MeasureSpec.MakeMeasureSpec(ScreenWidth, MeasureSpecMode.AtMost), HeightSpec = View.MeasureSpec.MakeMeasureSpec(ScreenHeight, MeasureSpecMode.AtMost),
-				Place = (w, h) => new ScreenPoint(Math.Max(0, Math.Min(at.X, ScreenWidth - w)), at.Y + anchorHeight + h > ScreenHeight ? Math.Max(0, at.Y - h) : at.Y + anchorHeight),
+				// The menu follows its anchor when the anchor is laid out again, as Android's menu popup does.
+				Place = (w, h) =>
+				{
+					var at = anchor != null ? LocationOnScreen(anchor) : new ScreenPoint(0, 0);
+					int anchorHeight = anchor != null ? anchor.Height : 0;
+					return new ScreenPoint(Math.Max(0, Math.Min(at.X, ScreenWidth - w)), at.Y + anchorHeight + h > ScreenHeight ? Math.Max(0, at.Y - h) : at.Y + anchorHeight);
+				},
 				Outside = () => Remove(owner),
 				Removed = dismissed,
 			});
