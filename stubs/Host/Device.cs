@@ -395,13 +395,17 @@ namespace Android.Host
 				list.AddView(row, new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
 			}
 			Remove(owner);
-			var at = anchor != null ? LocationOnScreen(anchor) : new ScreenPoint(0, 0);
-			int anchorHeight = anchor != null ? anchor.Height : 0;
 			Show(new Overlay
 			{
 				Owner = owner, Root = list, Frame = new FrameDrawable(Theme.Window, Theme.Border), Modal = true,
 				WidthSpec = View.MeasureSpec.MakeMeasureSpec(ScreenWidth, MeasureSpecMode.AtMost), HeightSpec = View.MeasureSpec.MakeMeasureSpec(ScreenHeight, MeasureSpecMode.AtMost),
-				Place = (w, h) => new ScreenPoint(Math.Max(0, Math.Min(at.X, ScreenWidth - w)), at.Y + anchorHeight + h > ScreenHeight ? Math.Max(0, at.Y - h) : at.Y + anchorHeight),
+				// The menu follows its anchor when the anchor is laid out again, as Android's menu popup does.
+				Place = (w, h) =>
+				{
+					var at = anchor != null ? LocationOnScreen(anchor) : new ScreenPoint(0, 0);
+					int anchorHeight = anchor != null ? anchor.Height : 0;
+					return new ScreenPoint(Math.Max(0, Math.Min(at.X, ScreenWidth - w)), at.Y + anchorHeight + h > ScreenHeight ? Math.Max(0, at.Y - h) : at.Y + anchorHeight);
+				},
 				Outside = () => Remove(owner),
 				Removed = dismissed,
 			});
