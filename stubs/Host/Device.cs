@@ -514,7 +514,8 @@ namespace Android.Host
 		/// <summary>Hands one touch event (screen coordinates) to the window under it.</summary>
 		public static void Touch(MotionEventActions action, float x, float y, bool longPress = false)
 		{
-			Layout();
+			// As on a device, the screen under the finger has been drawn (the app hit-tests what it drew).
+			if (action == MotionEventActions.Down) Screen(); else Layout();
 			var e = new MotionEvent(action, 0, new[] { 0 }, new[] { x }, new[] { y }) { IsLongPress = longPress };
 			if (action == MotionEventActions.Down)
 			{

@@ -79,6 +79,7 @@ namespace Geometry.Core.Measure
             // Removal comes before finalize, so the paper no longer sends updates to a controller
             // that is being torn down.
             mPaper.RemoveMeasurementTip(this);
+            mPaper.View.RemoveControl(mMeta.tooltip);
             finalize();
         }
 

@@ -396,6 +396,8 @@ namespace Android.Widget
 				if (start == int.MinValue) start = padStart + startMargin;
 				if (end == int.MinValue) end = size - padEnd - endMargin;
 			}
+			// A child that no rule places starts at the padding plus its margin, as on Android.
+			if (start == int.MinValue && end == int.MinValue) start = padStart + startMargin;
 			return new[] { start, end };
 		}
 

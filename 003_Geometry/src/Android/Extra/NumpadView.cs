@@ -48,7 +48,7 @@ namespace Android.Extra
 			NumpadButton.DIGIT_4,   NumpadButton.DIGIT_5,   NumpadButton.DIGIT_6,   NumpadButton.FUNC_SUBTRACT, NumpadButton.FUNC_SIN,
 			NumpadButton.DIGIT_1,   NumpadButton.DIGIT_2,   NumpadButton.DIGIT_3,   NumpadButton.FUNC_MULTIPLY, NumpadButton.FUNC_COS,
 			NumpadButton.FUNC_SIGN, NumpadButton.DOT,       NumpadButton.DIGIT_0,   NumpadButton.FUNC_DIVIDE, NumpadButton.FUNC_REVERSE,
-			NumpadButton.FUNC_ACOS, NumpadButton.FUNC_ASIN, NumpadButton.FUNC_ACOS, NumpadButton.FUNC_EQUAL
+			NumpadButton.FUNC_ACOS, NumpadButton.FUNC_ASIN, NumpadButton.FUNC_ATAN, NumpadButton.FUNC_EQUAL
 		};
 		/// <summary>
 		/// Digits keep the default button look; any other key is tinted.

@@ -88,9 +88,9 @@ namespace Geometry.UI.Core
 		
 		public void CloseObjectSettings() {
 			if (_propertiesFragment != null) {
-				// False is passed to stopEditObject, and the panel and fields are cleared after
-				// it.
-				_controller.stopEditObject(false);
+				// An object no longer on the paper (deleted from the panel) records no changes; the
+				// panel and fields are cleared after it.
+				_controller.stopEditObject(!_view.PaperView.Paper.HasObject(_object));
 				
 				var activity = _view.Context as Activity;
 				// The fragment is looked up by container, so whatever currently sits in it is

@@ -51,10 +51,10 @@ namespace Geometry.UI.Core
 		}
 
 		/// <summary>
-		/// Order differs from the adapter's labels (dash-dot, dot, solid, dash), so a checked row
-		/// index maps to a different style here; keep both arrays aligned when editing either.
+		/// Same order as the adapter's labels (dash-dot, dot, solid, dash), so a checked row index
+		/// maps to its style here; keep both arrays aligned when editing either.
 		/// </summary>
-		private static LineStyle[] _styles = new LineStyle[]{ LineStyle.Solid, LineStyle.Dot, LineStyle.Dash, LineStyle.DashDot };
+		private static LineStyle[] _styles = new LineStyle[]{ LineStyle.DashDot, LineStyle.Dot, LineStyle.Solid, LineStyle.Dash };
 
 		public int Thickness { 
 			get { 

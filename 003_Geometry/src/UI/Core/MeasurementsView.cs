@@ -34,6 +34,16 @@ namespace Geometry.UI.Core
 			_list.SetPadding ((int)this.Resources.GetDimension (Resource.Dimension.MeasureFrameMargin), 0, 0, 0);
 			_list.SetBackgroundResource (Resource.Drawable.measurements_background);
 			_list.ChoiceMode = ChoiceMode.Single;
+			// A tap on a panel that can be pinned pins it; a tap on a pinned panel closes it.
+			_list.ItemClick += delegate {
+				if (CanPin) {
+					CanPin = false;
+					CanClose = true;
+					if (Pinned != null) Pinned(this, EventArgs.Empty);
+				} else if (CanClose && Closed != null) {
+					Closed(this, EventArgs.Empty);
+				}
+			};
 
 			AddView (_list, new FrameLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent, GravityFlags.Fill));
 		}

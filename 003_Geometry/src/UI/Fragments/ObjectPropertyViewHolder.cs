@@ -400,7 +400,7 @@ namespace Geometry.UI.Fragments
 			builder.SetPositiveButton (Resource.String.cancel_setup_text, delegate {
 				// Writes back the same boxed type the value had, int or double, so later casts on
 				// the value still hold.
-				item.Parameter.value = isInteger ? picker.Value : (double)picker.Value;
+				item.Parameter.value = isInteger ? (object)picker.Value : (double)picker.Value;
 				ApplyValue ();
 				if (item.ViewType == PropertyViewType.TextValue) {
 					UpdateValue (viewFrom);
@@ -432,15 +432,13 @@ namespace Geometry.UI.Fragments
 
 			// Progress counts steps from the minimum, e.g. min 0, max 1, step 0.1 gives Max 10.
 			slider.Max = (int)((maxV - minV) / step);
-			// Progress and the value are derived from zero rather than minV, so they agree with
-			// line 432 only when the minimum is 0; with min 0, value 0.35 and step 0.1 give
-			// progress 3.
-			slider.Progress = (int)(v / step);
+			// With min 0, value 0.35 and step 0.1 give progress 3.
+			slider.Progress = (int)((v - minV) / step);
 
 			slider.ProgressChanged += (object sender, SeekBar.ProgressChangedEventArgs e) => {
 				// The new value is taken from the slider and applied only on the positive button;
-				// the value is a multiple of step.
-				v = ((SeekBar)sender).Progress * step;
+				// the value is the minimum plus a multiple of step.
+				v = minV + ((SeekBar)sender).Progress * step;
 			};
 
 			slider.SetPadding (slider.PaddingLeft, slider.PaddingLeft, slider.PaddingRight, 0);
