@@ -284,13 +284,15 @@ namespace Android.Host
 		{
 			if (_framePending || _main == null) return;
 			_framePending = true;
-			Looper.Main.Post(() =>
-			{
-				_framePending = false;
-				if (_frame == null || _frame.Width != ScreenWidth || _frame.Height != ScreenHeight)
-					_frame = new Canvas(Bitmap.CreateBitmap(ScreenWidth, ScreenHeight, Bitmap.Config.Argb8888));
-				Draw(_frame);
-			}, 16);
+			Looper.Main.Post(DrawFrame, 16);
+		}
+
+		static void DrawFrame()
+		{
+			_framePending = false;
+			if (_frame == null || _frame.Width != ScreenWidth || _frame.Height != ScreenHeight)
+				_frame = new Canvas(Bitmap.CreateBitmap(ScreenWidth, ScreenHeight, Bitmap.Config.Argb8888));
+			Draw(_frame);
 		}
 
 		// --- windows above the activity ---
@@ -540,7 +542,7 @@ namespace Android.Host
 		public static void Touch(MotionEventActions action, float x, float y, bool longPress = false)
 		{
 			// As on a device, the screen under the finger has been drawn (the app hit-tests what it drew).
-			if (action == MotionEventActions.Down) Screen(); else Layout();
+			if (action == MotionEventActions.Down) DrawFrame(); else Layout();
 			var e = new MotionEvent(action, 0, new[] { 0 }, new[] { x }, new[] { y }) { IsLongPress = longPress };
 			if (action == MotionEventActions.Down)
 			{

@@ -390,7 +390,6 @@ namespace Android.Widget
 			if (lp.Has(alignEnd) && s != null && _boxes.TryGetValue(s, out box)) end = box[horizontal ? 2 : 3] - endMargin;
 			if (lp.Has(parentStart)) start = padStart + startMargin;
 			if (lp.Has(parentEnd) && size >= 0) end = size - padEnd - endMargin;
-			if (start == int.MinValue && end == int.MinValue) start = padStart + startMargin;
 			var dim = horizontal ? lp.Width : lp.Height;
 			if (dim == ViewGroup.LayoutParams.MatchParent && size >= 0)
 			{
