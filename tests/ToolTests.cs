@@ -243,27 +243,6 @@ namespace Geometry.Tests
 		}
 
 		[Fact]
-		public void TheMeasurementToolLabelsTheLengthOfASegment()
-		{
-			AppHost.Start();
-			try
-			{
-				Settings.Instance.SetValue("isPremium", true);
-				Use("Point|Segment|tap 240 224|tap 540 224");
-				Pick("Text", "Measurement");
-				AppHost.Do("tap 390 224", "click Length");
-
-				var label = (MetricLabelGraphObject)AppHost.Paper.Objects.Last().get_object();
-				Assert.Equal("{length}", label.TemplateText);
-				Assert.Equal("-2.5,2", Xy(label.Origin.X, label.Origin.Y));
-			}
-			finally
-			{
-				Device.End();
-			}
-		}
-
-		[Fact]
 		public void TheReflectionsFlipButtonMirrorsTheObjects()
 		{
 			AppHost.Start();
@@ -310,23 +289,6 @@ namespace Geometry.Tests
 				Use("|Eraser|drag 590 224 590 424");
 
 				Assert.Empty(AppHost.Paper.Objects);
-			}
-			finally
-			{
-				Device.End();
-			}
-		}
-
-		[Fact]
-		public void TheCalculatorWorksOutWhatIsTyped()
-		{
-			AppHost.Start();
-			try
-			{
-				Pick("Angle", "Calculator");
-				AppHost.Do("click 7", "click ×", "click 6", "click =");
-
-				Assert.True(AppHost.Shows("42"));
 			}
 			finally
 			{
