@@ -644,7 +644,7 @@ namespace Android.Host
 		public static void Drag(float x1, float y1, float x2, float y2, int steps = 10)
 		{
 			Touch(MotionEventActions.Down, x1, y1);
-			Wait(300);
+			Wait(600);
 			steps = Math.Max(1, steps);
 			for (int i = 1; i <= steps; i++)
 				Touch(MotionEventActions.Move, x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
