@@ -23,7 +23,6 @@ namespace Android
 		public class Layout
 		{
 			public const int SimpleListItem1 = 17367043;
-			public const int SimpleSpinnerItem = 17367048;
 			public const int SimpleSpinnerDropDownItem = 17367049;
 			public const int SimpleDropDownItem1Line = 17367050;
 			public const int SimpleListItemSingleChoice = 17367055;

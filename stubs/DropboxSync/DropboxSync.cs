@@ -39,7 +39,7 @@ namespace DropboxSync.Android
 
 		public event EventHandler LinkedAccountChanged;
 
-		public bool HasLinkedAccount { get { return Device.DataDir != null && Device.Preferences(PrefsName).GetString(LinkedKey, null) == _appKey; } }
+		public bool HasLinkedAccount { get { return Device.Preferences(PrefsName).GetString(LinkedKey, null) == _appKey; } }
 
 		public DBAccount LinkedAccount
 		{
@@ -82,7 +82,7 @@ namespace DropboxSync.Android
 		}
 	}
 
-	/// <summary>A path in the Dropbox: names joined by "/" after a "/" for the root. "." and ".." are not names.</summary>
+	/// <summary>A path in the Dropbox: names joined by "/" after a "/" for the root.</summary>
 	public sealed class DBPath : Java.Lang.Object
 	{
 		readonly string[] _parts;
@@ -95,15 +95,7 @@ namespace DropboxSync.Android
 
 		public DBPath(DBPath parent, string child) : this(parent._parts.Concat(Split(child)).ToArray()) { }
 
-		static string[] Split(string path)
-		{
-			if (path == null) throw new ArgumentNullException("path");
-			var parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-			foreach (var p in parts)
-				if (p == "." || p == ".." || p.IndexOf('\\') >= 0 || p.IndexOf('\0') >= 0)
-					throw new DBException("Invalid path: " + path);
-			return parts;
-		}
+		static string[] Split(string path) { return path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries); }
 
 		public string Name { get { return _parts.Length == 0 ? string.Empty : _parts[_parts.Length - 1]; } }
 
@@ -136,56 +128,21 @@ namespace DropboxSync.Android
 		readonly DBPath _path;
 		readonly string _local;
 		Stream _read, _write;
-		bool _closed;
 
 		internal DBFile(DBPath path, string local) { _path = path; _local = local; }
 
-		public DBFileInfo Info
-		{
-			get
-			{
-				Check();
-				if (_write != null) _write.Flush();
-				return DBFileSystem.Io(() => new DBFileInfo(_path, new FileInfo(_local)), _path);
-			}
-		}
+		public DBFileInfo Info { get { return new DBFileInfo(_path, new FileInfo(_local)); } }
 
-		public Stream ReadStream
-		{
-			get
-			{
-				Check();
-				if (_write != null) throw new DBException("The file is open for writing: " + _path);
-				if (_read != null) _read.Dispose();
-				return _read = DBFileSystem.Io(() => (Stream)File.OpenRead(_local), _path);
-			}
-		}
+		public Stream ReadStream { get { return _read = DBFileSystem.Io(() => (Stream)File.OpenRead(_local), _path); } }
 
-		public Stream WriteStream
-		{
-			get
-			{
-				Check();
-				if (_read != null) { _read.Dispose(); _read = null; }
-				if (_write != null) _write.Dispose();
-				return _write = DBFileSystem.Io(() => (Stream)new FileStream(_local, FileMode.Create, FileAccess.Write), _path);
-			}
-		}
-
-		void Check()
-		{
-			if (_closed) throw new DBException("The file is closed: " + _path);
-		}
+		public Stream WriteStream { get { return _write = DBFileSystem.Io(() => (Stream)new FileStream(_local, FileMode.Create, FileAccess.Write), _path); } }
 
 		public void Close()
 		{
-			_closed = true;
 			if (_read != null) _read.Dispose();
 			if (_write != null) _write.Dispose();
 			_read = _write = null;
 		}
-
-		public override void Dispose() { Close(); }
 	}
 
 	/// <summary>
@@ -205,13 +162,9 @@ namespace DropboxSync.Android
 
 		public static DBFileSystem ForAccount(DBAccount account)
 		{
-			if (account == null) throw new DBException("No linked account.");
 			var folder = Environment.GetEnvironmentVariable(FolderVariable);
 			if (string.IsNullOrEmpty(folder))
-			{
-				if (Device.DataDir == null) throw new DBException("No data folder.");
 				folder = System.IO.Path.Combine(Device.DataDir, "dropbox");
-			}
 			return Io(() => new DBFileSystem(folder), DBPath.Root);
 		}
 

@@ -9,7 +9,7 @@ namespace Android.Gms.Common
 {
 	public sealed class ConnectionResult : Java.Lang.Object
 	{
-		public const int Success = 0, ServiceMissing = 1, ServiceVersionUpdateRequired = 2, ServiceDisabled = 3;
+		public const int Success = 0;
 		ConnectionResult() { }
 	}
 
@@ -31,24 +31,10 @@ namespace Android.Gms.Common
 		/// <summary>The stand-in device has the services.</summary>
 		public static int IsGooglePlayServicesAvailable(Context context) { return ConnectionResult.Success; }
 
-		/// <summary>A dialog telling what is wrong with the services; null for Success.</summary>
+		/// <summary>A dialog telling that the services can't be used.</summary>
 		public static Dialog GetErrorDialog(int errorCode, Activity activity, int requestCode)
 		{
-			if (errorCode == ConnectionResult.Success) return null;
-			return new ErrorDialog(activity, errorCode);
-		}
-
-		sealed class ErrorDialog : AlertDialog
-		{
-			public ErrorDialog(Context context, int errorCode) : base(context)
-			{
-				SetTitle("Google Play services");
-				SetMessage(errorCode == ConnectionResult.ServiceMissing ? "This app needs Google Play services, which this device lacks."
-					: errorCode == ConnectionResult.ServiceVersionUpdateRequired ? "This app needs a newer Google Play services."
-					: errorCode == ConnectionResult.ServiceDisabled ? "This app needs Google Play services, which is turned off."
-					: "Google Play services cannot be used (error " + errorCode + ").");
-				SetButton(DialogButtonType.Positive, "OK", null);
-			}
+			return new Android.Support.V7.App.AlertDialog.Builder(activity).SetMessage("Play services cannot be used (error " + errorCode + ").").Create();
 		}
 	}
 }
@@ -59,32 +45,14 @@ namespace Android.Gms.Location
 	public class LocationClient : Java.Lang.Object
 	{
 		readonly IGooglePlayServicesClientConnectionCallbacks _callbacks;
-		bool _connected, _connecting;
 
 		public LocationClient(Context context, IGooglePlayServicesClientConnectionCallbacks connectionCallbacks, IGooglePlayServicesClientOnConnectionFailedListener connectionFailedListener)
 		{
 			_callbacks = connectionCallbacks;
 		}
 
-		public void Connect()
-		{
-			if (_connected || _connecting) return;
-			_connecting = true;
-			Looper.Main.Post(() =>
-			{
-				_connecting = false;
-				_connected = true;
-				_callbacks.OnConnected(null);
-			}, 0);
-		}
+		public void Connect() { Looper.Main.Post(() => _callbacks.OnConnected(null), 0); }
 
-		public Android.Locations.Location LastLocation
-		{
-			get
-			{
-				if (!_connected) throw new Java.Lang.IllegalStateException("Not connected. Call Connect() and wait for OnConnected() to be called.");
-				return null;
-			}
-		}
+		public Android.Locations.Location LastLocation { get { return null; } }
 	}
 }

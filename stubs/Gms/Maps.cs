@@ -66,7 +66,7 @@ namespace Android.Gms.Maps
 	/// </summary>
 	public sealed class GoogleMap : Java.Lang.Object
 	{
-		public const int MapTypeNone = 0, MapTypeNormal = 1, MapTypeSatellite = 2, MapTypeTerrain = 3, MapTypeHybrid = 4;
+		public const int MapTypeNormal = 1, MapTypeSatellite = 2, MapTypeHybrid = 4;
 		internal const float MinZoom = 2, MaxZoom = 21;
 
 		public interface ISnapshotReadyCallback
@@ -157,14 +157,14 @@ namespace Android.Gms.Maps
 		internal void Draw(Canvas canvas, int width, int height)
 		{
 			bool dark = _mapType == MapTypeSatellite || _mapType == MapTypeHybrid;
-			canvas.DrawColor(_mapType == MapTypeNone ? new Color(0xE0, 0xE0, 0xE0) : dark ? new Color(0x3B, 0x4A, 0x3A) : _mapType == MapTypeTerrain ? new Color(0xE6, 0xE4, 0xD3) : new Color(0xF2, 0xEF, 0xE9));
+			canvas.DrawColor(dark ? new Color(0x3B, 0x4A, 0x3A) : new Color(0xF2, 0xEF, 0xE9));
 			double world = WorldSize, left = _x * world - width / 2.0, top = _y * world - height / 2.0;
 			var paint = new Paint { AntiAlias = false };
 			// North and south of the mapped world.
 			paint.Color = new Color(0xC8, 0xC8, 0xC8);
 			if (top < 0) canvas.DrawRect(0, 0, width, (float)-top, paint);
 			if (top + height > world) canvas.DrawRect(0, (float)(world - top), width, height, paint);
-			if (_mapType == MapTypeNone || (_mapType == MapTypeSatellite)) return;
+			if (_mapType == MapTypeSatellite) return;
 			double tile = 256 * Density * Math.Pow(2, _zoom - Math.Floor(_zoom));
 			paint.StrokeWidth = 1;
 			paint.Color = dark ? Color.Argb(70, 255, 255, 255) : Color.Argb(40, 0, 0, 0);

@@ -21,7 +21,6 @@ namespace Android.Host
 			_context = context;
 		}
 
-		internal XElement Element { get { return _element; } }
 		internal ResourceTable Table { get { return _context.Resources.Table; } }
 
 		/// <summary>The raw value of an android: attribute (or of an unprefixed one), or null.</summary>

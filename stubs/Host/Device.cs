@@ -253,7 +253,6 @@ namespace Android.Host
 		class MainContext : SynchronizationContext
 		{
 			public override void Post(SendOrPostCallback d, object state) { Looper.Main.Post(() => d(state), 0); }
-			public override void Send(SendOrPostCallback d, object state) { RunOnUiThread(() => d(state)); }
 		}
 
 		internal static void RunOnUiThread(Action action)
@@ -539,11 +538,11 @@ namespace Android.Host
 		// --- touch ---
 
 		/// <summary>Hands one touch event (screen coordinates) to the window under it.</summary>
-		public static void Touch(MotionEventActions action, float x, float y, bool longPress = false)
+		public static void Touch(MotionEventActions action, float x, float y)
 		{
 			// As on a device, the screen under the finger has been drawn (the app hit-tests what it drew).
 			if (action == MotionEventActions.Down) DrawFrame(); else Layout();
-			var e = new MotionEvent(action, 0, new[] { 0 }, new[] { x }, new[] { y }) { IsLongPress = longPress };
+			var e = new MotionEvent(action, 0, new[] { 0 }, new[] { x }, new[] { y });
 			if (action == MotionEventActions.Down)
 			{
 				_touchOverlay = null;
@@ -637,7 +636,7 @@ namespace Android.Host
 		{
 			Touch(MotionEventActions.Down, x, y);
 			Wait(1600);
-			Touch(MotionEventActions.Up, x, y, true);
+			Touch(MotionEventActions.Up, x, y);
 		}
 
 		/// <summary>A drag: a press that the app holds long enough to take as a drag, moves, a lift.</summary>

@@ -63,7 +63,6 @@ namespace Android.Host
 			return n;
 		}
 
-		public bool IsKnown(int id) { return _byId.ContainsKey(id); }
 
 		public string IdName(int id)
 		{

@@ -1,41 +1,21 @@
-// Stand-in for System.Json (JsonValue, JsonObject): a JSON tree read and written through System.Text.Json.
-using System;
+// Stand-in for System.Json (JsonValue, JsonObject): a JSON tree handed on to System.Text.Json's nodes.
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
-using System.Text.Encodings.Web;
-using System.Text.Json;
+using System.Linq;
+using Nodes = System.Text.Json.Nodes;
 
 namespace System.Json
 {
 	public abstract class JsonValue
 	{
-		/// <summary>Reads any JSON text: an object, an array, a string, a number, true, false or null (gives null).</summary>
-		public static JsonValue Parse(string jsonString)
-		{
-			if (jsonString == null) throw new ArgumentNullException("jsonString");
-			using (var doc = JsonDocument.Parse(jsonString))
-				return From(doc.RootElement);
-		}
+		internal abstract Nodes.JsonNode Node { get; }
 
-		static JsonValue From(JsonElement e)
+		public static JsonValue Parse(string jsonString) { return From(Nodes.JsonNode.Parse(jsonString)); }
+
+		internal static JsonValue From(Nodes.JsonNode node)
 		{
-			switch (e.ValueKind)
-			{
-				case JsonValueKind.Object:
-					var o = new JsonObject();
-					foreach (var p in e.EnumerateObject()) o[p.Name] = From(p.Value);
-					return o;
-				case JsonValueKind.Array:
-					var a = new JsonArray();
-					foreach (var item in e.EnumerateArray()) a.Add(From(item));
-					return a;
-				case JsonValueKind.String: return new JsonPrimitive(e.GetString());
-				case JsonValueKind.Number: return new JsonPrimitive(e.GetRawText(), true);
-				case JsonValueKind.True: return new JsonPrimitive(true);
-				case JsonValueKind.False: return new JsonPrimitive(false);
-				default: return null;
-			}
+			if (node == null) return null;
+			var o = node as Nodes.JsonObject;
+			return o != null ? new JsonObject(o) : (JsonValue)new JsonPrimitive(node);
 		}
 
 		public virtual JsonValue this[string key]
@@ -44,101 +24,37 @@ namespace System.Json
 			set { throw new InvalidOperationException("The JSON value is not an object."); }
 		}
 
-		internal abstract void Write(Utf8JsonWriter writer);
-
-		internal static void Write(Utf8JsonWriter writer, JsonValue value)
-		{
-			if (value == null) writer.WriteNullValue();
-			else value.Write(writer);
-		}
-
 		/// <summary>The value as JSON text.</summary>
-		public override string ToString()
-		{
-			using (var stream = new MemoryStream())
-			{
-				using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-					Write(writer);
-				return Encoding.UTF8.GetString(stream.ToArray());
-			}
-		}
+		public override string ToString() { return Node.ToJsonString(); }
 
-		public static implicit operator JsonValue(string value) { return new JsonPrimitive(value); }
+		public static implicit operator JsonValue(string value) { return new JsonPrimitive(Nodes.JsonValue.Create(value)); }
 
 		/// <summary>A JSON string's text; any other kind of value cannot be cast.</summary>
-		public static implicit operator string(JsonValue value)
-		{
-			if (value == null) return null;
-			var p = value as JsonPrimitive;
-			if (p != null && p.Value == null) return null;
-			if (p == null || !(p.Value is string) || p.IsNumber) throw new InvalidCastException("The JSON value is not a string.");
-			return (string)p.Value;
-		}
+		public static implicit operator string(JsonValue value) { return value == null ? null : value.Node.GetValue<string>(); }
 	}
 
 	public class JsonObject : JsonValue
 	{
-		readonly Dictionary<string, JsonValue> _map = new Dictionary<string, JsonValue>();
-		readonly List<string> _order = new List<string>();
+		readonly Nodes.JsonObject _object;
 
-		public JsonObject() { }
+		public JsonObject() : this(new Nodes.JsonObject()) { }
+		internal JsonObject(Nodes.JsonObject node) { _object = node; }
 
-		public ICollection<string> Keys { get { return _order.AsReadOnly(); } }
+		internal override Nodes.JsonNode Node { get { return _object; } }
+
+		public ICollection<string> Keys { get { return _object.Select(p => p.Key).ToList(); } }
 
 		public override JsonValue this[string key]
 		{
-			get { return _map[key]; }
-			set
-			{
-				if (key == null) throw new ArgumentNullException("key");
-				if (!_map.ContainsKey(key)) _order.Add(key);
-				_map[key] = value;
-			}
-		}
-
-		internal override void Write(Utf8JsonWriter writer)
-		{
-			writer.WriteStartObject();
-			foreach (var key in _order)
-			{
-				writer.WritePropertyName(key);
-				Write(writer, _map[key]);
-			}
-			writer.WriteEndObject();
+			get { return From(_object[key]); }
+			set { _object[key] = value == null ? null : value.Node.DeepClone(); }
 		}
 	}
 
-	public class JsonArray : JsonValue
+	sealed class JsonPrimitive : JsonValue
 	{
-		readonly List<JsonValue> _items = new List<JsonValue>();
-		public int Count { get { return _items.Count; } }
-		public JsonValue this[int index] { get { return _items[index]; } }
-		public void Add(JsonValue item) { _items.Add(item); }
-
-		internal override void Write(Utf8JsonWriter writer)
-		{
-			writer.WriteStartArray();
-			foreach (var item in _items) Write(writer, item);
-			writer.WriteEndArray();
-		}
-	}
-
-	public class JsonPrimitive : JsonValue
-	{
-		public JsonPrimitive(string value) { Value = value; }
-		public JsonPrimitive(bool value) { Value = value; }
-		internal JsonPrimitive(string number, bool isNumber) { Value = number; IsNumber = isNumber; }
-
-		internal object Value { get; private set; }
-		// A number is kept as its JSON text.
-		internal bool IsNumber { get; private set; }
-
-		internal override void Write(Utf8JsonWriter writer)
-		{
-			if (IsNumber) writer.WriteRawValue((string)Value);
-			else if (Value is bool) writer.WriteBooleanValue((bool)Value);
-			else if (Value == null) writer.WriteNullValue();
-			else writer.WriteStringValue((string)Value);
-		}
+		readonly Nodes.JsonNode _node;
+		internal JsonPrimitive(Nodes.JsonNode node) { _node = node; }
+		internal override Nodes.JsonNode Node { get { return _node; } }
 	}
 }

@@ -76,7 +76,6 @@ namespace Android.App
 		}
 
 		protected virtual void OnStart() { }
-		protected virtual void OnRestart() { }
 		protected virtual void OnResume() { }
 		protected virtual void OnPause() { }
 		protected virtual void OnStop() { }

@@ -32,7 +32,6 @@ namespace Android.App
 		public virtual void SetTitle(string title) { Title = title; }
 		public void SetContentView(View view) { _content = view; }
 		public void SetCancelable(bool flag) { Cancelable = flag; }
-		public void SetCanceledOnTouchOutside(bool cancel) { }
 
 		/// <summary>The panel the host shows.</summary>
 		internal virtual View BuildView() { return _content; }

@@ -17,24 +17,18 @@ namespace Android.App
 		public View View { get; internal set; }
 		public Resources Resources { get { return Activity.Resources; } }
 		public bool RetainInstance { get; set; }
-		public bool IsAdded { get { return Activity != null; } }
 		public FragmentManager FragmentManager { get { return Activity == null ? null : Activity.FragmentManager; } }
-		public Bundle Arguments { get; set; }
 		internal int ContainerId { get; set; }
 		internal bool Started { get; set; }
 
-		public virtual void OnAttach(Activity activity) { }
 		public virtual void OnCreate(Bundle savedInstanceState) { }
 		public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) { return null; }
-		public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
-		public virtual void OnActivityCreated(Bundle savedInstanceState) { }
 		public virtual void OnStart() { }
 		public virtual void OnResume() { }
 		public virtual void OnPause() { }
 		public virtual void OnStop() { }
 		public virtual void OnDestroyView() { }
 		public virtual void OnDestroy() { }
-		public virtual void OnDetach() { }
 	}
 
 	public class FragmentManager : Java.Lang.Object
@@ -47,7 +41,6 @@ namespace Android.App
 
 		public FragmentTransaction BeginTransaction() { return new FragmentTransaction(this); }
 		public Fragment FindFragmentById(int id) { return _added.LastOrDefault(f => f.ContainerId == id); }
-		public int BackStackEntryCount { get { return _backStack.Count; } }
 
 		public void PopBackStack() { PopBackStackImmediate(); }
 
@@ -72,17 +65,12 @@ namespace Android.App
 			f.Activity = _activity;
 			f.ContainerId = containerId;
 			_added.Add(f);
-			f.OnAttach(_activity);
 			f.OnCreate(null);
 			var container = _activity.FindViewById(containerId) as ViewGroup;
 			var view = f.OnCreateView(_activity.LayoutInflater, container, null);
 			f.View = view;
-			if (view != null)
-			{
-				if (container != null && view.Parent == null) container.AddView(view, view.LayoutParameters ?? new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
-				f.OnViewCreated(view, null);
-			}
-			f.OnActivityCreated(null);
+			if (view != null && container != null && view.Parent == null)
+				container.AddView(view, view.LayoutParameters ?? new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 			if (_activity.Window != null && _activity.Window.Started)
 			{
 				f.Started = true;
@@ -105,7 +93,6 @@ namespace Android.App
 			f.OnDestroyView();
 			f.View = null;
 			f.OnDestroy();
-			f.OnDetach();
 			f.Activity = null;
 		}
 
@@ -148,10 +135,8 @@ namespace Android.App
 		public FragmentTransaction Remove(Fragment fragment) { _ops.Add(Tuple.Create(false, fragment, fragment.ContainerId)); return this; }
 		public FragmentTransaction AddToBackStack(string name) { OnBackStack = true; return this; }
 		public FragmentTransaction SetTransition(FragmentTransit transit) { return this; }
-		public FragmentTransaction SetCustomAnimations(int enter, int exit) { return this; }
 
 		public int Commit() { _manager.Run(this); return 0; }
-		public int CommitAllowingStateLoss() { return Commit(); }
 
 		internal void Execute()
 		{

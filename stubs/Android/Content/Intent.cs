@@ -52,14 +52,12 @@ namespace Android.Content
 		public Intent PutExtra(string name, string[] value) { _extras[name] = value; return this; }
 		public Intent PutExtra(string name, int value) { _extras[name] = value; return this; }
 		public Intent PutExtra(string name, float value) { _extras[name] = value; return this; }
-		public Intent PutExtra(string name, bool value) { _extras[name] = value; return this; }
 		public Intent PutExtra(string name, Android.OS.IParcelable value) { _extras[name] = value; return this; }
 		public void RemoveExtra(string name) { _extras.Remove(name); }
 
 		public string GetStringExtra(string name) { object v; return _extras.TryGetValue(name, out v) ? v as string : null; }
 		public int GetIntExtra(string name, int defaultValue) { object v; return _extras.TryGetValue(name, out v) && v is int ? (int)v : defaultValue; }
 		public float GetFloatExtra(string name, float defaultValue) { object v; return _extras.TryGetValue(name, out v) && v is float ? (float)v : defaultValue; }
-		public bool GetBooleanExtra(string name, bool defaultValue) { object v; return _extras.TryGetValue(name, out v) && v is bool ? (bool)v : defaultValue; }
 
 		public override string ToString()
 		{

@@ -19,7 +19,6 @@ namespace Android.Content
 		bool GetBoolean(string key, bool defValue);
 		float GetFloat(string key, float defValue);
 		int GetInt(string key, int defValue);
-		long GetLong(string key, long defValue);
 		string GetString(string key, string defValue);
 		IDictionary<string, object> All { get; }
 		ISharedPreferencesEditor Edit();
@@ -30,9 +29,7 @@ namespace Android.Content
 	public interface ISharedPreferencesEditor
 	{
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
-		ISharedPreferencesEditor PutFloat(string key, float value);
 		ISharedPreferencesEditor PutInt(string key, int value);
-		ISharedPreferencesEditor PutLong(string key, long value);
 		ISharedPreferencesEditor PutString(string key, string value);
 		ISharedPreferencesEditor Remove(string key);
 		bool Commit();
@@ -59,13 +56,12 @@ namespace Android.Content
 
 		static object FromJson(JsonElement e)
 		{
-			// Stored as {"type": value} so that ints, longs and floats keep their type.
+			// Stored as {"type": value} so that ints and floats keep their type.
 			var p = e.EnumerateObject().First();
 			switch (p.Name)
 			{
 				case "bool": return p.Value.GetBoolean();
 				case "int": return p.Value.GetInt32();
-				case "long": return p.Value.GetInt64();
 				case "float": return p.Value.GetSingle();
 				default: return p.Value.GetString();
 			}
@@ -85,7 +81,6 @@ namespace Android.Content
 		public bool GetBoolean(string key, bool defValue) { return Get(key, defValue); }
 		public float GetFloat(string key, float defValue) { return Get(key, defValue); }
 		public int GetInt(string key, int defValue) { return Get(key, defValue); }
-		public long GetLong(string key, long defValue) { return Get(key, defValue); }
 		public string GetString(string key, string defValue) { return Get(key, defValue); }
 		public IDictionary<string, object> All { get { return new Dictionary<string, object>(_values); } }
 
@@ -115,7 +110,6 @@ namespace Android.Content
 					var v = p.Value;
 					if (v is bool) w.WriteBoolean("bool", (bool)v);
 					else if (v is int) w.WriteNumber("int", (int)v);
-					else if (v is long) w.WriteNumber("long", (long)v);
 					else if (v is float) w.WriteNumber("float", (float)v);
 					else w.WriteString("string", (string)v);
 					w.WriteEndObject();
@@ -134,9 +128,7 @@ namespace Android.Content
 
 			ISharedPreferencesEditor Put(string key, object value) { _changes[key] = value; return this; }
 			public ISharedPreferencesEditor PutBoolean(string key, bool value) { return Put(key, value); }
-			public ISharedPreferencesEditor PutFloat(string key, float value) { return Put(key, value); }
 			public ISharedPreferencesEditor PutInt(string key, int value) { return Put(key, value); }
-			public ISharedPreferencesEditor PutLong(string key, long value) { return Put(key, value); }
 			public ISharedPreferencesEditor PutString(string key, string value) { return value == null ? Remove(key) : Put(key, value); }
 			public ISharedPreferencesEditor Remove(string key) { return Put(key, Removed); }
 

@@ -58,7 +58,6 @@ namespace Android.Graphics
 		public void DrawRect(Rect r, Paint paint) { _canvas.DrawRect(r.ToSK(), Sk(paint)); }
 		public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) { _canvas.DrawRoundRect(rect.ToSK(), rx, ry, Sk(paint)); }
 		public void DrawCircle(float cx, float cy, float radius, Paint paint) { _canvas.DrawCircle(cx, cy, radius, Sk(paint)); }
-		public void DrawOval(RectF oval, Paint paint) { _canvas.DrawOval(oval.ToSK(), Sk(paint)); }
 		public void DrawPath(Path path, Paint paint) { _canvas.DrawPath(path.Native, Sk(paint)); }
 
 		/// <summary>y is the baseline; x is placed by paint.TextAlign.</summary>

@@ -42,7 +42,6 @@ namespace Android.Graphics
 			set { _argb = unchecked((int)(_argb & 0xFFFFFF00)) | value; }
 		}
 
-		public int ToArgb() { return _argb; }
 
 		public static implicit operator int(Color color) { return color._argb; }
 

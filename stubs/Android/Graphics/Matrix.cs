@@ -17,23 +17,5 @@ namespace Android.Graphics
 			Native = Native.PostConcat(SKMatrix.CreateScale(sx, sy));
 			return true;
 		}
-
-		public bool PostTranslate(float dx, float dy)
-		{
-			Native = Native.PostConcat(SKMatrix.CreateTranslation(dx, dy));
-			return true;
-		}
-
-		/// <summary>Maps x,y pairs in place.</summary>
-		public void MapPoints(float[] pts)
-		{
-			SKMatrix m = Native;
-			for (int i = 0; i + 1 < pts.Length; i += 2)
-			{
-				SKPoint p = m.MapPoint(pts[i], pts[i + 1]);
-				pts[i] = p.X;
-				pts[i + 1] = p.Y;
-			}
-		}
 	}
 }

@@ -24,7 +24,6 @@ namespace Android.Support.V7.App
 	/// <summary>The activity's action bar: its title, an Up button, a list to choose from.</summary>
 	public class ActionBar : Java.Lang.Object
 	{
-		public const int NavigationModeStandard = 0;
 		public const int NavigationModeList = 1;
 
 		public interface IOnNavigationListener
@@ -44,7 +43,6 @@ namespace Android.Support.V7.App
 
 		public int NavigationMode { get { return _mode; } set { _mode = value; Changed(); } }
 		public void SetHomeButtonEnabled(bool enabled) { HomeButtonEnabled = enabled; Changed(); }
-		public void SetDisplayHomeAsUpEnabled(bool enabled) { SetHomeButtonEnabled(enabled); }
 
 		public void SetListNavigationCallbacks(ISpinnerAdapter adapter, IOnNavigationListener callback)
 		{

@@ -32,11 +32,6 @@ namespace Android.Text
 		internal Layout() { }
 
 		public int Height { get { return _height; } }
-		public int LineCount { get { return Lines.Count; } }
-
-		/// <summary>The width of the line's text, trailing spaces left out.</summary>
-		public float GetLineWidth(int line) { return Lines[line].Width; }
-
 		internal void SetHeight(int height) { _height = height; }
 
 		/// <summary>Draws the lines with the first line's top at 0,0.</summary>

@@ -14,14 +14,11 @@ namespace Android.Views
 		int ItemId { get; }
 		int GroupId { get; }
 		int Order { get; }
-		string TitleFormatted { get; }
 		bool IsVisible { get; }
 		bool IsEnabled { get; }
 		View ActionView { get; }
 		IMenuItem SetVisible(bool visible);
-		IMenuItem SetEnabled(bool enabled);
 		IMenuItem SetTitle(string title);
-		IMenuItem SetIcon(int resId);
 	}
 
 	public interface IMenu
@@ -50,10 +47,8 @@ namespace Android.Views
 		public int GroupId { get; private set; }
 		public int Order { get; private set; }
 		public string Title { get; private set; }
-		public string TitleFormatted { get { return Title; } }
 		public bool IsVisible { get; private set; }
 		public bool IsEnabled { get; private set; }
-		public int IconId { get; internal set; }
 		public ShowAsAction ShowAsAction { get; internal set; }
 		public int ActionLayout { get; internal set; }
 		View _actionView;
@@ -68,9 +63,7 @@ namespace Android.Views
 		}
 
 		public IMenuItem SetVisible(bool visible) { IsVisible = visible; Owner.Changed(); return this; }
-		public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; Owner.Changed(); return this; }
 		public IMenuItem SetTitle(string title) { Title = title; Owner.Changed(); return this; }
-		public IMenuItem SetIcon(int resId) { IconId = resId; Owner.Changed(); return this; }
 		public override string ToString() { return Title; }
 	}
 
@@ -122,7 +115,6 @@ namespace Android.Views
 				int o;
 				var orderText = (string)e.Attribute(ns + "orderInCategory");
 				var item = (MenuItem)menu.Add(0, table.IdOf((string)e.Attribute(ns + "id")), orderText != null && int.TryParse(orderText, out o) ? o : order++, title);
-				item.IconId = table.IdOf((string)e.Attribute(ns + "icon"));
 				item.ActionLayout = table.IdOf((string)e.Attribute(ns + "actionLayout"));
 				var show = (string)e.Attribute(ns + "showAsAction") ?? (string)e.Attributes().FirstOrDefault(a => a.Name.LocalName == "showAsAction");
 				if (show != null)

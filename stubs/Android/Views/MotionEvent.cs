@@ -17,17 +17,10 @@ namespace Android.Views
 			_ids = ids; _x = x; _y = y;
 		}
 
-		public static MotionEvent Obtain(MotionEventActions action, float x, float y)
-		{
-			return new MotionEvent(action, 0, new[] { 0 }, new[] { x }, new[] { y });
-		}
-
 		public MotionEventActions ActionMasked { get; private set; }
 		public int ActionIndex { get; private set; }
 		public MotionEventActions Action { get { return (MotionEventActions)((int)ActionMasked | (ActionIndex << 8)); } }
 		public int PointerCount { get { return _ids.Length; } }
-		/// <summary>Set by the host on the Up of a press held past the long-press time.</summary>
-		internal bool IsLongPress { get; set; }
 
 		public int GetPointerId(int index) { return _ids[index]; }
 		public float GetX(int index) { return _x[index]; }
@@ -40,12 +33,12 @@ namespace Android.Views
 		{
 			var x = (float[])_x.Clone(); var y = (float[])_y.Clone();
 			for (int i = 0; i < x.Length; i++) { x[i] += dx; y[i] += dy; }
-			return new MotionEvent(ActionMasked, ActionIndex, _ids, x, y) { IsLongPress = IsLongPress };
+			return new MotionEvent(ActionMasked, ActionIndex, _ids, x, y);
 		}
 
 		internal MotionEvent WithAction(MotionEventActions action)
 		{
-			return new MotionEvent(action, ActionIndex, _ids, _x, _y) { IsLongPress = IsLongPress };
+			return new MotionEvent(action, ActionIndex, _ids, _x, _y);
 		}
 	}
 }

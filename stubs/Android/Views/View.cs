@@ -78,16 +78,6 @@ namespace Android.Views
 			}
 		}
 
-		public bool IsShown
-		{
-			get
-			{
-				if (_visibility != ViewStates.Visible) return false;
-				var p = Parent as View;
-				return p == null ? IsAttachedToWindow : p.IsShown;
-			}
-		}
-
 		public float Alpha { get { return _alpha; } set { _alpha = value; Invalidate(); } }
 		public float PivotX { get; set; }
 		public float PivotY { get; set; }
@@ -113,21 +103,6 @@ namespace Android.Views
 			if (_click == null) return false;
 			_click(this, EventArgs.Empty);
 			return true;
-		}
-
-		public event EventHandler<LongClickEventArgs> LongClick;
-
-		public class LongClickEventArgs : EventArgs
-		{
-			public bool Handled { get; set; }
-		}
-
-		public virtual bool PerformLongClick()
-		{
-			if (LongClick == null) return false;
-			var e = new LongClickEventArgs { Handled = true };
-			LongClick(this, e);
-			return e.Handled;
 		}
 
 		// --- geometry ---
@@ -228,7 +203,6 @@ namespace Android.Views
 			Device.Invalidate();
 		}
 
-		public void PostInvalidate() { Invalidate(); }
 
 		// --- window ---
 
@@ -238,10 +212,9 @@ namespace Android.Views
 		{
 			if (IsAttachedToWindow == attached) return;
 			IsAttachedToWindow = attached;
-			if (attached) OnAttachedToWindow(); else OnDetachedFromWindow();
+			if (!attached) OnDetachedFromWindow();
 		}
 
-		protected virtual void OnAttachedToWindow() { }
 		protected virtual void OnDetachedFromWindow() { }
 
 		// --- drawing ---
@@ -308,25 +281,7 @@ namespace Android.Views
 
 		// --- touch ---
 
-		public event EventHandler<TouchEventArgs> Touch;
-
-		public class TouchEventArgs : EventArgs
-		{
-			public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
-			public bool Handled { get; set; }
-			public MotionEvent Event { get; private set; }
-		}
-
-		public virtual bool DispatchTouchEvent(MotionEvent e)
-		{
-			if (Touch != null && Enabled)
-			{
-				var args = new TouchEventArgs(true, e);
-				Touch(this, args);
-				if (args.Handled) return true;
-			}
-			return OnTouchEvent(e);
-		}
+		public virtual bool DispatchTouchEvent(MotionEvent e) { return OnTouchEvent(e); }
 
 		public virtual bool OnTouchEvent(MotionEvent e)
 		{
@@ -341,7 +296,6 @@ namespace Android.Views
 					if (Pressed && e.GetX() >= 0 && e.GetY() >= 0 && e.GetX() < Width && e.GetY() < Height)
 					{
 						Pressed = false;
-						if (e.IsLongPress && PerformLongClick()) break;
 						OnClicked();
 					}
 					Pressed = false;
@@ -363,16 +317,6 @@ namespace Android.Views
 		public T FindViewById<T>(int id) where T : View { return FindViewTraversal(id) as T; }
 
 		internal virtual View FindViewTraversal(int id) { return id == Id && id != 0 ? this : null; }
-
-		public View RootView
-		{
-			get
-			{
-				View v = this;
-				while (v.Parent is View) v = (View)v.Parent;
-				return v;
-			}
-		}
 
 		/// <summary>Applies the attributes of the view's tag in a layout file.</summary>
 		internal virtual void ApplyAttributes(AttributeSet a)

@@ -23,7 +23,6 @@ namespace Android.Views
 	{
 		public class LayoutParams : Java.Lang.Object
 		{
-			public const int FillParent = -1;
 			public const int MatchParent = -1;
 			public const int WrapContent = -2;
 
@@ -224,14 +223,11 @@ namespace Android.Views
 
 		// --- touch ---
 
-		public virtual bool OnInterceptTouchEvent(MotionEvent e) { return false; }
-
 		public override bool DispatchTouchEvent(MotionEvent e)
 		{
 			if (e.ActionMasked == MotionEventActions.Down)
 			{
 				_touchTarget = null;
-				if (!OnInterceptTouchEvent(e))
 				{
 					for (int i = _children.Count - 1; i >= 0; i--)
 					{

@@ -45,7 +45,6 @@ namespace Android.Widget
 		public virtual bool IsEnabled(int position) { return true; }
 		public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) { return GetView(position, convertView, parent); }
 		public void NotifyDataSetChanged() { if (DataSetChanged != null) DataSetChanged(this, EventArgs.Empty); }
-		public void NotifyDataSetInvalidated() { NotifyDataSetChanged(); }
 	}
 
 	public abstract class BaseAdapter<T> : BaseAdapter
@@ -59,7 +58,6 @@ namespace Android.Widget
 		readonly Context _context;
 		readonly int _resource, _textViewId;
 		readonly List<T> _items;
-		int _dropDownResource;
 
 		public ArrayAdapter(Context context, int resource, T[] objects) : this(context, resource, 0, objects) { }
 		public ArrayAdapter(Context context, int resource, int textViewResourceId, T[] objects) : this(context, resource, textViewResourceId, (IList<T>)objects) { }
@@ -68,19 +66,17 @@ namespace Android.Widget
 		{
 			_context = context; _resource = resource; _textViewId = textViewResourceId;
 			_items = new List<T>(objects);
-			_dropDownResource = resource;
 		}
 
 		public Context Context { get { return _context; } }
 		public override int Count { get { return _items.Count; } }
 		public override T this[int position] { get { return _items[position]; } }
 		public override long GetItemId(int position) { return position; }
-		public void SetDropDownViewResource(int resource) { _dropDownResource = resource; }
 		public void Add(T item) { _items.Add(item); NotifyDataSetChanged(); }
 		public void Clear() { _items.Clear(); NotifyDataSetChanged(); }
 
 		public override View GetView(int position, View convertView, ViewGroup parent) { return Make(_resource, position, convertView, parent); }
-		public override View GetDropDownView(int position, View convertView, ViewGroup parent) { return Make(_dropDownResource, position, convertView, parent); }
+		public override View GetDropDownView(int position, View convertView, ViewGroup parent) { return Make(_resource, position, convertView, parent); }
 
 		View Make(int resource, int position, View convertView, ViewGroup parent)
 		{
@@ -404,7 +400,6 @@ namespace Android.Widget
 		public GridView(Context context) : base(context) { }
 		public GridView(Context context, IAttributeSet attrs) : this(context) { }
 
-		public int NumColumns { get { return _numColumns; } set { _numColumns = value; RequestLayout(); } }
 
 		internal override void ApplyAttributes(AttributeSet a)
 		{

@@ -133,21 +133,10 @@ namespace Android.Widget
 			{
 				var v = Math.Max(_min, Math.Min(_max, value));
 				if (v == _value) return;
-				var old = _value;
 				_value = v;
 				Invalidate();
-				if (ValueChanged != null) ValueChanged(this, new ValueChangeEventArgs(old, v));
 			}
 		}
-
-		public class ValueChangeEventArgs : EventArgs
-		{
-			public ValueChangeEventArgs(int oldVal, int newVal) { OldVal = oldVal; NewVal = newVal; }
-			public int OldVal { get; private set; }
-			public int NewVal { get; private set; }
-		}
-
-		public event EventHandler<ValueChangeEventArgs> ValueChanged;
 
 		internal override string VisibleText { get { return _value.ToString(); } }
 

@@ -120,7 +120,6 @@ namespace Android.Widget
 		{
 			var children = Children.Where(c => c.Visibility != ViewStates.Gone).ToList();
 			int mainSpec = Vertical ? heightMeasureSpec : widthMeasureSpec;
-			int crossSpec = Vertical ? widthMeasureSpec : heightMeasureSpec;
 			int used = 0, cross = 0;
 			float weights = 0;
 			foreach (var c in children)
@@ -220,24 +219,6 @@ namespace Android.Widget
 		public RadioGroup(Context context) : base(context) { Orientation = Orientation.Vertical; }
 		public RadioGroup(Context context, IAttributeSet attrs) : this(context) { }
 
-		public int CheckedRadioButtonId
-		{
-			get
-			{
-				foreach (var c in Children)
-					if (c is RadioButton && ((RadioButton)c).Checked) return c.Id;
-				return -1;
-			}
-		}
-
-		public class CheckedChangeEventArgs : EventArgs
-		{
-			public CheckedChangeEventArgs(int checkedId) { CheckedId = checkedId; }
-			public int CheckedId { get; private set; }
-		}
-
-		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-
 		public void Check(int id)
 		{
 			foreach (var c in Children)
@@ -254,7 +235,6 @@ namespace Android.Widget
 					if (!e.IsChecked) return;
 					foreach (var c in Children)
 						if (c != radio && c is RadioButton) ((RadioButton)c).Checked = false;
-					if (CheckedChange != null) CheckedChange(this, new CheckedChangeEventArgs(radio.Id));
 				};
 		}
 	}
@@ -274,8 +254,6 @@ namespace Android.Widget
 
 			public void AddRule(LayoutRules verb) { _rules[(int)verb] = -1; }
 			public void AddRule(LayoutRules verb, int anchor) { _rules[(int)verb] = anchor; }
-			public void RemoveRule(LayoutRules verb) { _rules[(int)verb] = 0; }
-			public int[] GetRules() { return _rules; }
 			internal bool Has(LayoutRules verb) { return _rules[(int)verb] != 0; }
 			internal int Anchor(LayoutRules verb) { return _rules[(int)verb]; }
 		}
@@ -451,7 +429,6 @@ namespace Android.Widget
 
 		public static readonly Alignment Fill = new Alignment(GravityFlags.Fill);
 		public static readonly Alignment RightAlighment = new Alignment(GravityFlags.Right);
-		public static readonly Alignment LeftAlighment = new Alignment(GravityFlags.Left);
 		public static readonly Alignment Center = new Alignment(GravityFlags.Center);
 
 		public static Spec InvokeSpec(int start) { return new Spec(start, 1, null); }

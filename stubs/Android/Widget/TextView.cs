@@ -43,12 +43,10 @@ namespace Android.Widget
 		public string Hint { get; set; }
 		public GravityFlags Gravity { get; set; }
 		public float TextSize { get { return _paint.TextSize; } set { _paint.TextSize = value; RequestLayout(); } }
-		public Color CurrentTextColor { get { return _textColor; } }
 		public Typeface Typeface { set { _paint.SetTypeface(value); } }
 
 		public void SetText(int resId) { Text = Resources.GetString(resId); }
 		public void SetTextColor(Color color) { _textColor = color; Invalidate(); }
-		public void SetTextSize(ComplexUnitType unit, float size) { TextSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics); }
 		public void SetLines(int lines) { _lines = lines; RequestLayout(); }
 		public void SetSingleLine(bool single) { _lines = single ? 1 : 0; }
 

@@ -70,7 +70,6 @@ namespace Android.Content.Res
 			return ResourceTable.Dimension(_table.Resolve(Value(id).Value), DisplayMetrics);
 		}
 
-		public int GetDimensionPixelSize(int id) { return (int)Math.Round(GetDimension(id)); }
 
 		public Color GetColor(int id)
 		{
@@ -134,6 +133,5 @@ namespace Android.Content.Res
 
 		public string GetString(int index) { return Value(index); }
 
-		public void Recycle() { }
 	}
 }
