@@ -26,13 +26,11 @@ namespace Android.Widget
 
 		public Drawable Drawable { get { return _drawable; } }
 		public Matrix ImageMatrix { get { return _matrix; } set { _matrix = value ?? new Matrix(); Invalidate(); } }
-		/// <summary>The resource the picture came from, for the host's dump.</summary>
-		internal int ImageResource { get; private set; }
 
 		public void SetScaleType(ScaleType scaleType) { _scaleType = scaleType; Invalidate(); }
-		public void SetImageDrawable(Drawable drawable) { _drawable = drawable; ImageResource = 0; RequestLayout(); Invalidate(); }
+		public void SetImageDrawable(Drawable drawable) { _drawable = drawable; RequestLayout(); Invalidate(); }
 		public void SetImageBitmap(Bitmap bitmap) { SetImageDrawable(bitmap == null ? null : new BitmapDrawable(bitmap)); }
-		public void SetImageResource(int resId) { SetImageDrawable(resId == 0 ? null : Resources.GetDrawable(resId)); ImageResource = resId; }
+		public void SetImageResource(int resId) { SetImageDrawable(resId == 0 ? null : Resources.GetDrawable(resId)); }
 		public void SetColorFilter(Color color) { SetColorFilter(color, PorterDuff.Mode.SrcAtop); }
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) { SetColorFilter(new PorterDuffColorFilter(color, mode)); }
 		public void SetColorFilter(ColorFilter filter) { if (_filter == filter) return; _filter = filter; Invalidate(); }
