@@ -176,8 +176,8 @@ namespace Geometry
 		public partial class Drawable
 		{
 			
-			// aapt resource value: 0x7f02000d
-			public const int FolderFolderShaped = 0x7f02000d;
+			// aapt resource value: 0x7f02000e
+			public const int FolderFolderShaped = 0x7f02000e;
 			
 			// aapt resource value: 0x7f020000
 			public const int angle_dropdown = 0x7f020000;
@@ -213,73 +213,91 @@ namespace Geometry
 			public const int draw = 0x7f02000a;
 			
 			// aapt resource value: 0x7f02000b
-			public const int eraser = 0x7f02000b;
+			public const int enlargement = 0x7f02000b;
 			
 			// aapt resource value: 0x7f02000c
-			public const int expand_icon = 0x7f02000c;
+			public const int eraser = 0x7f02000c;
 			
-			// aapt resource value: 0x7f02000e
-			public const int geom_file = 0x7f02000e;
+			// aapt resource value: 0x7f02000d
+			public const int expand_icon = 0x7f02000d;
 			
 			// aapt resource value: 0x7f02000f
-			public const int ic_check = 0x7f02000f;
+			public const int geom_file = 0x7f02000f;
 			
 			// aapt resource value: 0x7f020010
-			public const int ic_keyboard_backspace_black = 0x7f020010;
+			public const int hyperbola = 0x7f020010;
 			
 			// aapt resource value: 0x7f020011
-			public const int ic_menu_add = 0x7f020011;
+			public const int ic_check = 0x7f020011;
 			
 			// aapt resource value: 0x7f020012
-			public const int ic_up = 0x7f020012;
+			public const int ic_keyboard_backspace_black = 0x7f020012;
 			
 			// aapt resource value: 0x7f020013
-			public const int marktool = 0x7f020013;
+			public const int ic_menu_add = 0x7f020013;
 			
 			// aapt resource value: 0x7f020014
-			public const int measurements_background = 0x7f020014;
+			public const int ic_up = 0x7f020014;
 			
 			// aapt resource value: 0x7f020015
-			public const int mouse_text = 0x7f020015;
+			public const int map = 0x7f020015;
 			
 			// aapt resource value: 0x7f020016
-			public const int myclass_placeholder = 0x7f020016;
+			public const int marktool = 0x7f020016;
 			
 			// aapt resource value: 0x7f020017
-			public const int premium_button_background100 = 0x7f020017;
-			
-			// aapt resource value: 0x7f020019
-			public const int rightAngle = 0x7f020019;
+			public const int measurements_background = 0x7f020017;
 			
 			// aapt resource value: 0x7f020018
-			public const int right_icon = 0x7f020018;
+			public const int mouse_text = 0x7f020018;
+			
+			// aapt resource value: 0x7f020019
+			public const int myclass_placeholder = 0x7f020019;
 			
 			// aapt resource value: 0x7f02001a
-			public const int rotate = 0x7f02001a;
+			public const int parabola = 0x7f02001a;
 			
 			// aapt resource value: 0x7f02001b
-			public const int ruler_horz = 0x7f02001b;
+			public const int picture = 0x7f02001b;
 			
 			// aapt resource value: 0x7f02001c
-			public const int ruller_vert = 0x7f02001c;
+			public const int premium_button_background100 = 0x7f02001c;
 			
 			// aapt resource value: 0x7f02001d
-			public const int scaleRuler = 0x7f02001d;
-			
-			// aapt resource value: 0x7f02001e
-			public const int select = 0x7f02001e;
+			public const int reflection = 0x7f02001d;
 			
 			// aapt resource value: 0x7f02001f
-			public const int snapping_icon = 0x7f02001f;
+			public const int rightAngle = 0x7f02001f;
+			
+			// aapt resource value: 0x7f02001e
+			public const int right_icon = 0x7f02001e;
 			
 			// aapt resource value: 0x7f020020
-			public const int text = 0x7f020020;
+			public const int rotate = 0x7f020020;
 			
 			// aapt resource value: 0x7f020021
-			public const int vertice = 0x7f020021;
+			public const int ruler_horz = 0x7f020021;
 			
 			// aapt resource value: 0x7f020022
-			public const int visible_icon = 0x7f020022;
+			public const int ruller_vert = 0x7f020022;
+			
+			// aapt resource value: 0x7f020023
+			public const int scaleRuler = 0x7f020023;
+			
+			// aapt resource value: 0x7f020024
+			public const int select = 0x7f020024;
+			
+			// aapt resource value: 0x7f020025
+			public const int snapping_icon = 0x7f020025;
+			
+			// aapt resource value: 0x7f020026
+			public const int text = 0x7f020026;
+			
+			// aapt resource value: 0x7f020027
+			public const int vertice = 0x7f020027;
+			
+			// aapt resource value: 0x7f020028
+			public const int visible_icon = 0x7f020028;
 			
 			private Drawable()
 			{
@@ -663,8 +681,8 @@ namespace Geometry
 		public partial class String
 		{
 			
-			// aapt resource value: 0x7f0a0081
-			public const int ActionCalculator = 0x7f0a0081;
+			// aapt resource value: 0x7f0a0086
+			public const int ActionCalculator = 0x7f0a0086;
 			
 			// aapt resource value: 0x7f0a0004
 			public const int ActionCancel = 0x7f0a0004;
@@ -705,26 +723,26 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0008
 			public const int ButtonYes = 0x7f0a0008;
 			
+			// aapt resource value: 0x7f0a00e7
+			public const int CategoryAngles = 0x7f0a00e7;
+			
+			// aapt resource value: 0x7f0a00e4
+			public const int CategoryLines = 0x7f0a00e4;
+			
+			// aapt resource value: 0x7f0a00e5
+			public const int CategoryLines2 = 0x7f0a00e5;
+			
 			// aapt resource value: 0x7f0a00e2
-			public const int CategoryAngles = 0x7f0a00e2;
+			public const int CategoryMetrics = 0x7f0a00e2;
 			
-			// aapt resource value: 0x7f0a00df
-			public const int CategoryLines = 0x7f0a00df;
-			
-			// aapt resource value: 0x7f0a00e0
-			public const int CategoryLines2 = 0x7f0a00e0;
-			
-			// aapt resource value: 0x7f0a00dd
-			public const int CategoryMetrics = 0x7f0a00dd;
-			
-			// aapt resource value: 0x7f0a00de
-			public const int CategoryPoints = 0x7f0a00de;
-			
-			// aapt resource value: 0x7f0a00dc
-			public const int CategoryProperties = 0x7f0a00dc;
+			// aapt resource value: 0x7f0a00e3
+			public const int CategoryPoints = 0x7f0a00e3;
 			
 			// aapt resource value: 0x7f0a00e1
-			public const int CategoryVertices = 0x7f0a00e1;
+			public const int CategoryProperties = 0x7f0a00e1;
+			
+			// aapt resource value: 0x7f0a00e6
+			public const int CategoryVertices = 0x7f0a00e6;
 			
 			// aapt resource value: 0x7f0a003f
 			public const int InstrumentStoreBuy = 0x7f0a003f;
@@ -738,65 +756,65 @@ namespace Geometry
 			// aapt resource value: 0x7f0a003d
 			public const int InstrumentStorePremiumTitle = 0x7f0a003d;
 			
-			// aapt resource value: 0x7f0a008d
-			public const int LINE_DASH = 0x7f0a008d;
+			// aapt resource value: 0x7f0a0092
+			public const int LINE_DASH = 0x7f0a0092;
 			
-			// aapt resource value: 0x7f0a008f
-			public const int LINE_DASHDOT = 0x7f0a008f;
+			// aapt resource value: 0x7f0a0094
+			public const int LINE_DASHDOT = 0x7f0a0094;
 			
-			// aapt resource value: 0x7f0a008e
-			public const int LINE_DOT = 0x7f0a008e;
+			// aapt resource value: 0x7f0a0093
+			public const int LINE_DOT = 0x7f0a0093;
 			
-			// aapt resource value: 0x7f0a008c
-			public const int LINE_SOLID = 0x7f0a008c;
-			
-			// aapt resource value: 0x7f0a011f
-			public const int LbBold = 0x7f0a011f;
-			
-			// aapt resource value: 0x7f0a0123
-			public const int LbByAngles = 0x7f0a0123;
+			// aapt resource value: 0x7f0a0091
+			public const int LINE_SOLID = 0x7f0a0091;
 			
 			// aapt resource value: 0x7f0a0124
-			public const int LbBySides = 0x7f0a0124;
+			public const int LbBold = 0x7f0a0124;
 			
-			// aapt resource value: 0x7f0a0125
-			public const int LbBySidesAndAngle = 0x7f0a0125;
+			// aapt resource value: 0x7f0a0128
+			public const int LbByAngles = 0x7f0a0128;
 			
-			// aapt resource value: 0x7f0a011b
-			public const int LbDiameter = 0x7f0a011b;
+			// aapt resource value: 0x7f0a0129
+			public const int LbBySides = 0x7f0a0129;
 			
-			// aapt resource value: 0x7f0a0121
-			public const int LbFontSize = 0x7f0a0121;
-			
-			// aapt resource value: 0x7f0a011c
-			public const int LbFunction = 0x7f0a011c;
-			
-			// aapt resource value: 0x7f0a011d
-			public const int LbImage = 0x7f0a011d;
-			
-			// aapt resource value: 0x7f0a0117
-			public const int LbInfinity = 0x7f0a0117;
+			// aapt resource value: 0x7f0a012a
+			public const int LbBySidesAndAngle = 0x7f0a012a;
 			
 			// aapt resource value: 0x7f0a0120
-			public const int LbItalic = 0x7f0a0120;
+			public const int LbDiameter = 0x7f0a0120;
 			
-			// aapt resource value: 0x7f0a011e
-			public const int LbMap = 0x7f0a011e;
+			// aapt resource value: 0x7f0a0126
+			public const int LbFontSize = 0x7f0a0126;
 			
-			// aapt resource value: 0x7f0a0116
-			public const int LbNone = 0x7f0a0116;
+			// aapt resource value: 0x7f0a0121
+			public const int LbFunction = 0x7f0a0121;
 			
 			// aapt resource value: 0x7f0a0122
-			public const int LbParallelMarks = 0x7f0a0122;
+			public const int LbImage = 0x7f0a0122;
 			
-			// aapt resource value: 0x7f0a0119
-			public const int LbScaleFactor = 0x7f0a0119;
+			// aapt resource value: 0x7f0a011c
+			public const int LbInfinity = 0x7f0a011c;
 			
-			// aapt resource value: 0x7f0a0118
-			public const int LbTextPrompt = 0x7f0a0118;
+			// aapt resource value: 0x7f0a0125
+			public const int LbItalic = 0x7f0a0125;
 			
-			// aapt resource value: 0x7f0a011a
-			public const int LbThickness = 0x7f0a011a;
+			// aapt resource value: 0x7f0a0123
+			public const int LbMap = 0x7f0a0123;
+			
+			// aapt resource value: 0x7f0a011b
+			public const int LbNone = 0x7f0a011b;
+			
+			// aapt resource value: 0x7f0a0127
+			public const int LbParallelMarks = 0x7f0a0127;
+			
+			// aapt resource value: 0x7f0a011e
+			public const int LbScaleFactor = 0x7f0a011e;
+			
+			// aapt resource value: 0x7f0a011d
+			public const int LbTextPrompt = 0x7f0a011d;
+			
+			// aapt resource value: 0x7f0a011f
+			public const int LbThickness = 0x7f0a011f;
 			
 			// aapt resource value: 0x7f0a002a
 			public const int LbVersion = 0x7f0a002a;
@@ -804,110 +822,110 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0027
 			public const int MenuAbout = 0x7f0a0027;
 			
-			// aapt resource value: 0x7f0a00c1
-			public const int MenuAltitude = 0x7f0a00c1;
+			// aapt resource value: 0x7f0a00c6
+			public const int MenuAltitude = 0x7f0a00c6;
+			
+			// aapt resource value: 0x7f0a00c9
+			public const int MenuArc = 0x7f0a00c9;
 			
 			// aapt resource value: 0x7f0a00c4
-			public const int MenuArc = 0x7f0a00c4;
+			public const int MenuBisector = 0x7f0a00c4;
 			
-			// aapt resource value: 0x7f0a00bf
-			public const int MenuBisector = 0x7f0a00bf;
+			// aapt resource value: 0x7f0a00c8
+			public const int MenuChord = 0x7f0a00c8;
 			
 			// aapt resource value: 0x7f0a00c3
-			public const int MenuChord = 0x7f0a00c3;
-			
-			// aapt resource value: 0x7f0a00be
-			public const int MenuCircle = 0x7f0a00be;
+			public const int MenuCircle = 0x7f0a00c3;
 			
 			// aapt resource value: 0x7f0a0029
 			public const int MenuDelete = 0x7f0a0029;
 			
-			// aapt resource value: 0x7f0a00c6
-			public const int MenuEllipse = 0x7f0a00c6;
-			
-			// aapt resource value: 0x7f0a00d4
-			public const int MenuEquilateral = 0x7f0a00d4;
-			
-			// aapt resource value: 0x7f0a00c8
-			public const int MenuHyperbola = 0x7f0a00c8;
-			
-			// aapt resource value: 0x7f0a00d3
-			public const int MenuIsosceles = 0x7f0a00d3;
-			
-			// aapt resource value: 0x7f0a00d0
-			public const int MenuLine = 0x7f0a00d0;
-			
-			// aapt resource value: 0x7f0a00c0
-			public const int MenuMedian = 0x7f0a00c0;
-			
-			// aapt resource value: 0x7f0a00d1
-			public const int MenuMetricLabel = 0x7f0a00d1;
-			
-			// aapt resource value: 0x7f0a00cf
-			public const int MenuPBisector = 0x7f0a00cf;
-			
-			// aapt resource value: 0x7f0a00c7
-			public const int MenuParabola = 0x7f0a00c7;
-			
-			// aapt resource value: 0x7f0a00d8
-			public const int MenuParallelogram = 0x7f0a00d8;
-			
-			// aapt resource value: 0x7f0a00c9
-			public const int MenuPlainHyperbola = 0x7f0a00c9;
-			
-			// aapt resource value: 0x7f0a00da
-			public const int MenuQuadrangle = 0x7f0a00da;
-			
-			// aapt resource value: 0x7f0a00c2
-			public const int MenuRadius = 0x7f0a00c2;
-			
-			// aapt resource value: 0x7f0a00ce
-			public const int MenuRay = 0x7f0a00ce;
-			
-			// aapt resource value: 0x7f0a00d7
-			public const int MenuRectangle = 0x7f0a00d7;
-			
-			// aapt resource value: 0x7f0a00bd
-			public const int MenuRegularPolygon = 0x7f0a00bd;
+			// aapt resource value: 0x7f0a00cb
+			public const int MenuEllipse = 0x7f0a00cb;
 			
 			// aapt resource value: 0x7f0a00d9
-			public const int MenuRhombus = 0x7f0a00d9;
+			public const int MenuEquilateral = 0x7f0a00d9;
+			
+			// aapt resource value: 0x7f0a00cd
+			public const int MenuHyperbola = 0x7f0a00cd;
+			
+			// aapt resource value: 0x7f0a00d8
+			public const int MenuIsosceles = 0x7f0a00d8;
 			
 			// aapt resource value: 0x7f0a00d5
-			public const int MenuRight = 0x7f0a00d5;
+			public const int MenuLine = 0x7f0a00d5;
+			
+			// aapt resource value: 0x7f0a00c5
+			public const int MenuMedian = 0x7f0a00c5;
+			
+			// aapt resource value: 0x7f0a00d6
+			public const int MenuMetricLabel = 0x7f0a00d6;
+			
+			// aapt resource value: 0x7f0a00d4
+			public const int MenuPBisector = 0x7f0a00d4;
+			
+			// aapt resource value: 0x7f0a00cc
+			public const int MenuParabola = 0x7f0a00cc;
+			
+			// aapt resource value: 0x7f0a00dd
+			public const int MenuParallelogram = 0x7f0a00dd;
+			
+			// aapt resource value: 0x7f0a00ce
+			public const int MenuPlainHyperbola = 0x7f0a00ce;
+			
+			// aapt resource value: 0x7f0a00df
+			public const int MenuQuadrangle = 0x7f0a00df;
+			
+			// aapt resource value: 0x7f0a00c7
+			public const int MenuRadius = 0x7f0a00c7;
+			
+			// aapt resource value: 0x7f0a00d3
+			public const int MenuRay = 0x7f0a00d3;
+			
+			// aapt resource value: 0x7f0a00dc
+			public const int MenuRectangle = 0x7f0a00dc;
+			
+			// aapt resource value: 0x7f0a00c2
+			public const int MenuRegularPolygon = 0x7f0a00c2;
+			
+			// aapt resource value: 0x7f0a00de
+			public const int MenuRhombus = 0x7f0a00de;
+			
+			// aapt resource value: 0x7f0a00da
+			public const int MenuRight = 0x7f0a00da;
 			
 			// aapt resource value: 0x7f0a0028
 			public const int MenuSave = 0x7f0a0028;
 			
-			// aapt resource value: 0x7f0a00c5
-			public const int MenuSector = 0x7f0a00c5;
-			
-			// aapt resource value: 0x7f0a00cd
-			public const int MenuSegment = 0x7f0a00cd;
-			
-			// aapt resource value: 0x7f0a00d6
-			public const int MenuSquare = 0x7f0a00d6;
-			
 			// aapt resource value: 0x7f0a00ca
-			public const int MenuTangent = 0x7f0a00ca;
-			
-			// aapt resource value: 0x7f0a00cc
-			public const int MenuText = 0x7f0a00cc;
+			public const int MenuSector = 0x7f0a00ca;
 			
 			// aapt resource value: 0x7f0a00d2
-			public const int MenuTriangle = 0x7f0a00d2;
+			public const int MenuSegment = 0x7f0a00d2;
 			
-			// aapt resource value: 0x7f0a00cb
-			public const int MenuVector = 0x7f0a00cb;
+			// aapt resource value: 0x7f0a00db
+			public const int MenuSquare = 0x7f0a00db;
 			
-			// aapt resource value: 0x7f0a0114
-			public const int MetricAngle = 0x7f0a0114;
+			// aapt resource value: 0x7f0a00cf
+			public const int MenuTangent = 0x7f0a00cf;
 			
-			// aapt resource value: 0x7f0a0115
-			public const int MetricAngleObtuse = 0x7f0a0115;
+			// aapt resource value: 0x7f0a00d1
+			public const int MenuText = 0x7f0a00d1;
 			
-			// aapt resource value: 0x7f0a0113
-			public const int MetricLength = 0x7f0a0113;
+			// aapt resource value: 0x7f0a00d7
+			public const int MenuTriangle = 0x7f0a00d7;
+			
+			// aapt resource value: 0x7f0a00d0
+			public const int MenuVector = 0x7f0a00d0;
+			
+			// aapt resource value: 0x7f0a0119
+			public const int MetricAngle = 0x7f0a0119;
+			
+			// aapt resource value: 0x7f0a011a
+			public const int MetricAngleObtuse = 0x7f0a011a;
+			
+			// aapt resource value: 0x7f0a0118
+			public const int MetricLength = 0x7f0a0118;
 			
 			// aapt resource value: 0x7f0a0038
 			public const int MgsDropboxConnectionFailure = 0x7f0a0038;
@@ -918,8 +936,8 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0039
 			public const int MsgDropboxAuthorizeFailure = 0x7f0a0039;
 			
-			// aapt resource value: 0x7f0a0127
-			public const int MsgInvalidTriangle = 0x7f0a0127;
+			// aapt resource value: 0x7f0a012c
+			public const int MsgInvalidTriangle = 0x7f0a012c;
 			
 			// aapt resource value: 0x7f0a002c
 			public const int MsgOpenThemeMismatch = 0x7f0a002c;
@@ -933,320 +951,320 @@ namespace Geometry
 			// aapt resource value: 0x7f0a002b
 			public const int MsgSaveChanges = 0x7f0a002b;
 			
-			// aapt resource value: 0x7f0a009b
-			public const int NotAvailable = 0x7f0a009b;
+			// aapt resource value: 0x7f0a00a0
+			public const int NotAvailable = 0x7f0a00a0;
 			
-			// aapt resource value: 0x7f0a009a
-			public const int ObjectPropMetricList = 0x7f0a009a;
+			// aapt resource value: 0x7f0a009f
+			public const int ObjectPropMetricList = 0x7f0a009f;
 			
-			// aapt resource value: 0x7f0a0099
-			public const int ObjectPropStyleList = 0x7f0a0099;
-			
-			// aapt resource value: 0x7f0a00e3
-			public const int OptShapes = 0x7f0a00e3;
-			
-			// aapt resource value: 0x7f0a00e4
-			public const int Parameters = 0x7f0a00e4;
-			
-			// aapt resource value: 0x7f0a0100
-			public const int PropAnglePoint = 0x7f0a0100;
-			
-			// aapt resource value: 0x7f0a00e5
-			public const int PropArea = 0x7f0a00e5;
-			
-			// aapt resource value: 0x7f0a0112
-			public const int PropAsymptote = 0x7f0a0112;
-			
-			// aapt resource value: 0x7f0a0105
-			public const int PropBackgroundAlpha = 0x7f0a0105;
-			
-			// aapt resource value: 0x7f0a0104
-			public const int PropBackgroundColor = 0x7f0a0104;
-			
-			// aapt resource value: 0x7f0a00f7
-			public const int PropCenter = 0x7f0a00f7;
-			
-			// aapt resource value: 0x7f0a00f5
-			public const int PropCircumference = 0x7f0a00f5;
-			
-			// aapt resource value: 0x7f0a00f9
-			public const int PropColor = 0x7f0a00f9;
-			
-			// aapt resource value: 0x7f0a0110
-			public const int PropDirectrix = 0x7f0a0110;
-			
-			// aapt resource value: 0x7f0a00ed
-			public const int PropDistance = 0x7f0a00ed;
-			
-			// aapt resource value: 0x7f0a00f0
-			public const int PropEnd = 0x7f0a00f0;
-			
-			// aapt resource value: 0x7f0a00f1
-			public const int PropEquation = 0x7f0a00f1;
-			
-			// aapt resource value: 0x7f0a00f2
-			public const int PropEquationV = 0x7f0a00f2;
-			
-			// aapt resource value: 0x7f0a00fe
-			public const int PropExtendEnd = 0x7f0a00fe;
-			
-			// aapt resource value: 0x7f0a00fd
-			public const int PropExtendStart = 0x7f0a00fd;
-			
-			// aapt resource value: 0x7f0a00fc
-			public const int PropExtensionStyle = 0x7f0a00fc;
-			
-			// aapt resource value: 0x7f0a010a
-			public const int PropFill = 0x7f0a010a;
-			
-			// aapt resource value: 0x7f0a010e
-			public const int PropFocus = 0x7f0a010e;
-			
-			// aapt resource value: 0x7f0a00f6
-			public const int PropFocusDistance = 0x7f0a00f6;
-			
-			// aapt resource value: 0x7f0a0102
-			public const int PropMarksCount = 0x7f0a0102;
-			
-			// aapt resource value: 0x7f0a00ee
-			public const int PropMidPoint = 0x7f0a00ee;
-			
-			// aapt resource value: 0x7f0a00f8
-			public const int PropName = 0x7f0a00f8;
-			
-			// aapt resource value: 0x7f0a00e6
-			public const int PropPerimeter = 0x7f0a00e6;
-			
-			// aapt resource value: 0x7f0a0106
-			public const int PropPinned = 0x7f0a0106;
-			
-			// aapt resource value: 0x7f0a00ec
-			public const int PropPointN = 0x7f0a00ec;
-			
-			// aapt resource value: 0x7f0a00e9
-			public const int PropPosition = 0x7f0a00e9;
-			
-			// aapt resource value: 0x7f0a00f3
-			public const int PropSemiMajorAxis = 0x7f0a00f3;
-			
-			// aapt resource value: 0x7f0a00f4
-			public const int PropSemiMinorAxis = 0x7f0a00f4;
-			
-			// aapt resource value: 0x7f0a0109
-			public const int PropShowAngle = 0x7f0a0109;
-			
-			// aapt resource value: 0x7f0a0111
-			public const int PropShowAsymptote = 0x7f0a0111;
-			
-			// aapt resource value: 0x7f0a0108
-			public const int PropShowCenter = 0x7f0a0108;
-			
-			// aapt resource value: 0x7f0a00fa
-			public const int PropShowCoordinates = 0x7f0a00fa;
-			
-			// aapt resource value: 0x7f0a010f
-			public const int PropShowDirectrix = 0x7f0a010f;
-			
-			// aapt resource value: 0x7f0a010c
-			public const int PropShowFocus = 0x7f0a010c;
-			
-			// aapt resource value: 0x7f0a010d
-			public const int PropShowFocusSingle = 0x7f0a010d;
-			
-			// aapt resource value: 0x7f0a00ff
-			public const int PropShowLength = 0x7f0a00ff;
-			
-			// aapt resource value: 0x7f0a0107
-			public const int PropShowMidPoint = 0x7f0a0107;
-			
-			// aapt resource value: 0x7f0a0101
-			public const int PropShowValue = 0x7f0a0101;
-			
-			// aapt resource value: 0x7f0a00eb
-			public const int PropSideN = 0x7f0a00eb;
+			// aapt resource value: 0x7f0a009e
+			public const int ObjectPropStyleList = 0x7f0a009e;
 			
 			// aapt resource value: 0x7f0a00e8
-			public const int PropSlope = 0x7f0a00e8;
+			public const int OptShapes = 0x7f0a00e8;
 			
-			// aapt resource value: 0x7f0a00ef
-			public const int PropStart = 0x7f0a00ef;
+			// aapt resource value: 0x7f0a00e9
+			public const int Parameters = 0x7f0a00e9;
 			
-			// aapt resource value: 0x7f0a00fb
-			public const int PropStyle = 0x7f0a00fb;
-			
-			// aapt resource value: 0x7f0a0103
-			public const int PropTextColor = 0x7f0a0103;
-			
-			// aapt resource value: 0x7f0a00e7
-			public const int PropType = 0x7f0a00e7;
-			
-			// aapt resource value: 0x7f0a010b
-			public const int PropVertexControl = 0x7f0a010b;
+			// aapt resource value: 0x7f0a0105
+			public const int PropAnglePoint = 0x7f0a0105;
 			
 			// aapt resource value: 0x7f0a00ea
-			public const int PropVertexN = 0x7f0a00ea;
+			public const int PropArea = 0x7f0a00ea;
 			
-			// aapt resource value: 0x7f0a0126
-			public const int ShowGolden = 0x7f0a0126;
+			// aapt resource value: 0x7f0a0117
+			public const int PropAsymptote = 0x7f0a0117;
 			
-			// aapt resource value: 0x7f0a0128
-			public const int SuffixFeet = 0x7f0a0128;
+			// aapt resource value: 0x7f0a010a
+			public const int PropBackgroundAlpha = 0x7f0a010a;
+			
+			// aapt resource value: 0x7f0a0109
+			public const int PropBackgroundColor = 0x7f0a0109;
+			
+			// aapt resource value: 0x7f0a00fc
+			public const int PropCenter = 0x7f0a00fc;
+			
+			// aapt resource value: 0x7f0a00fa
+			public const int PropCircumference = 0x7f0a00fa;
+			
+			// aapt resource value: 0x7f0a00fe
+			public const int PropColor = 0x7f0a00fe;
+			
+			// aapt resource value: 0x7f0a0115
+			public const int PropDirectrix = 0x7f0a0115;
+			
+			// aapt resource value: 0x7f0a00f2
+			public const int PropDistance = 0x7f0a00f2;
+			
+			// aapt resource value: 0x7f0a00f5
+			public const int PropEnd = 0x7f0a00f5;
+			
+			// aapt resource value: 0x7f0a00f6
+			public const int PropEquation = 0x7f0a00f6;
+			
+			// aapt resource value: 0x7f0a00f7
+			public const int PropEquationV = 0x7f0a00f7;
+			
+			// aapt resource value: 0x7f0a0103
+			public const int PropExtendEnd = 0x7f0a0103;
+			
+			// aapt resource value: 0x7f0a0102
+			public const int PropExtendStart = 0x7f0a0102;
+			
+			// aapt resource value: 0x7f0a0101
+			public const int PropExtensionStyle = 0x7f0a0101;
+			
+			// aapt resource value: 0x7f0a010f
+			public const int PropFill = 0x7f0a010f;
+			
+			// aapt resource value: 0x7f0a0113
+			public const int PropFocus = 0x7f0a0113;
+			
+			// aapt resource value: 0x7f0a00fb
+			public const int PropFocusDistance = 0x7f0a00fb;
+			
+			// aapt resource value: 0x7f0a0107
+			public const int PropMarksCount = 0x7f0a0107;
+			
+			// aapt resource value: 0x7f0a00f3
+			public const int PropMidPoint = 0x7f0a00f3;
+			
+			// aapt resource value: 0x7f0a00fd
+			public const int PropName = 0x7f0a00fd;
+			
+			// aapt resource value: 0x7f0a00eb
+			public const int PropPerimeter = 0x7f0a00eb;
+			
+			// aapt resource value: 0x7f0a010b
+			public const int PropPinned = 0x7f0a010b;
+			
+			// aapt resource value: 0x7f0a00f1
+			public const int PropPointN = 0x7f0a00f1;
+			
+			// aapt resource value: 0x7f0a00ee
+			public const int PropPosition = 0x7f0a00ee;
+			
+			// aapt resource value: 0x7f0a00f8
+			public const int PropSemiMajorAxis = 0x7f0a00f8;
+			
+			// aapt resource value: 0x7f0a00f9
+			public const int PropSemiMinorAxis = 0x7f0a00f9;
+			
+			// aapt resource value: 0x7f0a010e
+			public const int PropShowAngle = 0x7f0a010e;
+			
+			// aapt resource value: 0x7f0a0116
+			public const int PropShowAsymptote = 0x7f0a0116;
+			
+			// aapt resource value: 0x7f0a010d
+			public const int PropShowCenter = 0x7f0a010d;
+			
+			// aapt resource value: 0x7f0a00ff
+			public const int PropShowCoordinates = 0x7f0a00ff;
+			
+			// aapt resource value: 0x7f0a0114
+			public const int PropShowDirectrix = 0x7f0a0114;
+			
+			// aapt resource value: 0x7f0a0111
+			public const int PropShowFocus = 0x7f0a0111;
+			
+			// aapt resource value: 0x7f0a0112
+			public const int PropShowFocusSingle = 0x7f0a0112;
+			
+			// aapt resource value: 0x7f0a0104
+			public const int PropShowLength = 0x7f0a0104;
+			
+			// aapt resource value: 0x7f0a010c
+			public const int PropShowMidPoint = 0x7f0a010c;
+			
+			// aapt resource value: 0x7f0a0106
+			public const int PropShowValue = 0x7f0a0106;
+			
+			// aapt resource value: 0x7f0a00f0
+			public const int PropSideN = 0x7f0a00f0;
+			
+			// aapt resource value: 0x7f0a00ed
+			public const int PropSlope = 0x7f0a00ed;
+			
+			// aapt resource value: 0x7f0a00f4
+			public const int PropStart = 0x7f0a00f4;
+			
+			// aapt resource value: 0x7f0a0100
+			public const int PropStyle = 0x7f0a0100;
+			
+			// aapt resource value: 0x7f0a0108
+			public const int PropTextColor = 0x7f0a0108;
+			
+			// aapt resource value: 0x7f0a00ec
+			public const int PropType = 0x7f0a00ec;
+			
+			// aapt resource value: 0x7f0a0110
+			public const int PropVertexControl = 0x7f0a0110;
+			
+			// aapt resource value: 0x7f0a00ef
+			public const int PropVertexN = 0x7f0a00ef;
 			
 			// aapt resource value: 0x7f0a012b
-			public const int SuffixKilometers = 0x7f0a012b;
-			
-			// aapt resource value: 0x7f0a012a
-			public const int SuffixMeters = 0x7f0a012a;
-			
-			// aapt resource value: 0x7f0a0129
-			public const int SuffixMiles = 0x7f0a0129;
-			
-			// aapt resource value: 0x7f0a0148
-			public const int Tip3PointCircle = 0x7f0a0148;
-			
-			// aapt resource value: 0x7f0a0145
-			public const int TipAltitude = 0x7f0a0145;
-			
-			// aapt resource value: 0x7f0a012f
-			public const int TipAngle = 0x7f0a012f;
-			
-			// aapt resource value: 0x7f0a013e
-			public const int TipArc = 0x7f0a013e;
-			
-			// aapt resource value: 0x7f0a0144
-			public const int TipBisector = 0x7f0a0144;
-			
-			// aapt resource value: 0x7f0a013b
-			public const int TipChord = 0x7f0a013b;
-			
-			// aapt resource value: 0x7f0a0139
-			public const int TipCircle = 0x7f0a0139;
-			
-			// aapt resource value: 0x7f0a0140
-			public const int TipEllipse = 0x7f0a0140;
-			
-			// aapt resource value: 0x7f0a014d
-			public const int TipEnlargeTool = 0x7f0a014d;
-			
-			// aapt resource value: 0x7f0a0133
-			public const int TipEquilateralTriangle = 0x7f0a0133;
-			
-			// aapt resource value: 0x7f0a0132
-			public const int TipIsoscelesTriangle = 0x7f0a0132;
+			public const int ShowGolden = 0x7f0a012b;
 			
 			// aapt resource value: 0x7f0a012d
-			public const int TipLine = 0x7f0a012d;
-			
-			// aapt resource value: 0x7f0a0143
-			public const int TipMedian = 0x7f0a0143;
-			
-			// aapt resource value: 0x7f0a0147
-			public const int TipMetricLabel = 0x7f0a0147;
-			
-			// aapt resource value: 0x7f0a0141
-			public const int TipPBisector = 0x7f0a0141;
-			
-			// aapt resource value: 0x7f0a014a
-			public const int TipParallelLine = 0x7f0a014a;
-			
-			// aapt resource value: 0x7f0a0136
-			public const int TipParallelogram = 0x7f0a0136;
-			
-			// aapt resource value: 0x7f0a014b
-			public const int TipPerpendicularFrom = 0x7f0a014b;
-			
-			// aapt resource value: 0x7f0a014c
-			public const int TipPerpendicularTo = 0x7f0a014c;
-			
-			// aapt resource value: 0x7f0a012e
-			public const int TipPoint = 0x7f0a012e;
-			
-			// aapt resource value: 0x7f0a013c
-			public const int TipPolygon = 0x7f0a013c;
-			
-			// aapt resource value: 0x7f0a0149
-			public const int TipPolyline = 0x7f0a0149;
-			
-			// aapt resource value: 0x7f0a0134
-			public const int TipQuadilateral = 0x7f0a0134;
-			
-			// aapt resource value: 0x7f0a013a
-			public const int TipRadius = 0x7f0a013a;
-			
-			// aapt resource value: 0x7f0a0137
-			public const int TipRectangle = 0x7f0a0137;
-			
-			// aapt resource value: 0x7f0a0150
-			public const int TipReflectionTool = 0x7f0a0150;
-			
-			// aapt resource value: 0x7f0a013d
-			public const int TipRegularPolygon = 0x7f0a013d;
-			
-			// aapt resource value: 0x7f0a0138
-			public const int TipRhombus = 0x7f0a0138;
-			
-			// aapt resource value: 0x7f0a0131
-			public const int TipRightTriangle = 0x7f0a0131;
-			
-			// aapt resource value: 0x7f0a014e
-			public const int TipRotateTool = 0x7f0a014e;
-			
-			// aapt resource value: 0x7f0a013f
-			public const int TipSector = 0x7f0a013f;
-			
-			// aapt resource value: 0x7f0a0135
-			public const int TipSquare = 0x7f0a0135;
-			
-			// aapt resource value: 0x7f0a012c
-			public const int TipStretchRotate = 0x7f0a012c;
-			
-			// aapt resource value: 0x7f0a0142
-			public const int TipTangent = 0x7f0a0142;
-			
-			// aapt resource value: 0x7f0a0146
-			public const int TipText = 0x7f0a0146;
-			
-			// aapt resource value: 0x7f0a014f
-			public const int TipTranslationTool = 0x7f0a014f;
+			public const int SuffixFeet = 0x7f0a012d;
 			
 			// aapt resource value: 0x7f0a0130
-			public const int TipTriangle = 0x7f0a0130;
+			public const int SuffixKilometers = 0x7f0a0130;
 			
-			// aapt resource value: 0x7f0a00b4
-			public const int TitleAngleProperties = 0x7f0a00b4;
+			// aapt resource value: 0x7f0a012f
+			public const int SuffixMeters = 0x7f0a012f;
 			
-			// aapt resource value: 0x7f0a00b8
-			public const int TitleAngleSide = 0x7f0a00b8;
+			// aapt resource value: 0x7f0a012e
+			public const int SuffixMiles = 0x7f0a012e;
 			
-			// aapt resource value: 0x7f0a00bb
-			public const int TitleFreehand = 0x7f0a00bb;
+			// aapt resource value: 0x7f0a014d
+			public const int Tip3PointCircle = 0x7f0a014d;
+			
+			// aapt resource value: 0x7f0a014a
+			public const int TipAltitude = 0x7f0a014a;
+			
+			// aapt resource value: 0x7f0a0134
+			public const int TipAngle = 0x7f0a0134;
+			
+			// aapt resource value: 0x7f0a0143
+			public const int TipArc = 0x7f0a0143;
+			
+			// aapt resource value: 0x7f0a0149
+			public const int TipBisector = 0x7f0a0149;
+			
+			// aapt resource value: 0x7f0a0140
+			public const int TipChord = 0x7f0a0140;
+			
+			// aapt resource value: 0x7f0a013e
+			public const int TipCircle = 0x7f0a013e;
+			
+			// aapt resource value: 0x7f0a0145
+			public const int TipEllipse = 0x7f0a0145;
+			
+			// aapt resource value: 0x7f0a0152
+			public const int TipEnlargeTool = 0x7f0a0152;
+			
+			// aapt resource value: 0x7f0a0138
+			public const int TipEquilateralTriangle = 0x7f0a0138;
+			
+			// aapt resource value: 0x7f0a0137
+			public const int TipIsoscelesTriangle = 0x7f0a0137;
+			
+			// aapt resource value: 0x7f0a0132
+			public const int TipLine = 0x7f0a0132;
+			
+			// aapt resource value: 0x7f0a0148
+			public const int TipMedian = 0x7f0a0148;
+			
+			// aapt resource value: 0x7f0a014c
+			public const int TipMetricLabel = 0x7f0a014c;
+			
+			// aapt resource value: 0x7f0a0146
+			public const int TipPBisector = 0x7f0a0146;
+			
+			// aapt resource value: 0x7f0a014f
+			public const int TipParallelLine = 0x7f0a014f;
+			
+			// aapt resource value: 0x7f0a013b
+			public const int TipParallelogram = 0x7f0a013b;
+			
+			// aapt resource value: 0x7f0a0150
+			public const int TipPerpendicularFrom = 0x7f0a0150;
+			
+			// aapt resource value: 0x7f0a0151
+			public const int TipPerpendicularTo = 0x7f0a0151;
+			
+			// aapt resource value: 0x7f0a0133
+			public const int TipPoint = 0x7f0a0133;
+			
+			// aapt resource value: 0x7f0a0141
+			public const int TipPolygon = 0x7f0a0141;
+			
+			// aapt resource value: 0x7f0a014e
+			public const int TipPolyline = 0x7f0a014e;
+			
+			// aapt resource value: 0x7f0a0139
+			public const int TipQuadilateral = 0x7f0a0139;
+			
+			// aapt resource value: 0x7f0a013f
+			public const int TipRadius = 0x7f0a013f;
+			
+			// aapt resource value: 0x7f0a013c
+			public const int TipRectangle = 0x7f0a013c;
+			
+			// aapt resource value: 0x7f0a0155
+			public const int TipReflectionTool = 0x7f0a0155;
+			
+			// aapt resource value: 0x7f0a0142
+			public const int TipRegularPolygon = 0x7f0a0142;
+			
+			// aapt resource value: 0x7f0a013d
+			public const int TipRhombus = 0x7f0a013d;
+			
+			// aapt resource value: 0x7f0a0136
+			public const int TipRightTriangle = 0x7f0a0136;
+			
+			// aapt resource value: 0x7f0a0153
+			public const int TipRotateTool = 0x7f0a0153;
+			
+			// aapt resource value: 0x7f0a0144
+			public const int TipSector = 0x7f0a0144;
+			
+			// aapt resource value: 0x7f0a013a
+			public const int TipSquare = 0x7f0a013a;
+			
+			// aapt resource value: 0x7f0a0131
+			public const int TipStretchRotate = 0x7f0a0131;
+			
+			// aapt resource value: 0x7f0a0147
+			public const int TipTangent = 0x7f0a0147;
+			
+			// aapt resource value: 0x7f0a014b
+			public const int TipText = 0x7f0a014b;
+			
+			// aapt resource value: 0x7f0a0154
+			public const int TipTranslationTool = 0x7f0a0154;
+			
+			// aapt resource value: 0x7f0a0135
+			public const int TipTriangle = 0x7f0a0135;
 			
 			// aapt resource value: 0x7f0a00b9
-			public const int TitleIntersection = 0x7f0a00b9;
+			public const int TitleAngleProperties = 0x7f0a00b9;
 			
-			// aapt resource value: 0x7f0a00b3
-			public const int TitleLineProperties = 0x7f0a00b3;
+			// aapt resource value: 0x7f0a00bd
+			public const int TitleAngleSide = 0x7f0a00bd;
 			
-			// aapt resource value: 0x7f0a00b2
-			public const int TitlePointProperties = 0x7f0a00b2;
+			// aapt resource value: 0x7f0a00c0
+			public const int TitleFreehand = 0x7f0a00c0;
 			
-			// aapt resource value: 0x7f0a00b5
-			public const int TitlePolygonProperties = 0x7f0a00b5;
+			// aapt resource value: 0x7f0a00be
+			public const int TitleIntersection = 0x7f0a00be;
 			
-			// aapt resource value: 0x7f0a00bc
-			public const int TitlePolyline = 0x7f0a00bc;
+			// aapt resource value: 0x7f0a00b8
+			public const int TitleLineProperties = 0x7f0a00b8;
 			
 			// aapt resource value: 0x7f0a00b7
-			public const int TitleQuadrangleProperties = 0x7f0a00b7;
+			public const int TitlePointProperties = 0x7f0a00b7;
 			
 			// aapt resource value: 0x7f0a00ba
-			public const int TitleTouch1And2 = 0x7f0a00ba;
+			public const int TitlePolygonProperties = 0x7f0a00ba;
 			
-			// aapt resource value: 0x7f0a00b6
-			public const int TitleTriangleProperties = 0x7f0a00b6;
+			// aapt resource value: 0x7f0a00c1
+			public const int TitlePolyline = 0x7f0a00c1;
 			
-			// aapt resource value: 0x7f0a00db
-			public const int TypeGeneric = 0x7f0a00db;
+			// aapt resource value: 0x7f0a00bc
+			public const int TitleQuadrangleProperties = 0x7f0a00bc;
+			
+			// aapt resource value: 0x7f0a00bf
+			public const int TitleTouch1And2 = 0x7f0a00bf;
+			
+			// aapt resource value: 0x7f0a00bb
+			public const int TitleTriangleProperties = 0x7f0a00bb;
+			
+			// aapt resource value: 0x7f0a00e0
+			public const int TypeGeneric = 0x7f0a00e0;
 			
 			// aapt resource value: 0x7f0a0037
 			public const int alert_caption_delete = 0x7f0a0037;
@@ -1275,20 +1293,20 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0011
 			public const int cancel_setup_text = 0x7f0a0011;
 			
-			// aapt resource value: 0x7f0a007e
-			public const int connect_intersect_label = 0x7f0a007e;
+			// aapt resource value: 0x7f0a0083
+			public const int connect_intersect_label = 0x7f0a0083;
 			
-			// aapt resource value: 0x7f0a007f
-			public const int connect_intersect_label2 = 0x7f0a007f;
+			// aapt resource value: 0x7f0a0084
+			public const int connect_intersect_label2 = 0x7f0a0084;
 			
-			// aapt resource value: 0x7f0a0093
-			public const int copy_objects = 0x7f0a0093;
+			// aapt resource value: 0x7f0a0098
+			public const int copy_objects = 0x7f0a0098;
 			
-			// aapt resource value: 0x7f0a0091
-			public const int default_line_color = 0x7f0a0091;
+			// aapt resource value: 0x7f0a0096
+			public const int default_line_color = 0x7f0a0096;
 			
-			// aapt resource value: 0x7f0a0090
-			public const int default_line_style = 0x7f0a0090;
+			// aapt resource value: 0x7f0a0095
+			public const int default_line_style = 0x7f0a0095;
 			
 			// aapt resource value: 0x7f0a0013
 			public const int dialog_cancel = 0x7f0a0013;
@@ -1296,8 +1314,8 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0012
 			public const int dialog_ok = 0x7f0a0012;
 			
-			// aapt resource value: 0x7f0a0080
-			public const int enter_number = 0x7f0a0080;
+			// aapt resource value: 0x7f0a0085
+			public const int enter_number = 0x7f0a0085;
 			
 			// aapt resource value: 0x7f0a0020
 			public const int equationImageShareTitle = 0x7f0a0020;
@@ -1323,122 +1341,122 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0035
 			public const int folder_view_prompt_delete = 0x7f0a0035;
 			
-			// aapt resource value: 0x7f0a0063
-			public const int graph_controller_add_alts = 0x7f0a0063;
-			
-			// aapt resource value: 0x7f0a0057
-			public const int graph_controller_add_angle = 0x7f0a0057;
-			
-			// aapt resource value: 0x7f0a0075
-			public const int graph_controller_add_arc = 0x7f0a0075;
-			
-			// aapt resource value: 0x7f0a0064
-			public const int graph_controller_add_bisectors = 0x7f0a0064;
-			
-			// aapt resource value: 0x7f0a0073
-			public const int graph_controller_add_chord = 0x7f0a0073;
-			
-			// aapt resource value: 0x7f0a0070
-			public const int graph_controller_add_circle = 0x7f0a0070;
-			
-			// aapt resource value: 0x7f0a0071
-			public const int graph_controller_add_circle_three_point = 0x7f0a0071;
-			
-			// aapt resource value: 0x7f0a0076
-			public const int graph_controller_add_ellipse = 0x7f0a0076;
-			
-			// aapt resource value: 0x7f0a0078
-			public const int graph_controller_add_ellipse_center = 0x7f0a0078;
-			
-			// aapt resource value: 0x7f0a0077
-			public const int graph_controller_add_ellipse_foci = 0x7f0a0077;
-			
-			// aapt resource value: 0x7f0a0067
-			public const int graph_controller_add_isosceles_triangle = 0x7f0a0067;
-			
-			// aapt resource value: 0x7f0a0058
-			public const int graph_controller_add_line = 0x7f0a0058;
-			
-			// aapt resource value: 0x7f0a0062
-			public const int graph_controller_add_mednsegment = 0x7f0a0062;
-			
-			// aapt resource value: 0x7f0a0059
-			public const int graph_controller_add_parallel_line = 0x7f0a0059;
-			
-			// aapt resource value: 0x7f0a006c
-			public const int graph_controller_add_parallelogram = 0x7f0a006c;
-			
-			// aapt resource value: 0x7f0a0060
-			public const int graph_controller_add_perpbisector = 0x7f0a0060;
-			
-			// aapt resource value: 0x7f0a005b
-			public const int graph_controller_add_perpline_from = 0x7f0a005b;
-			
-			// aapt resource value: 0x7f0a005a
-			public const int graph_controller_add_perpline_to = 0x7f0a005a;
-			
-			// aapt resource value: 0x7f0a0056
-			public const int graph_controller_add_point = 0x7f0a0056;
-			
-			// aapt resource value: 0x7f0a006e
-			public const int graph_controller_add_polygon = 0x7f0a006e;
-			
-			// aapt resource value: 0x7f0a005e
-			public const int graph_controller_add_polyline = 0x7f0a005e;
-			
-			// aapt resource value: 0x7f0a0072
-			public const int graph_controller_add_radius = 0x7f0a0072;
+			// aapt resource value: 0x7f0a0068
+			public const int graph_controller_add_alts = 0x7f0a0068;
 			
 			// aapt resource value: 0x7f0a005c
-			public const int graph_controller_add_ray = 0x7f0a005c;
+			public const int graph_controller_add_angle = 0x7f0a005c;
 			
-			// aapt resource value: 0x7f0a006b
-			public const int graph_controller_add_rectangle = 0x7f0a006b;
-			
-			// aapt resource value: 0x7f0a0068
-			public const int graph_controller_add_regular_triangle = 0x7f0a0068;
-			
-			// aapt resource value: 0x7f0a006f
-			public const int graph_controller_add_regularpolygon = 0x7f0a006f;
-			
-			// aapt resource value: 0x7f0a006d
-			public const int graph_controller_add_rhombus = 0x7f0a006d;
-			
-			// aapt resource value: 0x7f0a0066
-			public const int graph_controller_add_right_triangle = 0x7f0a0066;
-			
-			// aapt resource value: 0x7f0a0074
-			public const int graph_controller_add_sector = 0x7f0a0074;
-			
-			// aapt resource value: 0x7f0a005d
-			public const int graph_controller_add_segment = 0x7f0a005d;
-			
-			// aapt resource value: 0x7f0a006a
-			public const int graph_controller_add_square = 0x7f0a006a;
-			
-			// aapt resource value: 0x7f0a0061
-			public const int graph_controller_add_tan = 0x7f0a0061;
+			// aapt resource value: 0x7f0a007a
+			public const int graph_controller_add_arc = 0x7f0a007a;
 			
 			// aapt resource value: 0x7f0a0069
-			public const int graph_controller_add_trapezium = 0x7f0a0069;
+			public const int graph_controller_add_bisectors = 0x7f0a0069;
+			
+			// aapt resource value: 0x7f0a0078
+			public const int graph_controller_add_chord = 0x7f0a0078;
+			
+			// aapt resource value: 0x7f0a0075
+			public const int graph_controller_add_circle = 0x7f0a0075;
+			
+			// aapt resource value: 0x7f0a0076
+			public const int graph_controller_add_circle_three_point = 0x7f0a0076;
+			
+			// aapt resource value: 0x7f0a007b
+			public const int graph_controller_add_ellipse = 0x7f0a007b;
+			
+			// aapt resource value: 0x7f0a007d
+			public const int graph_controller_add_ellipse_center = 0x7f0a007d;
+			
+			// aapt resource value: 0x7f0a007c
+			public const int graph_controller_add_ellipse_foci = 0x7f0a007c;
+			
+			// aapt resource value: 0x7f0a006c
+			public const int graph_controller_add_isosceles_triangle = 0x7f0a006c;
+			
+			// aapt resource value: 0x7f0a005d
+			public const int graph_controller_add_line = 0x7f0a005d;
+			
+			// aapt resource value: 0x7f0a0067
+			public const int graph_controller_add_mednsegment = 0x7f0a0067;
+			
+			// aapt resource value: 0x7f0a005e
+			public const int graph_controller_add_parallel_line = 0x7f0a005e;
+			
+			// aapt resource value: 0x7f0a0071
+			public const int graph_controller_add_parallelogram = 0x7f0a0071;
 			
 			// aapt resource value: 0x7f0a0065
-			public const int graph_controller_add_triangle = 0x7f0a0065;
+			public const int graph_controller_add_perpbisector = 0x7f0a0065;
+			
+			// aapt resource value: 0x7f0a0060
+			public const int graph_controller_add_perpline_from = 0x7f0a0060;
 			
 			// aapt resource value: 0x7f0a005f
-			public const int graph_controller_add_vector = 0x7f0a005f;
+			public const int graph_controller_add_perpline_to = 0x7f0a005f;
 			
-			// aapt resource value: 0x7f0a0051
-			public const int graph_controller_angle = 0x7f0a0051;
+			// aapt resource value: 0x7f0a005b
+			public const int graph_controller_add_point = 0x7f0a005b;
 			
-			// aapt resource value: 0x7f0a0055
-			public const int graph_controller_calculator = 0x7f0a0055;
+			// aapt resource value: 0x7f0a0073
+			public const int graph_controller_add_polygon = 0x7f0a0073;
+			
+			// aapt resource value: 0x7f0a0063
+			public const int graph_controller_add_polyline = 0x7f0a0063;
+			
+			// aapt resource value: 0x7f0a0077
+			public const int graph_controller_add_radius = 0x7f0a0077;
+			
+			// aapt resource value: 0x7f0a0061
+			public const int graph_controller_add_ray = 0x7f0a0061;
+			
+			// aapt resource value: 0x7f0a0070
+			public const int graph_controller_add_rectangle = 0x7f0a0070;
+			
+			// aapt resource value: 0x7f0a006d
+			public const int graph_controller_add_regular_triangle = 0x7f0a006d;
+			
+			// aapt resource value: 0x7f0a0074
+			public const int graph_controller_add_regularpolygon = 0x7f0a0074;
+			
+			// aapt resource value: 0x7f0a0072
+			public const int graph_controller_add_rhombus = 0x7f0a0072;
+			
+			// aapt resource value: 0x7f0a006b
+			public const int graph_controller_add_right_triangle = 0x7f0a006b;
+			
+			// aapt resource value: 0x7f0a0079
+			public const int graph_controller_add_sector = 0x7f0a0079;
+			
+			// aapt resource value: 0x7f0a0062
+			public const int graph_controller_add_segment = 0x7f0a0062;
+			
+			// aapt resource value: 0x7f0a006f
+			public const int graph_controller_add_square = 0x7f0a006f;
+			
+			// aapt resource value: 0x7f0a0066
+			public const int graph_controller_add_tan = 0x7f0a0066;
+			
+			// aapt resource value: 0x7f0a006e
+			public const int graph_controller_add_trapezium = 0x7f0a006e;
+			
+			// aapt resource value: 0x7f0a006a
+			public const int graph_controller_add_triangle = 0x7f0a006a;
+			
+			// aapt resource value: 0x7f0a0064
+			public const int graph_controller_add_vector = 0x7f0a0064;
+			
+			// aapt resource value: 0x7f0a0056
+			public const int graph_controller_angle = 0x7f0a0056;
+			
+			// aapt resource value: 0x7f0a005a
+			public const int graph_controller_calculator = 0x7f0a005a;
 			
 			// aapt resource value: 0x7f0a004f
 			public const int graph_controller_carpenter = 0x7f0a004f;
 			
-			// aapt resource value: 0x7f0a0052
-			public const int graph_controller_chalk = 0x7f0a0052;
+			// aapt resource value: 0x7f0a0057
+			public const int graph_controller_chalk = 0x7f0a0057;
 			
 			// aapt resource value: 0x7f0a004c
 			public const int graph_controller_clock = 0x7f0a004c;
@@ -1446,17 +1464,26 @@ namespace Geometry
 			// aapt resource value: 0x7f0a004e
 			public const int graph_controller_compass = 0x7f0a004e;
 			
-			// aapt resource value: 0x7f0a0054
-			public const int graph_controller_cursor = 0x7f0a0054;
+			// aapt resource value: 0x7f0a0059
+			public const int graph_controller_cursor = 0x7f0a0059;
+			
+			// aapt resource value: 0x7f0a0053
+			public const int graph_controller_enlargement = 0x7f0a0053;
 			
 			// aapt resource value: 0x7f0a004a
 			public const int graph_controller_erase = 0x7f0a004a;
 			
+			// aapt resource value: 0x7f0a0054
+			public const int graph_controller_line_object = 0x7f0a0054;
+			
 			// aapt resource value: 0x7f0a004b
 			public const int graph_controller_marktool = 0x7f0a004b;
 			
-			// aapt resource value: 0x7f0a0053
-			public const int graph_controller_mouse_text = 0x7f0a0053;
+			// aapt resource value: 0x7f0a0058
+			public const int graph_controller_mouse_text = 0x7f0a0058;
+			
+			// aapt resource value: 0x7f0a0052
+			public const int graph_controller_reflection = 0x7f0a0052;
 			
 			// aapt resource value: 0x7f0a004d
 			public const int graph_controller_ruler = 0x7f0a004d;
@@ -1467,20 +1494,26 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0050
 			public const int graph_controller_slider = 0x7f0a0050;
 			
-			// aapt resource value: 0x7f0a007b
-			public const int graph_object_connection_angle_value = 0x7f0a007b;
+			// aapt resource value: 0x7f0a0051
+			public const int graph_controller_translation = 0x7f0a0051;
 			
-			// aapt resource value: 0x7f0a007a
-			public const int graph_object_connection_label = 0x7f0a007a;
+			// aapt resource value: 0x7f0a0055
+			public const int graph_controller_triangle_object = 0x7f0a0055;
 			
-			// aapt resource value: 0x7f0a007c
-			public const int graph_object_connection_measurement = 0x7f0a007c;
+			// aapt resource value: 0x7f0a0080
+			public const int graph_object_connection_angle_value = 0x7f0a0080;
 			
-			// aapt resource value: 0x7f0a0079
-			public const int graph_object_connection_text = 0x7f0a0079;
+			// aapt resource value: 0x7f0a007f
+			public const int graph_object_connection_label = 0x7f0a007f;
 			
-			// aapt resource value: 0x7f0a007d
-			public const int graph_object_connection_vertice = 0x7f0a007d;
+			// aapt resource value: 0x7f0a0081
+			public const int graph_object_connection_measurement = 0x7f0a0081;
+			
+			// aapt resource value: 0x7f0a007e
+			public const int graph_object_connection_text = 0x7f0a007e;
+			
+			// aapt resource value: 0x7f0a0082
+			public const int graph_object_connection_vertice = 0x7f0a0082;
 			
 			// aapt resource value: 0x7f0a0002
 			public const int license_info = 0x7f0a0002;
@@ -1527,107 +1560,107 @@ namespace Geometry
 			// aapt resource value: 0x7f0a0015
 			public const int menu_undo = 0x7f0a0015;
 			
-			// aapt resource value: 0x7f0a0086
-			public const int mode_grid = 0x7f0a0086;
-			
-			// aapt resource value: 0x7f0a0085
-			public const int mode_lines = 0x7f0a0085;
-			
-			// aapt resource value: 0x7f0a0084
-			public const int mode_points = 0x7f0a0084;
-			
-			// aapt resource value: 0x7f0a0094
-			public const int new_intersection_create = 0x7f0a0094;
-			
 			// aapt resource value: 0x7f0a008b
-			public const int no_objects = 0x7f0a008b;
-			
-			// aapt resource value: 0x7f0a0082
-			public const int number_editor_minus = 0x7f0a0082;
-			
-			// aapt resource value: 0x7f0a0083
-			public const int number_editor_plus = 0x7f0a0083;
-			
-			// aapt resource value: 0x7f0a0089
-			public const int object_category_map = 0x7f0a0089;
+			public const int mode_grid = 0x7f0a008b;
 			
 			// aapt resource value: 0x7f0a008a
-			public const int object_category_picture = 0x7f0a008a;
+			public const int mode_lines = 0x7f0a008a;
 			
-			// aapt resource value: 0x7f0a0088
-			public const int objects_mode_lock_unlock = 0x7f0a0088;
+			// aapt resource value: 0x7f0a0089
+			public const int mode_points = 0x7f0a0089;
+			
+			// aapt resource value: 0x7f0a0099
+			public const int new_intersection_create = 0x7f0a0099;
+			
+			// aapt resource value: 0x7f0a0090
+			public const int no_objects = 0x7f0a0090;
 			
 			// aapt resource value: 0x7f0a0087
-			public const int objects_mode_show_hide = 0x7f0a0087;
+			public const int number_editor_minus = 0x7f0a0087;
 			
-			// aapt resource value: 0x7f0a0098
-			public const int paste_delete = 0x7f0a0098;
+			// aapt resource value: 0x7f0a0088
+			public const int number_editor_plus = 0x7f0a0088;
 			
-			// aapt resource value: 0x7f0a0097
-			public const int paste_down = 0x7f0a0097;
+			// aapt resource value: 0x7f0a008e
+			public const int object_category_map = 0x7f0a008e;
 			
-			// aapt resource value: 0x7f0a0095
-			public const int paste_select = 0x7f0a0095;
+			// aapt resource value: 0x7f0a008f
+			public const int object_category_picture = 0x7f0a008f;
 			
-			// aapt resource value: 0x7f0a0096
-			public const int paste_up = 0x7f0a0096;
+			// aapt resource value: 0x7f0a008d
+			public const int objects_mode_lock_unlock = 0x7f0a008d;
 			
-			// aapt resource value: 0x7f0a00ac
-			public const int point_style_name_circle = 0x7f0a00ac;
-			
-			// aapt resource value: 0x7f0a00ad
-			public const int point_style_name_empty = 0x7f0a00ad;
-			
-			// aapt resource value: 0x7f0a00ae
-			public const int point_style_name_square = 0x7f0a00ae;
-			
-			// aapt resource value: 0x7f0a009e
-			public const int pref_of_pointstyle_summary = 0x7f0a009e;
-			
-			// aapt resource value: 0x7f0a00a0
-			public const int pref_of_precision_summary = 0x7f0a00a0;
-			
-			// aapt resource value: 0x7f0a00a7
-			public const int pref_summary_lockView = 0x7f0a00a7;
-			
-			// aapt resource value: 0x7f0a00ab
-			public const int pref_summary_showTips = 0x7f0a00ab;
-			
-			// aapt resource value: 0x7f0a00a9
-			public const int pref_summary_useLoupe = 0x7f0a00a9;
-			
-			// aapt resource value: 0x7f0a00a4
-			public const int pref_title_assignLabels = 0x7f0a00a4;
-			
-			// aapt resource value: 0x7f0a00a3
-			public const int pref_title_isometricDotPaper = 0x7f0a00a3;
-			
-			// aapt resource value: 0x7f0a00a6
-			public const int pref_title_lockView = 0x7f0a00a6;
+			// aapt resource value: 0x7f0a008c
+			public const int objects_mode_show_hide = 0x7f0a008c;
 			
 			// aapt resource value: 0x7f0a009d
-			public const int pref_title_pointStyle = 0x7f0a009d;
-			
-			// aapt resource value: 0x7f0a009f
-			public const int pref_title_precision = 0x7f0a009f;
-			
-			// aapt resource value: 0x7f0a00a2
-			public const int pref_title_showAxes = 0x7f0a00a2;
-			
-			// aapt resource value: 0x7f0a00a1
-			public const int pref_title_showGrid = 0x7f0a00a1;
-			
-			// aapt resource value: 0x7f0a00a5
-			public const int pref_title_showIntersections = 0x7f0a00a5;
-			
-			// aapt resource value: 0x7f0a00aa
-			public const int pref_title_showTips = 0x7f0a00aa;
+			public const int paste_delete = 0x7f0a009d;
 			
 			// aapt resource value: 0x7f0a009c
-			public const int pref_title_theme = 0x7f0a009c;
+			public const int paste_down = 0x7f0a009c;
+			
+			// aapt resource value: 0x7f0a009a
+			public const int paste_select = 0x7f0a009a;
+			
+			// aapt resource value: 0x7f0a009b
+			public const int paste_up = 0x7f0a009b;
+			
+			// aapt resource value: 0x7f0a00b1
+			public const int point_style_name_circle = 0x7f0a00b1;
+			
+			// aapt resource value: 0x7f0a00b2
+			public const int point_style_name_empty = 0x7f0a00b2;
+			
+			// aapt resource value: 0x7f0a00b3
+			public const int point_style_name_square = 0x7f0a00b3;
+			
+			// aapt resource value: 0x7f0a00a3
+			public const int pref_of_pointstyle_summary = 0x7f0a00a3;
+			
+			// aapt resource value: 0x7f0a00a5
+			public const int pref_of_precision_summary = 0x7f0a00a5;
+			
+			// aapt resource value: 0x7f0a00ac
+			public const int pref_summary_lockView = 0x7f0a00ac;
+			
+			// aapt resource value: 0x7f0a00b0
+			public const int pref_summary_showTips = 0x7f0a00b0;
+			
+			// aapt resource value: 0x7f0a00ae
+			public const int pref_summary_useLoupe = 0x7f0a00ae;
+			
+			// aapt resource value: 0x7f0a00a9
+			public const int pref_title_assignLabels = 0x7f0a00a9;
 			
 			// aapt resource value: 0x7f0a00a8
-			public const int pref_title_useLoupe = 0x7f0a00a8;
+			public const int pref_title_isometricDotPaper = 0x7f0a00a8;
+			
+			// aapt resource value: 0x7f0a00ab
+			public const int pref_title_lockView = 0x7f0a00ab;
+			
+			// aapt resource value: 0x7f0a00a2
+			public const int pref_title_pointStyle = 0x7f0a00a2;
+			
+			// aapt resource value: 0x7f0a00a4
+			public const int pref_title_precision = 0x7f0a00a4;
+			
+			// aapt resource value: 0x7f0a00a7
+			public const int pref_title_showAxes = 0x7f0a00a7;
+			
+			// aapt resource value: 0x7f0a00a6
+			public const int pref_title_showGrid = 0x7f0a00a6;
+			
+			// aapt resource value: 0x7f0a00aa
+			public const int pref_title_showIntersections = 0x7f0a00aa;
+			
+			// aapt resource value: 0x7f0a00af
+			public const int pref_title_showTips = 0x7f0a00af;
+			
+			// aapt resource value: 0x7f0a00a1
+			public const int pref_title_theme = 0x7f0a00a1;
+			
+			// aapt resource value: 0x7f0a00ad
+			public const int pref_title_useLoupe = 0x7f0a00ad;
 			
 			// aapt resource value: 0x7f0a0041
 			public const int premium_store_text = 0x7f0a0041;
@@ -1656,14 +1689,14 @@ namespace Geometry
 			// aapt resource value: 0x7f0a001d
 			public const int share_svg = 0x7f0a001d;
 			
-			// aapt resource value: 0x7f0a00b0
-			public const int theme_name_blackboard = 0x7f0a00b0;
+			// aapt resource value: 0x7f0a00b5
+			public const int theme_name_blackboard = 0x7f0a00b5;
 			
-			// aapt resource value: 0x7f0a00b1
-			public const int theme_name_green = 0x7f0a00b1;
+			// aapt resource value: 0x7f0a00b6
+			public const int theme_name_green = 0x7f0a00b6;
 			
-			// aapt resource value: 0x7f0a00af
-			public const int theme_name_white = 0x7f0a00af;
+			// aapt resource value: 0x7f0a00b4
+			public const int theme_name_white = 0x7f0a00b4;
 			
 			// aapt resource value: 0x7f0a002e
 			public const int title_open = 0x7f0a002e;
@@ -1671,8 +1704,8 @@ namespace Geometry
 			// aapt resource value: 0x7f0a002f
 			public const int title_save = 0x7f0a002f;
 			
-			// aapt resource value: 0x7f0a0092
-			public const int transformation_objects = 0x7f0a0092;
+			// aapt resource value: 0x7f0a0097
+			public const int transformation_objects = 0x7f0a0097;
 			
 			private String()
 			{

@@ -6,6 +6,7 @@ using Android.Views;
 using Geometry.Core.UI;
 using Geometry.UI.Activities;
 using Geometry.UI.Core;
+using Xamarin.InAppBilling;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,17 +19,27 @@ namespace Geometry.Tests
 		public static MainActivity Start(string dataDir = null, Android.Content.Intent intent = null)
 		{
 			Device.ExternalActivity = null;
+			StandInStore.Reset();
 			dataDir = dataDir ?? NewDataDir();
 			var activity = (MainActivity)Device.Launch(typeof(MainActivity), 1280, 800, dataDir, intent);
 			Device.Pump(Script.Pause);
 			return activity;
 		}
 
+		/// <summary>A data folder whose store offers the premium pack.</summary>
 		public static string NewDataDir()
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "geometry-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
+			Directory.CreateDirectory(Path.Combine(dir, "billing"));
+			File.WriteAllText(Path.Combine(dir, "billing", "products.json"), "[{\"productId\": \"com.example.premium\", \"price\": \"$4.99\", \"title\": \"Premium pack\"}]");
 			return dir;
+		}
+
+		/// <summary>Buys the premium pack as a user does, the store accepting this once.</summary>
+		public static void BuyPremium()
+		{
+			StandInStore.AcceptPurchases = true;
+			Do("click Premium pack", "click Buy for $4.99", "click OK");
 		}
 
 		public static GraphPaperDocumentView Document { get { return Device.ShownViews().OfType<GraphPaperDocumentView>().First(); } }

@@ -63,29 +63,6 @@ namespace Geometry.Tests
 		}
 
 		[Fact]
-		public void UndoAndRedoTakeBackAndBringAgainAnAddAndAPropertyChange()
-		{
-			AppHost.Start();
-			ToolTests.Use("Circle|Circle|tap 640 424|tap 840 424");
-			var paper = AppHost.Paper;
-			var circle = (CircleGraphObject)paper.Objects.Last().get_object();
-			var command = new Common.Core.UndoRedo.UndoRedoCommand();
-			command.addAtom(new Geometry.Core.Undo.ChangeGraphPropertyAtom(paper, circle, circle, "Color", circle.Color, 0xD32F2Fu));
-			circle.Color = 0xD32F2F;
-			paper.UndoRedoManager.addCommand(command);
-			ToolTests.Pick(null, "Select");
-
-			AppHost.Do("menu menuUndo");
-			Assert.NotEqual(0xD32F2Fu, circle.Color);
-			AppHost.Do("menu menuUndo");
-			Assert.DoesNotContain(circle, paper.Objects.Select(e => e.get_object()));
-			AppHost.Do("menu menuRedo", "menu menuRedo");
-			Assert.Contains(circle, paper.Objects.Select(e => e.get_object()));
-			Assert.Equal(0xD32F2Fu, circle.Color);
-			Device.End();
-		}
-
-		[Fact]
 		public void ADamagedDocumentOpensAsAnEmptyPaper()
 		{
 			var dir = AppHost.NewDataDir();

@@ -180,8 +180,9 @@ namespace Geometry.Tests
 			AppHost.Do("click OK");
 			Assert.True(AppHost.Shows("Local"));
 
-			Settings.Instance.SetValue("isPremium", true);
-			AppHost.Do("click Local", "click Dropbox", "type cloud", "menu SaveButton");
+			AppHost.Do("back");
+			AppHost.BuyPremium();
+			AppHost.Do("menu menuFile", "menu menuSaveAs", "click Local", "click Dropbox", "type cloud", "menu SaveButton");
 			Assert.True(File.Exists(Path.Combine(dir, "dropbox", "cloud.geom")));
 			Assert.Equal(Titled("cloud"), activity.Title);
 

@@ -4,7 +4,6 @@ using Android.Host;
 using Android.Views;
 using Geometry.Core.Model;
 using Geometry.UI.Core;
-using Geometry.UI.Core.Options;
 using Xunit;
 
 namespace Geometry.Tests
@@ -87,7 +86,7 @@ namespace Geometry.Tests
 			AppHost.Start();
 			try
 			{
-				Settings.Instance.SetValue("isPremium", true);
+				AppHost.BuyPremium();
 				ToolTests.Use("Point|Segment|tap 240 224|tap 540 224");
 				ToolTests.Use("Text|Measurement|tap 390 224|click Length");
 				Select();

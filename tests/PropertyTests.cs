@@ -212,12 +212,12 @@ namespace Geometry.Tests
 			try
 			{
 				Segment();
-				AppHost.Do("click @id/50", "tap 1260 562", "click Measurement");
+				ToolTests.Pick("Text", "Measurement");
 				Assert.True(AppHost.Shows("This feature is part of the premium pack."));
 				Assert.True(AppHost.Paper.Instruments.IsDefaultActive);
 
 				AppHost.Do("click OK");
-				GeometryPadApp.Instance.HasPremiumFeatures = true;
+				AppHost.BuyPremium();
 				AppHost.Do("click Measurement", "tap 490 424", "click Length");
 				var label = Objects<MetricLabelGraphObject>().Single();
 				Assert.Equal("{length}", label.TemplateText);

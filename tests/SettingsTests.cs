@@ -104,6 +104,21 @@ namespace Geometry.Tests
 		}
 
 		[Fact]
+		public void TheVisibilityPopupListsThePointsButNotTheNotes()
+		{
+			AppHost.Start();
+			try
+			{
+				AppHost.Do("click @id/50", "click Point", "tap 400 300");
+				ToolTests.Use("Text|Text|tap 440 624");
+				AppHost.Do("click @id/ObjectSettingsDone", "click @id/52");
+
+				Assert.Equal(new[] { "Point A (-2.5, 1)" }, Device.ShownViews().OfType<CheckedTextView>().Select(v => v.Text));
+			}
+			finally { Device.End(); }
+		}
+
+		[Fact]
 		public void TheVisibilityPopupHidesAndLocksObjects()
 		{
 			AppHost.Start();
@@ -148,9 +163,10 @@ namespace Geometry.Tests
 			AppHost.Start();
 			try
 			{
+				AppHost.BuyPremium();
 				var line = PropertyTests.Segment();
-				GeometryPadApp.Instance.HasPremiumFeatures = true;
-				AppHost.Do("click @id/50", "tap 1260 268", "click Rotate", "click Copy objects", "drag 828 424 640 236");
+				ToolTests.Pick("Ruler", "Rotate");
+				AppHost.Do("click Copy objects", "drag 828 424 640 236");
 				Assert.Equal(-3.5, line.Start.X, 6);
 				var copy = PropertyTests.Objects<LineGraphObject>().Single(l => l != line);
 				Assert.Equal(-1, copy.Start.X, 6);

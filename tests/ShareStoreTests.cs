@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.Gms.Maps;
@@ -10,7 +9,6 @@ using Android.Widget;
 using Geometry.Core.Model;
 using Geometry.UI.Activities;
 using Geometry.UI.Core;
-using Geometry.UI.Fragments;
 using Xamarin.InAppBilling;
 using Xunit;
 
@@ -20,22 +18,7 @@ namespace Geometry.Tests
 	{
 		const string PremiumAlert = "This feature is part of the premium pack.";
 
-		/// <summary>What the tool menu does with a command; no menu entry carries Image or Map.</summary>
-		static bool Execute(GraphCommand command)
-		{
-			var toolbar = (GraphPaperToolbarController)typeof(GraphPaperDocumentView).GetField("_toolbar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppHost.Document);
-			return toolbar.Execute(command);
-		}
-
 		static ImageGraphObject[] Images { get { return AppHost.Paper.Objects.Select(e => e.get_object()).OfType<ImageGraphObject>().ToArray(); } }
-
-		static string WithProduct()
-		{
-			var dataDir = AppHost.NewDataDir();
-			Directory.CreateDirectory(Path.Combine(dataDir, "billing"));
-			File.WriteAllText(Path.Combine(dataDir, "billing", "products.json"), "[{\"productId\": \"com.example.premium\", \"price\": \"$4.99\", \"title\": \"Premium pack\"}]");
-			return dataDir;
-		}
 
 		[Fact]
 		public void ShareAsksForPremiumAndWritesNothing()
@@ -67,7 +50,7 @@ namespace Geometry.Tests
 			try
 			{
 				AppHost.Start(dataDir);
-				GeometryPadApp.Instance.HasPremiumFeatures = true;
+				AppHost.BuyPremium();
 				Intent started = null;
 				Device.ExternalActivity = intent => { started = intent; return null; };
 
@@ -88,7 +71,7 @@ namespace Geometry.Tests
 		{
 			try
 			{
-				AppHost.Start(WithProduct());
+				AppHost.Start();
 
 				AppHost.Do("click Premium pack", "click Buy for $4.99");
 				Assert.True(AppHost.Shows("The purchase failed (code 3)."));
@@ -106,7 +89,7 @@ namespace Geometry.Tests
 		{
 			try
 			{
-				AppHost.Start(WithProduct());
+				AppHost.Start();
 				StandInStore.AcceptPurchases = true;
 
 				AppHost.Do("click Premium pack", "click Buy for $4.99");
@@ -115,15 +98,19 @@ namespace Geometry.Tests
 				Assert.True(AppHost.Shows("Thank you. The premium pack is now unlocked."));
 				Assert.False(AppHost.Shows("Premium pack"));
 			}
-			finally { Device.End(); StandInStore.Reset(); }
+			finally { Device.End(); }
 		}
 
 		[Fact]
 		public void WithoutAProductThePremiumButtonSaysTheStoreIsUnavailable()
 		{
+			var dataDir = AppHost.NewDataDir();
+			Directory.Delete(Path.Combine(dataDir, "billing"), true);
+			// The product a store offered earlier in the test run stays with the process.
+			GeometryPadApp.Instance.PremiumFeaturesProduct = null;
 			try
 			{
-				AppHost.Start();
+				AppHost.Start(dataDir);
 				AppHost.Do("click Premium pack");
 				Assert.True(AppHost.Shows("The premium pack cannot be bought right now. Please try again later."));
 			}
@@ -139,19 +126,18 @@ namespace Geometry.Tests
 				AppHost.Start(dataDir);
 				Intent chooser = null;
 				Device.ExternalActivity = intent => { chooser = intent; return null; };
-				Execute(GraphCommand.Image);
+				ToolTests.Pick(null, "Picture");
 				Assert.Null(chooser);
 				Assert.True(AppHost.Shows(PremiumAlert));
 				AppHost.Do("click OK");
 
-				GeometryPadApp.Instance.HasPremiumFeatures = true;
+				AppHost.BuyPremium();
 				var png = Path.Combine(dataDir, "picked.png");
 				var picture = Android.Graphics.Bitmap.CreateBitmap(200, 100, Android.Graphics.Bitmap.Config.Argb8888);
 				new Android.Graphics.Canvas(picture).DrawColor(Android.Graphics.Color.Argb(255, 200, 40, 40));
 				using (var stream = File.Create(png)) picture.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, stream);
 				Device.ExternalActivity = intent => Tuple.Create(Result.Ok, new Intent().SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(png)), "image/png"));
-				Execute(GraphCommand.Image);
-				Device.Pump(Script.Pause);
+				ToolTests.Pick(null, "Picture");
 
 				var image = Assert.Single(Images);
 				Assert.Equal(ImageKind.Image, image.Kind);
@@ -167,9 +153,8 @@ namespace Geometry.Tests
 			try
 			{
 				AppHost.Start();
-				GeometryPadApp.Instance.HasPremiumFeatures = true;
-				Execute(GraphCommand.Map);
-				Device.Pump(Script.Pause);
+				AppHost.BuyPremium();
+				ToolTests.Pick("Picture", "Map");
 				var picker = Assert.IsType<SelectMapActivity>(Device.TopActivity);
 
 				AppHost.Do("click Hybrid", "click Map");
@@ -180,7 +165,7 @@ namespace Geometry.Tests
 				Assert.Equal(ImageKind.Map, Assert.Single(Images).Kind);
 				Assert.True(AppHost.Paper.Converter.MetersPerUnit > 0);
 
-				Execute(GraphCommand.Map);
+				ToolTests.Pick("Picture", "Map");
 				AppHost.Do("menu selection_done");
 				Assert.Single(Images);
 			}

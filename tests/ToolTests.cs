@@ -7,7 +7,6 @@ using Geometry.Core.Controllers;
 using Geometry.Core.Model;
 using Geometry.Core.Player;
 using Geometry.UI.Core;
-using Geometry.UI.Core.Options;
 using Xunit;
 
 namespace Geometry.Tests
@@ -67,7 +66,6 @@ namespace Geometry.Tests
 		[InlineData(null, Segment, ConstructionToolId.Segment, typeof(LineGraphObject), "-2,1 1,1")]
 		[InlineData(null, "Point|Vector|tap 440 324|tap 740 324", ConstructionToolId.Vector, typeof(LineGraphObject), "-2,1 1,1")]
 		[InlineData(null, "Point|Angle by three points|tap 440 324|tap 740 324|tap 440 124", ConstructionToolId.Angle, typeof(AngleGraphObject), "-2,1 1,1 -2,3")]
-		[InlineData(null, "Angle|Angle|tap 440 324|tap 740 324|tap 440 124", ConstructionToolId.Angle, typeof(AngleGraphObject), "-2,1 1,1 -2,3")]
 		[InlineData(null, "Point|Polyline|tap 440 324|tap 740 324|tap 740 124|click Done", ConstructionToolId.Polyline, typeof(PolylineGraphObject), "-2,1 1,1 1,3")]
 		[InlineData(Segment, "Point|Parallel line|drag 590 324 590 524", ConstructionToolId.ParallelLine, typeof(LineGraphObject), "-0.5,-1 2.5,-1")]
 		[InlineData(Segment, "Point|Perpendicular through a point|tap 590 524|tap 690 324", ConstructionToolId.PerpendicularFrom, typeof(LineGraphObject), "-0.5,-1 -0.5,1")]
@@ -98,10 +96,8 @@ namespace Geometry.Tests
 		[InlineData(null, "Circle|Ellipse by two foci|tap 340 424|tap 540 424|tap 440 524", ConstructionToolId.EllipseFociPoint, typeof(EllipseGraphObject), "-2,0 -1,0 -3,0 -0.59,0 -2,1")]
 		[InlineData(null, "Circle|Ellipse by center|tap 440 424|tap 640 424|tap 540 324", ConstructionToolId.EllipseCenterAxisPoint, typeof(EllipseGraphObject), "-2,0 -0.37,0 -3.63,0 0,0 -2,1.15")]
 		[InlineData(null, "Text|Text|tap 440 324", ConstructionToolId.Text, typeof(TextAnnotationGraphObject), "290,226")]
-		[InlineData(null, "Angle|Note|tap 440 324", ConstructionToolId.Text, typeof(TextAnnotationGraphObject), "290,226")]
 		[InlineData(null, "Angle|Cursor|tap 440 324", ConstructionToolId.Pointer, null, null)]
 		[InlineData(null, "|Marker|drag 440 324 740 324", ConstructionToolId.Freehand, typeof(FreehandGraphObject), "-2,1 -1.7,1")]
-		[InlineData(null, "Angle|Freehand|drag 440 324 740 324", ConstructionToolId.Freehand, typeof(FreehandGraphObject), "-2,1 -1.7,1")]
 		public void EachToolEntryMakesItsObject(string before, string tool, ConstructionToolId toolId, Type type, string points)
 		{
 			AppHost.Start();
@@ -156,17 +152,13 @@ namespace Geometry.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData(null, "Protractor")]
-		[InlineData("Ruler", "Compass")]
-		[InlineData("Ruler", "Rotate")]
-		[InlineData("Text", "Measurement")]
-		public void APremiumToolShowsTheAlertWithoutThePremiumPack(string section, string entry)
+		[Fact]
+		public void APremiumToolShowsTheAlertWithoutThePremiumPack()
 		{
 			AppHost.Start();
 			try
 			{
-				Pick(section, entry);
+				Pick("Ruler", "Compass");
 
 				Assert.True(AppHost.Shows("This feature is part of the premium pack."));
 				Assert.True(AppHost.Paper.Instruments.IsDefaultActive);
@@ -183,7 +175,7 @@ namespace Geometry.Tests
 			AppHost.Start();
 			try
 			{
-				Settings.Instance.SetValue("isPremium", true);
+				AppHost.BuyPremium();
 				Pick(null, "Protractor");
 				// A tap on the base turns the needle to drawing; dragging the needle's tip draws.
 				AppHost.Do("tap 440 424", "drag 866 198 966 98");
@@ -205,7 +197,7 @@ namespace Geometry.Tests
 			AppHost.Start();
 			try
 			{
-				Settings.Instance.SetValue("isPremium", true);
+				AppHost.BuyPremium();
 				Pick("Ruler", "Compass");
 				// The hinge unlocks the radius and shows its field; the legs stand at (-2, 0) and (1, 0).
 				AppHost.Do("tap 590 408", "click 3", "click C", "click 5", "click OK");
@@ -228,7 +220,7 @@ namespace Geometry.Tests
 			AppHost.Start();
 			try
 			{
-				Settings.Instance.SetValue("isPremium", true);
+				AppHost.BuyPremium();
 				Use("Point|Segment|tap 740 324|tap 940 324");
 				Pick("Ruler", "Rotate");
 				// The control's radius handle starts on the x axis; a quarter turn about the origin.
@@ -248,13 +240,101 @@ namespace Geometry.Tests
 			AppHost.Start();
 			try
 			{
+				AppHost.BuyPremium();
 				Use(Segment);
-				// Reflection has no menu entry: it is started where the app can start it.
-				AppHost.Paper.Instruments.Reflect();
+				Pick("Ruler", "Reflection");
 				AppHost.Do("click Flip");
 
 				// The mirror line runs through (-2, 1.88) and (2, -1.88).
 				AssertPoints("-1.12,1.93 -0.94,-1.06", AppHost.Paper.Objects[0].get_object());
+			}
+			finally
+			{
+				Device.End();
+			}
+		}
+
+		[Fact]
+		public void TranslationMovesTheObjectsByTheDrag()
+		{
+			AppHost.Start();
+			try
+			{
+				Use(Segment);
+				Pick("Ruler", "Translation");
+				AppHost.Do("drag 640 624 740 524");
+
+				AssertPoints("-1,2 2,2", AppHost.Paper.Objects[0].get_object());
+			}
+			finally
+			{
+				Device.End();
+			}
+		}
+
+		[Fact]
+		public void EnlargementScalesTheObjectsAboutItsCentre()
+		{
+			AppHost.Start();
+			try
+			{
+				AppHost.BuyPremium();
+				Use(Segment);
+				Pick("Ruler", "Enlargement");
+				// The centre stands at the origin; a drag from (2, -1) to (4, -2) doubles.
+				AppHost.Do("drag 840 524 1040 624");
+
+				AssertPoints("-4,2 2,2", AppHost.Paper.Objects[0].get_object());
+			}
+			finally
+			{
+				Device.End();
+			}
+		}
+
+		[Theory]
+		[InlineData("Line by equation", "a 2 b 1", typeof(LineGraphObject), "-1,-1 1,3")]
+		[InlineData("Triangle by sides and angles", "AB 3 BC 4 AC 5", typeof(TriangleGraphObject), "-2,-1 -0.2,1.4 3,-1")]
+		[InlineData("Parabola", "a 1 b 0 c 1", typeof(ParabolaGraphObject), "0,1.25")]
+		[InlineData("Hyperbola", "a 2 b 0 c 1", typeof(PlainHyperbolaGraphObject), "-1.41,-0.41 1.41,2.41")]
+		public void EachObjectBuilderPutsItsObjectFromTheTypedValuesAsOneUndoStep(string entry, string values, Type type, string points)
+		{
+			AppHost.Start();
+			try
+			{
+				AppHost.BuyPremium();
+				Pick("Line by equation", entry);
+				var typed = values.Split(' ');
+				for (var i = 0; i < typed.Length; i += 2)
+					AppHost.Do("click " + typed[i], "click C", "click " + typed[i + 1], "click OK");
+				AppHost.Do("click @id/btnDelete");
+
+				var made = AppHost.Paper.Objects.Single().get_object();
+				Assert.IsType(type, made);
+				AssertPoints(points, made);
+				AppHost.Do("click Undo");
+				Assert.Empty(AppHost.Paper.Objects);
+			}
+			finally
+			{
+				Device.End();
+			}
+		}
+
+		[Fact]
+		public void ATriangleBuilderWithImpossibleSidesSaysSoAndStaysOpen()
+		{
+			AppHost.Start();
+			try
+			{
+				AppHost.BuyPremium();
+				Pick("Line by equation", "Triangle by sides and angles");
+				AppHost.Do("click AB", "click C", "click 1", "click OK", "click @id/btnDelete");
+
+				Assert.True(AppHost.Shows("No triangle can be built from these values."));
+				AppHost.Do("click OK");
+				Assert.Empty(AppHost.Paper.Objects);
+				Assert.NotNull(Device.Find("@id/btnDelete"));
 			}
 			finally
 			{

@@ -165,6 +165,7 @@ namespace Geometry.UI.Core
 		{
 			var type = GraphObjectType.None;
 			switch (obj.Type) {
+			case GraphObjectType.TextAnnotation:
 			case GraphObjectType.Image:
 				return null; // Do not add
 			case GraphObjectType.PlaneCurve:

@@ -42,7 +42,7 @@ namespace Geometry.UI.Fragments
                 {
                     // Add routes through OnDone, which only closes the panel once an object was
                     // actually created.
-                    RaiseDone();
+                    OnDone();
                 };
 
             view.FindViewById<View>(Resource.Id.formatSpinnerLayout).Visibility = ViewStates.Invisible;

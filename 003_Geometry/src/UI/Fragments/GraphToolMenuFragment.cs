@@ -126,7 +126,10 @@ namespace Geometry.UI.Fragments
                             new MenuItemData(r.GetText(Resource.String.graph_controller_ruler), Resource.Drawable.scaleRuler, (int) Geometry.Core.Controllers.GraphControllerType.Scale),
                             new MenuItemData(r.GetText(Resource.String.graph_controller_compass), Resource.Drawable.compass, (int) Geometry.Core.Controllers.GraphControllerType.Compass),
                             new MenuItemData(r.GetText(Resource.String.graph_controller_carpenter), Resource.Drawable.rightAngle, (int) Geometry.Core.Controllers.GraphControllerType.Ruler),
-                            new MenuItemData(r.GetText(Resource.String.graph_controller_slider), Resource.Drawable.rotate, (int) Geometry.Core.Controllers.GraphControllerType.Slider)}},
+                            new MenuItemData(r.GetText(Resource.String.graph_controller_slider), Resource.Drawable.rotate, (int) Geometry.Core.Controllers.GraphControllerType.Slider),
+                            new MenuItemData(r.GetText(Resource.String.graph_controller_translation), Resource.Drawable.arrow_right, (int) GraphControllerType.Translation),
+                            new MenuItemData(r.GetText(Resource.String.graph_controller_reflection), Resource.Drawable.reflection, (int) GraphControllerType.Reflection),
+                            new MenuItemData(r.GetText(Resource.String.graph_controller_enlargement), Resource.Drawable.enlargement, (int) GraphControllerType.Enlargement)}},
                         new MenuSectionData() { Items = new MenuItemData[] {
                             new MenuItemData(r.GetText(Resource.String.graph_controller_angle), Resource.Drawable.angle_dropdown, (int) GraphControllerType.Angle),
                             new MenuItemData(r.GetText(Resource.String.graph_controller_chalk), Resource.Drawable.draw, (int) GraphControllerType.Chalk),
@@ -172,6 +175,14 @@ namespace Geometry.UI.Fragments
                             new MenuItemData(r.GetText(Resource.String.graph_controller_add_ellipse), 0, (int) Geometry.Core.Controllers.GraphControllerType.EllipseTwoVerticesCenter, new EllipseIcon()),
                             new MenuItemData(r.GetText(Resource.String.graph_controller_add_ellipse_foci), 0, (int) Geometry.Core.Controllers.GraphControllerType.Ellipse, new Ellipse2FociIcon()),
                             new MenuItemData(r.GetText(Resource.String.graph_controller_add_ellipse_center), 0, (int) Geometry.Core.Controllers.GraphControllerType.EllipseCenterTwoVertices, new EllipseCenterPointIcon())}},
+                        new MenuSectionData() { Items = new MenuItemData[] {
+                            new MenuItemData(r.GetText(Resource.String.graph_controller_line_object), 0, (int) GraphControllerType.LineObject, new LineIcon()),
+                            new MenuItemData(r.GetText(Resource.String.graph_controller_triangle_object), 0, (int) GraphControllerType.TriangleObject, new TriangleIcon()),
+                            new MenuItemData(r.GetText(Resource.String.MenuParabola), Resource.Drawable.parabola, (int) GraphControllerType.ParabolaObject),
+                            new MenuItemData(r.GetText(Resource.String.MenuHyperbola), Resource.Drawable.hyperbola, (int) GraphControllerType.HyperbolaObject)}},
+                        new MenuSectionData() { Items = new MenuItemData[] {
+                            new MenuItemData(r.GetText(Resource.String.object_category_picture), Resource.Drawable.picture, (int) GraphControllerType.Image),
+                            new MenuItemData(r.GetText(Resource.String.LbMap), Resource.Drawable.map, (int) GraphControllerType.Map)}},
                         new MenuSectionData() { Items = new MenuItemData[] {
                             new MenuItemData(r.GetText(Resource.String.graph_object_connection_text), Resource.Drawable.text, (int) Geometry.Core.Controllers.GraphControllerType.Text),
                             new MenuItemData(r.GetText(Resource.String.graph_object_connection_label), Resource.Drawable.text, (int) Geometry.Core.Controllers.GraphControllerType.Label),
