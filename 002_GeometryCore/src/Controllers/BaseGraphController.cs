@@ -148,7 +148,7 @@ namespace Geometry.Core.Controllers
                 if (value)
                     Options = Options | GraphControllerOption.SnapToGrid;
                 else
-                    Options = Options ^ GraphControllerOption.SnapToGrid;
+                    Options = Options & ~GraphControllerOption.SnapToGrid;
             }
         }
 
@@ -160,7 +160,7 @@ namespace Geometry.Core.Controllers
                 if (value)
                     Options = Options | GraphControllerOption.SnapToObjects;
                 else
-                    Options = Options ^ GraphControllerOption.SnapToObjects;
+                    Options = Options & ~GraphControllerOption.SnapToObjects;
             }
         }
 
