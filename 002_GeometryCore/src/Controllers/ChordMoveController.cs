@@ -76,9 +76,10 @@ namespace Geometry.Core.Controllers
 		            // The angle difference is rounded to whole degrees, e.g. a difference of 3.30
 		            // rad gives 189 degrees.
 		            diff = Math.Round(Math.Abs(GeometryTools.toDegree(diff)));
-		            // Snaps to a diameter when the difference lies within 10 degrees of a multiple
-		            // of 180; 189 gives 9 and snaps, 191 does not.
-		            if (Math.Abs(diff - GeometryTools.roundTo(diff, 180)) <= 10)
+		            // Snaps to a diameter when the difference lies within 10 degrees of an odd
+		            // multiple of 180; 189 gives 9 and snaps, 191 does not.
+		            double nearest = GeometryTools.roundTo(diff, 180);
+		            if (Math.Abs(diff - nearest) <= 10 && Math.Abs(Math.Round(nearest / 180) % 2) == 1)
 		            {
 		                // The sign of pi follows the screen's vertical direction, so the snapped
 		                // point lands on the side where the user is dragging.
