@@ -315,7 +315,7 @@ namespace Geometry.Core.Controllers
                 // With the radius locked, the other leg is moved by the same offset, so the span
                 // is kept. Otherwise the span changes and the radius is measured again for the
                 // next arc.
-                if (bRadiusLocked)
+                if (bRadiusLocked || miMovingPart == PartCenter)
                 {
                     mCompass.setRightLegX(mdRightLegX + (point.X - mdLeftLegX));
                     mCompass.setRightLegY(mdRightLegY + (point.Y - mdLeftLegY));
@@ -505,9 +505,9 @@ namespace Geometry.Core.Controllers
         /// <param name="aCommand"> The Undo redo command with which we later will store the connection. </param>
         private void connectArcCenter(UndoRedoCommand aCommand)
         {
-            // The center is the leg that does not draw. So when the right leg draws, the left
-            // leg's snap data gives the pivot point, and the other way round.
-            var bSnapRightLeg = mCompass.getRightLegState() == CompassState.LegDraw;
+            // The center is the leg whose needle is not moving. So when the right needle draws,
+            // the left leg's snap data gives the pivot point, and the other way round.
+            var bSnapRightLeg = miMovingPart == PartRightNeedle;
             GraphObject snappedObject = bSnapRightLeg ? mLeftSnappedObject : mRightSnappedObject;
             ObjectsIntersection snappedIntersection = bSnapRightLeg ? mLeftSnappedIntersection : mRightSnappedIntersection;
             int idx = bSnapRightLeg ? mLeftSnappedIntersectionIdx : mRightSnappedIntersectionIdx;
