@@ -381,9 +381,10 @@ namespace Geometry.Core.Controllers
         private bool isFreeHandObject(GraphObject aObject)
         {
             // The check walks up the owner chain, so a piece of a constrained owner is itself
-            // constrained. The reference check stops an object that owns itself from recursing
-            // forever.
-            if (aObject.Owner != null && !ReferenceEquals(aObject.Owner, aObject) && !isFreeHandObject(aObject.Owner))
+            // constrained, except a vertex or side of a special triangle or quadrangle. The
+            // reference check stops an object that owns itself from recursing forever.
+            if (aObject.Owner != null && !ReferenceEquals(aObject.Owner, aObject) && !isFreeHandObject(aObject.Owner)
+                && !(OwnedBySpecialPolygon(aObject) && !(aObject.Owner is RegularPolygonGraphObject)))
             {
                 return false;
             }
@@ -660,6 +661,8 @@ namespace Geometry.Core.Controllers
                 vertexIdx = vertexLeftIdx;
                 v = polygon.Vertices[vertexLeftIdx];
                 angle = System.Math.PI - 2 * angle;
+                if (angle <= 0)
+                    return;
             }
 
             // The base is the side opposite the apex, which has index apex+1 in the side list.
@@ -1036,6 +1039,11 @@ namespace Geometry.Core.Controllers
             // full new length, so the diagonal grows evenly at both ends.
             changeLineLength(polygon.Vertices[0], polygon.Vertices[2], curDiag + (newDiag - curDiag) / 2);
             changeLineLength(polygon.Vertices[2], polygon.Vertices[0], newDiag);
+            // The other diagonal is 2·side·sin(angle/2) and is rescaled the same way.
+            var curDiag2 = curSideLen * Math.Sin(angle / 2) * 2;
+            var newDiag2 = length * Math.Sin(angle / 2) * 2;
+            changeLineLength(polygon.Vertices[1], polygon.Vertices[3], curDiag2 + (newDiag2 - curDiag2) / 2);
+            changeLineLength(polygon.Vertices[3], polygon.Vertices[1], newDiag2);
         }
 
         private void changeSideInSquare(LineGraphObject line, double length)
