@@ -216,7 +216,7 @@ namespace Geometry.Core.Controllers
                         var inter = 1 - ptTest.X * ptTest.X / (ellipse.MajorSemiAxis * ellipse.MajorSemiAxis);
                         if (inter >= 0)
                         {
-                            var val = ptTest.Y / Math.Sqrt(inter);
+                            var val = Math.Abs(ptTest.Y) / Math.Sqrt(inter);
                             // The minor semi-axis is accepted only while it stays shorter than the
                             // major one. With a = 5 and the point at (3, 2), inter = 0.64 and b =
                             // 2.5.
