@@ -140,6 +140,7 @@ namespace Geometry.Core.Controllers
 
             // mObject is null when empty space was touched; that starts a scale gesture, while a
             // hit object is just moved.
+            mObjects = null;
             if (mObject == null)
             {
                 mObjects = mTransformation.GetAllInputObjects(Paper);
