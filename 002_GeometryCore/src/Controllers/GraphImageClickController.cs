@@ -64,10 +64,10 @@ namespace Geometry.Core.Controllers
         protected override void startDraggingObject(GraphObject aObject, CommonTouchSequence aEvent)
         {
             base.startDraggingObject(aObject, aEvent);
-            _image = aObject as ImageGraphObject;
+            _image = aEvent.ActiveTouchCount == 1 ? aObject as ImageGraphObject : null;
             // Only a single-finger start captures the image state and opens an undo command; with
-            // more fingers _image stays set but no undo command is opened here.
-            if (_image != null && aEvent.ActiveTouchCount == 1)
+            // more fingers _image is left null and no undo command is opened here.
+            if (_image != null)
             {
                 // The layer entry is looked up once per drag and reused by UpdateObject to redraw
                 // just this image.
