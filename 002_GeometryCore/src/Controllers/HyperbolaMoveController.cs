@@ -126,7 +126,7 @@ namespace Geometry.Core.Controllers
                 if (!GeometryTools.compareNumbers(r, mdDirectrix) && r > mdDirectrix)
                 {
                     loEquation.a = r;
-                    loEquation.b = Math.Sqrt(mdDirectrix * mdDirectrix * r * r / (r * r - mdDirectrix * mdDirectrix));
+                    loEquation.b = Math.Sqrt(r * r * (r * r - mdDirectrix * mdDirectrix) / (mdDirectrix * mdDirectrix));
                 }
 
                 loCircle.CommitChanges();
