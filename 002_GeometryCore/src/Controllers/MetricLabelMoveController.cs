@@ -85,6 +85,7 @@ namespace Geometry.Core.Controllers
 				mLabel.Origin.Y = mdOriginalY;
 				if (mLabel.Connections.Count > 0) 
 					mLabel.Connections[0].RecalcMetrics();
+				mLabel.CommitChanges();
 
 				Paper.InvalidateObject(mLabel);
 
