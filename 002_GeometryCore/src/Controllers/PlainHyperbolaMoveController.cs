@@ -95,10 +95,10 @@ namespace Geometry.Core.Controllers
                 PlainHyperbolaEquation lPlainHyperbolaEquation = lPlainHyperbola.Equation as PlainHyperbolaEquation;
 
                 LineEquation lLine = new LineEquation();
-                lLine.K = 1;
-                // The vertices lie on the line y = x + b + c through the centre (-b, c) with slope
-                // 1.
-                lLine.B = lPlainHyperbolaEquation.b + lPlainHyperbolaEquation.c;
+                lLine.K = lPlainHyperbolaEquation.a < 0 ? -1 : 1;
+                // The vertices lie on the line y = k(x + b) + c through the centre (-b, c) with slope
+                // k, which is 1 for a positive a and -1 for a negative one.
+                lLine.B = lLine.K * lPlainHyperbolaEquation.b + lPlainHyperbolaEquation.c;
 
                 // The touch is projected onto that line, so a vertex can only slide along it.
                 Point lVertex = GeometryTools.projectPointToLineByEquation(adLogicalX, adLogicalY, lLine);
