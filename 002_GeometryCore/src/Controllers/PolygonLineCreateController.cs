@@ -36,6 +36,7 @@ namespace Geometry.Core.Controllers
 			GraphObjectType type = GraphObjectType.None;
 			
 			mAngle = null;
+			mPolygon = null;
 
 			// First tap picks a vertex or angle; while mLine is pending, the second tap picks an
 			// opposite side that does not touch the chosen vertex.
