@@ -271,7 +271,8 @@ namespace Geometry.Core.Controllers
               double angle2 = GeometryTools.calcSegmentAngle(_centerX, _centerY, _object.NeedleX, _object.NeedleY);
               // If the finger passes a quarter turn or more away from the needle, the needle flips
               // to the opposite side, so lines can be drawn through the centre in both directions.
-              if (System.Math.Abs(angle1 - angle2) >= Math.PI/2)
+              double angleDiff = System.Math.Abs(angle1 - angle2);
+              if (System.Math.Min(angleDiff, 2 * Math.PI - angleDiff) >= Math.PI/2)
               {
                 _object.Angle = _object.Angle > 0 ? _object.Angle - Math.PI : _object.Angle + Math.PI;
               }
