@@ -32,11 +32,11 @@ namespace Geometry.Core.Controllers
 		int miTouchCount = 0;
 
 		/// <summary>
-		/// The argument is not read; mbSupportRotation is always false here, so Activate never
-		/// creates a rotation controller and IsMultyTouch stays false.
+		/// The argument sets mbSupportRotation; when it is true, Activate creates a rotation
+		/// controller outside creation mode and IsMultyTouch becomes true.
 		/// </summary>
 		public ShapeMoveController(bool abSupportRotation) : base() { 
-			mbSupportRotation = false;
+			mbSupportRotation = abSupportRotation;
 		}
 
 		public ShapeMoveController() : this(true) { 		}
