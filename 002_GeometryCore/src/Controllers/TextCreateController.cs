@@ -86,6 +86,7 @@ namespace Geometry.Core.Controllers
 			
 			// Selection is raised after OnComplete with the touch position.
 			Paper.OnObjectSelected(text, aEvent.Touches[0].X, aEvent.Touches[0].Y, null);
+			text = null;
 		}
 	}
 }
