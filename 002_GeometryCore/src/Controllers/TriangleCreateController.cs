@@ -159,7 +159,7 @@ namespace Geometry.Core.Controllers
                 if (v3LineSegmentAngle < 0) {
 					v3LineSegmentAngle = v3LineSegmentAngle + 2 * Math.PI;
 				}
-                if (v3LineSegmentAngle > lineSegmentAngle) {
+                if (Math.Sin(v3LineSegmentAngle - lineSegmentAngle) > 0) {
 					v3LineSegmentAngle = lineSegmentAngle + dist;
 				} else {
 					v3LineSegmentAngle = lineSegmentAngle - dist;
@@ -268,7 +268,7 @@ namespace Geometry.Core.Controllers
 		                segmentAngle += Math.PI;
 					}
 		            double v3SegmentAngle = GeometryTools.calcSegmentAngle2(v2, v3);
-		            if (v3SegmentAngle > segmentAngle) {
+		            if (Math.Sin(v3SegmentAngle - segmentAngle) > 0) {
 		                v3SegmentAngle = segmentAngle + distance;
 		            } else {
 		                v3SegmentAngle = segmentAngle - distance;
