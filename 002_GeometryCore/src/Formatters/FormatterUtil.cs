@@ -126,7 +126,7 @@ namespace Geometry.Core.Formatters
 		    // values are not shown as zero; 0.004 gives "0.004".
 		    if (aiPrecision == 0 && !GeometryTools.compareNumbers(adValue, 0.0) && 
 		         "0" == value) {
-		        for (int i = aiPrecision + 1; "0" == value && i < 5; i++) {
+		        for (int i = aiPrecision + 1; value.TrimEnd('0').Length <= 2 && i < 5; i++) {
 		            value = adValue.ToString("F" + i);
 		        }
 		    }
