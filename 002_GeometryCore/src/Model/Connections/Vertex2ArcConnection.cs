@@ -51,6 +51,8 @@ namespace Geometry.Core.Model.Connections
 			if (arc != null && vertex != null && !GeometryTools.compareNumbers (arc.StartAngle, arc.EndAngle))
 			{
 				double angle = GeometryTools.calcSegmentAngle2 (arc.Center, vertex);
+				while (angle < arc.StartAngle)
+					angle += 2 * MathNet.Numerics.Constants.Pi;
 				// For example, with start 0, end pi and the vertex at pi/2, the ratio is 0.5.
 				setRatio ((angle - arc.StartAngle) / (getArcEndAngle (arc) - arc.StartAngle));
 			}
