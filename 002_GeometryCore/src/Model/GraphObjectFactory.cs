@@ -34,6 +34,9 @@ namespace Geometry.Core.Model
 
 			if (full)
 			{
+				if (GeometryTools.compareNumbers(a, 0) && GeometryTools.compareNumbers(b, 0))
+					return null;
+
 				// A zero b means the line is vertical at x = -c / a. Example: a = 2, c = -6 gives
 				// x = 3.
 				if (GeometryTools.compareNumbers(b, 0))
