@@ -81,16 +81,16 @@ namespace Geometry.Core.Model
 		}
 
 		/// <summary>
-		/// Example: a = 3, b = 4 gives sqrt(1 + 9/16) = 1.25.
+		/// Example: a = 3, b = 4 gives sqrt(1 + 16/9) = 5/3.
 		/// </summary>
 		public double getEccentricity()
 		{
-			return Math.Sqrt(1 + a * a / (b * b));
+			return Math.Sqrt(1 + b * b / (a * a));
 		}
 
 		public double getAsymptoteAngle()
 		{
-			return Math.Asin(1 / getEccentricity());
+			return Math.Acos(1 / getEccentricity());
 		}
 
 		public double getDirectrixLocation()

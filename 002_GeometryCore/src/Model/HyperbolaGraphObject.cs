@@ -129,7 +129,7 @@ namespace Geometry.Core.Model
 		}
 
 		/// <summary>
-		/// Example: a = 3, b = 4 gives e = 1.25, foci at ±3.75 and directrices at x = ±2.4.
+		/// Example: a = 3, b = 4 gives e = 5/3, foci at ±5 and directrices at x = ±1.8.
 		/// </summary>
 		public override void CommitChanges()
 		{
