@@ -71,6 +71,7 @@ namespace Geometry.Core.Model.Intersections
 		public void Invalidate()
 		{
 			mbInvalid = true;
+			mbCanIntersect = true;
 			maPoints = null;
 			maParts1 = null;
 			maParts2 = null;
