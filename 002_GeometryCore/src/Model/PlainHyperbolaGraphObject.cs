@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Geometry.Core.Model
 {
 	/// <summary>
-	/// Marks the two branch points at x = −b ± √a.
+	/// Marks the two branch points at x = −b ± √|a|.
 	/// </summary>
 	public class PlainHyperbolaGraphObject : PlaneCurveGraphObject
 	{
@@ -42,15 +42,14 @@ namespace Geometry.Core.Model
 		{
 			base.CommitChanges();
 			PlainHyperbolaEquation lEquation = Equation as PlainHyperbolaEquation;
-			// With a < 0, Math.Sqrt gives NaN, so the vertices become NaN. Y equals x+b+c, putting
-			// them on the line y = x+b+c.
-			double ldX = Math.Sqrt(lEquation.a) - lEquation.b;
+			// The vertices lie at x+b = ±√|a|, on the line y-c = sign(a)·(x+b).
+			double ldX = Math.Sqrt(Math.Abs(lEquation.a)) - lEquation.b;
 			mVertexRight.X = ldX;
-			mVertexRight.Y = ldX + lEquation.b + lEquation.c;
+			mVertexRight.Y = Math.Sign(lEquation.a) * (ldX + lEquation.b) + lEquation.c;
 			mVertexRight.CommitChanges();
-			ldX = -Math.Sqrt(lEquation.a) - lEquation.b;
+			ldX = -Math.Sqrt(Math.Abs(lEquation.a)) - lEquation.b;
 			mVertexLeft.X = ldX;
-			mVertexLeft.Y = ldX + lEquation.b + lEquation.c;
+			mVertexLeft.Y = Math.Sign(lEquation.a) * (ldX + lEquation.b) + lEquation.c;
 			mVertexLeft.CommitChanges();
 		}
 
