@@ -78,7 +78,7 @@ namespace Geometry.Core.Model
             Width = lValue.Width;
             Height = lValue.Height;
             BackgroundColor = lValue.BackgroundColor;
-            // BackgroundAlpha is not among the copied values, so a copy keeps its own alpha.
+            BackgroundAlpha = lValue.BackgroundAlpha;
             IsPinned = lValue.IsPinned;
         }
 
