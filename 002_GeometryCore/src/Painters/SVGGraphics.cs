@@ -1,5 +1,7 @@
 using System;
 using System.Text;
+using System.Globalization;
+using System.Security;
 using Common.Core.UI;
 using Geometry.Core.UI;
 
@@ -148,6 +150,8 @@ namespace Geometry.Core.Painters
             {
                 StartPathIfRequired();
                 AppendToPath("L", x, y);
+                _x = x;
+                _y = y;
             }
             else
             {
@@ -185,6 +189,8 @@ namespace Geometry.Core.Painters
                 AppendStrokeParameters();
                 if (_isFilling)
                     AppendFillParameters();
+                else
+                    AddAttribute("fill-opacity", 0);
                 EndElement();
             }
         }
@@ -268,7 +274,7 @@ namespace Geometry.Core.Painters
 
         public void FillGradientPath(uint colorFrom, uint colorTo)
         {
-            _hasPath = false;
+            EndPath();
         }
 
         public void FillRadialGradientPath(UInt32 colorFrom, float alphaFrom, UInt32 colorTo, float alphaTo,
@@ -300,7 +306,7 @@ namespace Geometry.Core.Painters
             AddAttribute("y", y + label.MeasuredSize.Height);
             AddAttribute("fill", ConvertColor(label.Style.Color));
             float fontSize = (float)Math.Round(_fontSize * (float)label.Style.SizeFactor);
-            AddAttribute("font-size", fontSize.ToString() + "pt");
+            AddAttribute("font-size", fontSize.ToString(CultureInfo.InvariantCulture) + "pt");
             AddAttribute("font-family", _fontFamily);
             AddAttribute("font-weight", (label.Style.FontWeight == FontWeight.Bold) ? "bold" : "400");
             if (label.Style.FontStyle == Common.Core.UI.FontStyle.Italic)
@@ -317,13 +323,13 @@ namespace Geometry.Core.Painters
                 for (int i = 0; i < parts.Length; i++)
                 {
                     string spacing = (i == 0) ? "1em" : "1.2em";
-                    _builder.Append("<tspan x=\"" + x.ToString() + 
-                                    "\" dy=\"" + spacing + "\">").Append(parts[i]).Append("</tspan>");
+                    _builder.Append("<tspan x=\"" + x.ToString(CultureInfo.InvariantCulture) + 
+                                    "\" dy=\"" + spacing + "\">").Append(SecurityElement.Escape(parts[i])).Append("</tspan>");
                 }
             }
             else
             {
-                _builder.Append("<tspan x=\"" + x.ToString() + "\" dy=\"" + offsetY + "\">").Append(label.Text).Append("</tspan>");
+                _builder.Append("<tspan x=\"" + x.ToString(CultureInfo.InvariantCulture) + "\" dy=\"" + offsetY + "\">").Append(SecurityElement.Escape(label.Text)).Append("</tspan>");
             }
             _builder.Append("</text>");
         }
@@ -387,9 +393,9 @@ namespace Geometry.Core.Painters
 
         private void AddAttribute(string name, double value)
         {
-            // Uses the current culture. A culture with a comma decimal separator would write
-            // values SVG cannot parse.
-            AddAttribute(name, value.ToString());
+            // Uses the invariant culture so values are always written with a dot decimal
+            // separator.
+            AddAttribute(name, value.ToString(CultureInfo.InvariantCulture));
         }
 
         private void AddAttribute(string name, string value)
@@ -420,7 +426,7 @@ namespace Geometry.Core.Painters
         {
             _builder.Append(command).Append(" ");
             foreach (var arg in args)
-                _builder.Append(arg).Append(" ");
+                _builder.Append(arg.ToString(CultureInfo.InvariantCulture)).Append(" ");
         }
 
         private void EndAttribute()
@@ -439,9 +445,9 @@ namespace Geometry.Core.Painters
                 StartElement("path");
                 StartAttribute("d");
                 AppendToAttributeValue("M");
-                AppendToAttributeValue(_x.ToString());
+                AppendToAttributeValue(_x.ToString(CultureInfo.InvariantCulture));
                 AppendToAttributeValue(" ");
-                AppendToAttributeValue(_y.ToString());
+                AppendToAttributeValue(_y.ToString(CultureInfo.InvariantCulture));
                 AppendToAttributeValue(" ");
                 _hasPath = true;
             }
@@ -507,7 +513,7 @@ namespace Geometry.Core.Painters
                 StartAttribute("stroke-dasharray");
                 for (int cou1 = 0; cou1 < _strokeDashes.Length; cou1++)
                 {
-                    AppendToAttributeValue(_strokeDashes[cou1].ToString());
+                    AppendToAttributeValue(_strokeDashes[cou1].ToString(CultureInfo.InvariantCulture));
                     if (cou1 < _strokeDashes.Length - 1)
                         AppendToAttributeValue(",");
                 }
