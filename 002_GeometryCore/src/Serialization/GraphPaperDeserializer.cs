@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Geometry.Core.Model;
 using Geometry.Core.Model.Connections;
 using Geometry.Core.Painters;
@@ -459,7 +460,9 @@ public class GraphPaperDeserializer: IDeserializerCallback {
 
 	private double parseFloat(String text, double def = 0) {
 		double	res;
-		if(!double.TryParse(text, out res)) {
+		// A dot reads as the decimal point in any locale; a file saved with the device's own
+		// separator still reads as before.
+		if(!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out res) && !double.TryParse(text, out res)) {
 			res = def;
 		}
 		return res;
