@@ -17,13 +17,14 @@ namespace Geometry.Core.Serialization
 
 		/// <summary>
 		/// Returns whatever the output writer produces from endDocument; the properties block
-		/// opened at the start is not closed in this method.
+		/// opened at the start is closed before the objects are written.
 		/// </summary>
 		public string save(GraphPaper aPaper)
 		{
 			mSerializer.startDocument();
 			mSerializer.startProperties();
 			writeDocumentProperties(aPaper);
+			mSerializer.endProperties();
 			// Both lists are reset on every save, so one serializer can save several papers
 			// without indices or connections carrying over between documents.
 			maSerializedObjects = new List<GraphObject>();
