@@ -280,7 +280,10 @@ namespace Geometry.Core.Transformations
                     index = poly.Vertices.IndexOf(obj2.Vertex);
                     if (index >= 0)
                     {
-                        copiedObj2.Vertex = polycopy.Vertices[index];
+                        if (copiedObj2 != null)
+                        {
+                            copiedObj2.Vertex = polycopy.Vertices[index];
+                        }
                     }
                     else
                     {
