@@ -89,7 +89,7 @@ namespace Geometry.Core.UI
             int index = maObjects.IndexOf(aObject);
             if (index >= 0)
             {
-                int to = (maObjects.Count - 1);
+                int to = index;
                 for (int i = (index + 1); i < maObjects.Count; i++)
                 {
                     IGraphLayerObject obj = maObjects[i];
