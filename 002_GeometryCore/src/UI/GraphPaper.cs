@@ -245,6 +245,12 @@ namespace Geometry.Core.UI
 			this.maObjects = new List<GraphObjectLayerEntry>();
 			foreach (GraphObjectLayerEntry wrapper in objects)
 			{
+				// Dependents whose owner is in the list are re-added by that owner.
+				GraphObject owner = wrapper.get_object().Owner;
+				if (owner != null && objects.Exists(w => w.get_object() == owner))
+				{
+					continue;
+				}
 				this.AddObject(wrapper.get_object());
 			}
 
@@ -421,7 +427,7 @@ namespace Geometry.Core.UI
 			set { this.mbViewLocked = value; }
 		}
 
-		public bool ReadOnly { get { return this.mControllers.Enabled; } set { this.mControllers.Enabled = value; } }
+		public bool ReadOnly { get { return !this.mControllers.Enabled; } set { this.mControllers.Enabled = !value; } }
 
 		private GraphObjectLayerEntry createObjectEntry(GraphObject aObject)
 		{
@@ -539,10 +545,11 @@ namespace Geometry.Core.UI
 			// remove the object from its owner
 			if ((aObj.Owner != null))
 			{
-				aObj.Owner.RemoveDependent(aObj);
+				GraphObject owner = aObj.Owner;
+				owner.RemoveDependent(aObj);
 				
 				// notify the container
-				GraphObjectLayerEntry parentEntry = this.findVisualEntry(aObj);
+				GraphObjectLayerEntry parentEntry = this.findVisualEntry(owner);
 				
 				if ((parentEntry != null))
 				{
