@@ -31,7 +31,7 @@ namespace Geometry.Core.UI
         // displayed text should go down
         public const double SOUTH = 270;
         // displayed text should go bottom-right
-        public const double SOUTH_EAST = 0;
+        public const double SOUTH_EAST = 315;
 
         private IGraphLayer mLayer;
         private bool mbPositionChanged;
