@@ -165,10 +165,10 @@ namespace Geometry.Core.UI.Objects
                 {
                     marker = i%10 == 0 ? mdLargeMarkSize : mdSmallMarkSize;
                 }
-                // Ticks run inward from the rim by the marker length. Unlike the radius line,
-                // VerticalDirection is not applied here.
-                aGraphics.MoveTo(centerX + (rad - marker)*Math.Cos(angle0), centerY + (rad - marker)*Math.Sin(angle0));
-                aGraphics.LineTo(centerX + rad*Math.Cos(angle0), centerY + rad*Math.Sin(angle0), false);
+                // Ticks run inward from the rim by the marker length. As with the radius line,
+                // VerticalDirection is applied to the sine term.
+                aGraphics.MoveTo(centerX + (rad - marker)*Math.Cos(angle0), centerY + (rad - marker)*Math.Sin(angle0)*aGraphics.VerticalDirection);
+                aGraphics.LineTo(centerX + rad*Math.Cos(angle0), centerY + rad*Math.Sin(angle0)*aGraphics.VerticalDirection, false);
             }
 
             // This is a hack that works in most cases to avoid painting the text on top of the black label
