@@ -64,7 +64,7 @@ namespace Geometry.Core.UI.Objects
 
             double angle1 = GeometryTools.calcSegmentAngle2(v, side1.End);
             double angle2 = GeometryTools.calcSegmentAngle2(v, side2.Start);
-            if (angle1 < angle2 && angle2 - angle1 < Math.PI)
+            if ((angle1 < angle2 && angle2 - angle1 < Math.PI) || (angle1 > angle2 && angle1 - angle2 > Math.PI))
             {
                 angleSides.Add((PointGraphObject)side1.End);
                 angleSides.Add((PointGraphObject)side2.Start);
