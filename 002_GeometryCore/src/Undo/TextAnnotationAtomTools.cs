@@ -63,10 +63,10 @@ namespace Geometry.Core.Undo
             if (original.TextColor != obj.TextColor) {
                 cmd.addAtom (new ChangeGraphPropertyAtom (paper, obj, obj, "TextColor", original.TextColor, obj.TextColor));
             }
-            if (original.Text != obj.Text) {
-                // The snapshot holds TemplateText, but the comparison and the recorded atom use
-                // the Text property.
-                cmd.addAtom (new ChangeGraphPropertyAtom (paper, obj, obj, "Text", original.Text, obj.Text));
+            if (original.Text != obj.TemplateText) {
+                // The snapshot holds TemplateText, so the comparison and the recorded atom use
+                // the TemplateText property.
+                cmd.addAtom (new ChangeGraphPropertyAtom (paper, obj, obj, "TemplateText", original.Text, obj.TemplateText));
             }
             paper.UndoRedoManager.addCommand (cmd);
         }
