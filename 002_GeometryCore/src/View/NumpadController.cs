@@ -166,10 +166,13 @@ namespace Geometry.Core.View
             }
             else if ((btn == NumpadButton.FUNC_DIVIDE) || (btn == NumpadButton.FUNC_MULTIPLY) || (btn == NumpadButton.FUNC_POWER))
             {
-                // Reduces only the innermost operation, and only when two are pending. For
-                // example, 1+2×3× becomes 1+6×, which keeps + waiting.
-                if (_operations.Count > 1)
-                    CompleteFunction();
+                // A multiplication or division first reduces the pending multiplications,
+                // divisions and powers from the left; a power binds tighter and reduces nothing.
+                // For example, 1+2×3× becomes 1+6×, which keeps + waiting.
+                if (!_newOperand && btn != NumpadButton.FUNC_POWER)
+                    while ((_operations.Count > 0) && (_operations[_operations.Count - 1] != NumpadButton.FUNC_ADD) && (_operations[_operations.Count - 1] != NumpadButton.FUNC_SUBTRACT))
+                        if (!CompleteFunction())
+                            break;
                 AppendOperation(btn);
                 _resetValue = true;
                 _newOperand = true;
