@@ -24,10 +24,17 @@ namespace Geometry.Core.FileSystem
                 // The size is cast to int, so it assumes files below 2 GB.
                 var size = (int)f.Info.Size;
                 var bytes = new byte[size];
-                // A single Read call is trusted to fill the buffer; its return value is not
-                // checked.
-                f.ReadStream.Read(bytes, 0, size);
+                // Read is called until the buffer is full or the stream ends.
+                var stream = f.ReadStream;
+                var read = 0;
+                int n;
+                while (read < size && (n = stream.Read(bytes, read, size - read)) > 0)
+                    read += n;
                 f.Close();
+                if (read < size) {
+                    callback(null, false, "Unexpected end of file.");
+                    return;
+                }
                 callback(bytes, true, null);
             } catch(DropboxSync.Android.DBException ex) {
                 callback(null, false, ex.Message);
