@@ -177,7 +177,7 @@ namespace Geometry.Core.FileSystem
 					// second past the epoch.
 					var updated = new DateTime (_timeStart.Ticks + date.Time * 10000);
 
-					result.Add (new FileMetaData (item.Path.ToString(), title, item.IsFolder, DateTime.SpecifyKind (updated, DateTimeKind.Local)));
+					result.Add (new FileMetaData (item.Path.ToString(), title, item.IsFolder, DateTime.SpecifyKind (updated, DateTimeKind.Utc).ToLocalTime ()));
 				}
 
 				callback (result, true, null);
