@@ -51,10 +51,10 @@ namespace Geometry.Core.FileSystem
 
         public static String GetRelativePath(String p_fullDestinationPath, String p_startPath)
         {
-            // The start path is made absolute and trimmed of separators, but the destination is
-            // split as given, so it must already be absolute in the same form.
+            // The start path is made absolute and trimmed of separators; the destination is
+            // trimmed the same way but not made absolute, so it must already be absolute.
             String[] a_Source = Path.GetFullPath(p_startPath).Trim(new Char[] { Path.DirectorySeparatorChar }).Split(new Char[] { Path.DirectorySeparatorChar });
-            String[] a_Dest = p_fullDestinationPath.Split(new Char[] { Path.DirectorySeparatorChar });
+            String[] a_Dest = p_fullDestinationPath.Trim(new Char[] { Path.DirectorySeparatorChar }).Split(new Char[] { Path.DirectorySeparatorChar });
 
             // Find common root
             int l_common_length = 0;
@@ -81,8 +81,9 @@ namespace Geometry.Core.FileSystem
                 sb_RelativePath.Append(a_Dest[i1] + Path.DirectorySeparatorChar);
             }
             // Drops the trailing separator; if both paths are identical the builder is empty and
-            // this throws.
-            sb_RelativePath.Length--;
+            // is left as it is.
+            if (sb_RelativePath.Length > 0)
+                sb_RelativePath.Length--;
 
             return sb_RelativePath.ToString();
         }
