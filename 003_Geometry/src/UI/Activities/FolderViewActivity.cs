@@ -430,12 +430,12 @@ namespace Geometry.UI.Activities
 			var count = 0;
 			for (int i = 0; i < checked_items.Size (); i++)
 			{
-				if (checked_items.ValueAt (i))
+				if (checked_items.ValueAt (i) && _adapter [checked_items.KeyAt (i)].Name != "..")
 					count++;
 			}
 			for (int i = 0; i < checked_items.Size (); i++)
 			{
-				if (checked_items.ValueAt (i))
+				if (checked_items.ValueAt (i) && _adapter [checked_items.KeyAt (i)].Name != "..")
 				{
 					// Positions index _adapter, which must still be the adapter shown in the grid.
 					var file = _adapter [checked_items.KeyAt (i)];
