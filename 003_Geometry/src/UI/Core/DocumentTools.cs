@@ -429,8 +429,10 @@ namespace Geometry.UI.Core
 
         private void OnFileLoaded(byte[] data, bool result, String error)
         {
-            // _openAction must be set here; CancelFileOperation nulls it, so a callback arriving
-            // after cancel would fail.
+            // CancelFileOperation nulls _openAction, so a callback arriving after cancel is ignored.
+            if (_openAction == null)
+                return;
+
             if (result)
             {
                 LoadDocument(_openAction.FileSystemId, _openAction.Path, data);
