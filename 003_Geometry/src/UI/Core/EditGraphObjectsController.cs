@@ -101,7 +101,6 @@ namespace Geometry.UI.Core
 					ft.Remove(fragment);
 					ft.SetTransition(FragmentTransit.FragmentFade);
 					ft.Commit();
-					activity.FragmentManager.PopBackStack();
 				}
 
 				// Cleared even when no fragment was found, so a later selection of the same object
