@@ -66,6 +66,9 @@ namespace Geometry.UI.Core
 			try {
 				var stream = _activity.ContentResolver.OpenInputStream (data.Data);
 				bitmap = Android.Graphics.BitmapFactory.DecodeStream (stream);
+				if (bitmap == null) {
+					return true;
+				}
 				imageObject.ImageObject = bitmap;
 			} catch (global::System.Exception) {
 				// A decode or open failure still counts as handled, and nothing is added.
