@@ -63,6 +63,8 @@ namespace Geometry.UI.Fragments
             adapter.Command += (sender, e) => 
             {
                 _menuData.ExpandAll(false);
+                adapter.BuildList();
+                adapter.NotifyDataSetChanged();
                 if (Command != null)
                     Command(this, new CommandEventArgs(e.Command));
             };
