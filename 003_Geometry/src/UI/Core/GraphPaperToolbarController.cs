@@ -413,7 +413,6 @@ namespace Geometry.UI.Core
 					transaction.Remove(settings);
 					transaction.SetTransition(FragmentTransit.FragmentFade);
 					transaction.Commit();
-					activity.FragmentManager.PopBackStack();
 				}
 				View.ShowTint(false);
 				_builderFragment = null;
