@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Android.Content;
@@ -27,11 +28,13 @@ namespace Geometry.Tests
 			return string.Join("\n", objects.Concat(connections.OrderBy(c => c)));
 		}
 
-		static string SaveAndOpen(string name)
+		static string SaveAndOpen(string name, CultureInfo openIn = null)
 		{
 			var file = Path.Combine(AppHost.NewDataDir(), name);
 			File.WriteAllBytes(file, DocumentTools.SaveDocumentToBytes(AppHost.Paper));
 			Device.End();
+			if (openIn != null)
+				CultureInfo.CurrentCulture = openIn;
 			AppHost.Start(null, new Intent(Intent.ActionView, Android.Net.Uri.FromFile(new Java.IO.File(file))));
 			return Describe(AppHost.Paper);
 		}
@@ -60,6 +63,25 @@ namespace Geometry.Tests
 
 			Assert.Equal(drawn, SaveAndOpen("drawing.geom"));
 			Device.End();
+		}
+
+		/// <summary>A document saved where the decimal separator is a point, then one saved where it is a comma.</summary>
+		[Fact]
+		public void ADocumentOpensTheSameUnderACommaLocale()
+		{
+			AppHost.Start();
+			ToolTests.Use("|Point|tap 390 374");
+			var drawn = Describe(AppHost.Paper);
+			try
+			{
+				Assert.Equal(drawn, SaveAndOpen("point.geom", new CultureInfo("de-DE")));
+				Assert.Equal(drawn, SaveAndOpen("komma.geom"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+				Device.End();
+			}
 		}
 
 		[Fact]

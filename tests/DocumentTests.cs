@@ -96,7 +96,11 @@ namespace Geometry.Tests
 			AppHost.Do("menu menuFile", "menu menuSaveAs", "menu NewFolderButton", "type sub", "click OK", "click sub", "type inner", "menu SaveButton");
 			Assert.True(File.Exists(Path.Combine(dir, "files", "sub", "inner.geom")));
 
-			AppHost.Do("menu menuFile", "menu menuOpen", "click sub", "click ..", "menu EditButton", "click sub", "menu DeleteButton", "click Yes");
+			// The ".." entry in a selection is not deleted, nor the folders above it.
+			AppHost.Do("menu menuFile", "menu menuOpen", "click sub", "menu EditButton", "click ..", "menu DeleteButton", "click Yes");
+			Assert.True(File.Exists(Path.Combine(dir, "files", "sub", "inner.geom")));
+
+			AppHost.Do("back", "click ..", "menu EditButton", "click sub", "menu DeleteButton", "click Yes");
 
 			Assert.False(Directory.Exists(Path.Combine(dir, "files", "sub")));
 			Assert.IsType<FolderViewActivity>(Device.TopActivity);

@@ -149,6 +149,21 @@ namespace Geometry.Tests
 		}
 
 		[Fact]
+		public void TheMeasurementsPageSetsARhombusSideAndKeepsItARhombus()
+		{
+			AppHost.Start();
+			try
+			{
+				ToolTests.Use("Quadrilateral|Rhombus|tap 440 524|tap 740 524|tap 540 124");
+				var rhombus = Objects<QuadrangleGraphObject>().Single();
+				AppHost.Do("click @id/50", "click Select", "tap 590 524", "click @id/formatSpinner", "click Measurements", "click Length", "click C", "click 5", "click OK");
+
+				Assert.All(rhombus.Sides, s => Assert.Equal(5, Math.Sqrt(Math.Pow(s.End.X - s.Start.X, 2) + Math.Pow(s.End.Y - s.Start.Y, 2)), 6));
+			}
+			finally { Device.End(); }
+		}
+
+		[Fact]
 		public void DeleteInThePanelRemovesTheObjectAndOneUndoBringsItBack()
 		{
 			AppHost.Start();
@@ -240,6 +255,12 @@ namespace Geometry.Tests
 
 				AppHost.Do("click C", "click 1", "click atan");
 				Assert.Equal(Math.PI / 4, AppHost.Shown<NumpadView>().Value, 9);
+
+				// Divisions run from the left; a power binds tighter than a product.
+				AppHost.Do("click C", "click 8", "click ÷", "click 2", "click ÷", "click 2", "click =");
+				Assert.Equal(2, AppHost.Shown<NumpadView>().Value);
+				AppHost.Do("click C", "click 2", "click ×", "click 3", "click x^y", "click 2", "click =");
+				Assert.Equal(18, AppHost.Shown<NumpadView>().Value);
 			}
 			finally { Device.End(); }
 		}

@@ -87,6 +87,21 @@ namespace Geometry.Tests
 		}
 
 		[Fact]
+		public void ANewThemeKeepsEachObjectOnce()
+		{
+			AppHost.Start();
+			try
+			{
+				ToolTests.Use("Triangle|Triangle|tap 440 524|tap 740 524|tap 640 224");
+				ToolTests.Use("Point|Medians|tap 440 524");
+				AppHost.Do("click Settings", "click Theme", "click Blackboard");
+
+				Assert.Equal(new[] { typeof(TriangleGraphObject), typeof(PolygonLineGraphObject) }, AppHost.Paper.Objects.Select(e => e.get_object().GetType()));
+			}
+			finally { Device.End(); }
+		}
+
+		[Fact]
 		public void TheSnappingPopupSetsTheOptionsItNames()
 		{
 			AppHost.Start();

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Gms.Maps;
@@ -64,6 +66,32 @@ namespace Geometry.Tests
 				Assert.Equal(path, ((Android.Net.Uri)shared.Extras[Intent.ExtraStream]).EncodedPath);
 			}
 			finally { Device.End(); }
+		}
+
+		/// <summary>A note's markup stays text, and numbers keep their decimal point where the locale writes a comma.</summary>
+		[Fact]
+		public void TheSharedSvgReadsAsXmlWithANotesMarkupUnderACommaLocale()
+		{
+			var dataDir = AppHost.NewDataDir();
+			try
+			{
+				AppHost.Start(dataDir);
+				AppHost.BuyPremium();
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				Device.ExternalActivity = intent => null;
+
+				AppHost.Do("click @id/50", "click Text", "tap 400 300", "click Text", "type a<b & c", "click OK", "menu menuShare", "menu menuShareSVG");
+
+				var svg = XDocument.Load(Path.Combine(dataDir, "files", "document.svg"));
+				Assert.Contains(svg.Descendants(), e => e.Value == "a<b & c");
+				var numbers = svg.Descendants().Attributes().Where(a => a.Name == "x" || a.Name == "y" || a.Name == "d").SelectMany(a => a.Value.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+				Assert.All(numbers.Where(n => !char.IsLetter(n[0])), n => Assert.True(double.TryParse(n, NumberStyles.Float, CultureInfo.InvariantCulture, out _), n));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+				Device.End();
+			}
 		}
 
 		[Fact]
@@ -132,6 +160,13 @@ namespace Geometry.Tests
 				AppHost.Do("click OK");
 
 				AppHost.BuyPremium();
+				// A file that is no picture puts nothing, and the paper is drawn on.
+				var text = Path.Combine(dataDir, "picked.txt");
+				File.WriteAllText(text, "no picture");
+				Device.ExternalActivity = intent => Tuple.Create(Result.Ok, new Intent().SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(text)), "image/png"));
+				ToolTests.Pick(null, "Picture");
+				Assert.Empty(Images);
+
 				var png = Path.Combine(dataDir, "picked.png");
 				var picture = Android.Graphics.Bitmap.CreateBitmap(200, 100, Android.Graphics.Bitmap.Config.Argb8888);
 				new Android.Graphics.Canvas(picture).DrawColor(Android.Graphics.Color.Argb(255, 200, 40, 40));

@@ -297,6 +297,7 @@ namespace Geometry.Tests
 		[InlineData("Triangle by sides and angles", "AB 3 BC 4 AC 5", typeof(TriangleGraphObject), "-2,-1 -0.2,1.4 3,-1")]
 		[InlineData("Parabola", "a 1 b 0 c 1", typeof(ParabolaGraphObject), "0,1.25")]
 		[InlineData("Hyperbola", "a 2 b 0 c 1", typeof(PlainHyperbolaGraphObject), "-1.41,-0.41 1.41,2.41")]
+		[InlineData("Hyperbola", "a 2± b 0 c 1", typeof(PlainHyperbolaGraphObject), "-1.41,2.41 1.41,-0.41")]
 		public void EachObjectBuilderPutsItsObjectFromTheTypedValuesAsOneUndoStep(string entry, string values, Type type, string points)
 		{
 			AppHost.Start();
@@ -306,7 +307,11 @@ namespace Geometry.Tests
 				Pick("Line by equation", entry);
 				var typed = values.Split(' ');
 				for (var i = 0; i < typed.Length; i += 2)
-					AppHost.Do("click " + typed[i], "click C", "click " + typed[i + 1], "click OK");
+				{
+					AppHost.Do("click " + typed[i], "click C");
+					AppHost.Do(typed[i + 1].Select(key => "click " + key).ToArray());
+					AppHost.Do("click OK");
+				}
 				AppHost.Do("click @id/btnDelete");
 
 				var made = AppHost.Paper.Objects.Single().get_object();
@@ -314,6 +319,46 @@ namespace Geometry.Tests
 				AssertPoints(points, made);
 				AppHost.Do("click Undo");
 				Assert.Empty(AppHost.Paper.Objects);
+			}
+			finally
+			{
+				Device.End();
+			}
+		}
+
+		[Fact]
+		public void TheQuadraticHyperbolaBuilderPutsItsFociAndAsymptotes()
+		{
+			AppHost.Start();
+			try
+			{
+				AppHost.BuyPremium();
+				Pick("Line by equation", "Hyperbola");
+				AppHost.Do("click Type", "click x²/a² - y²/b² = 1", "click OK");
+				AppHost.Do("click a", "click C", "click 3", "click OK", "click b", "click C", "click 4", "click OK", "click @id/btnDelete");
+
+				var hyperbola = (HyperbolaGraphObject)AppHost.Paper.Objects.Single().get_object();
+				AssertPoints("5,0 -5,0", hyperbola);
+				Assert.Equal(4.0 / 3, hyperbola.Asymptote1.Start.Y / hyperbola.Asymptote1.Start.X, 6);
+			}
+			finally
+			{
+				Device.End();
+			}
+		}
+
+		[Fact]
+		public void ALineBuilderWithoutCoefficientsAddsNothingAndStaysOpen()
+		{
+			AppHost.Start();
+			try
+			{
+				AppHost.BuyPremium();
+				Pick("Line by equation", "Line by equation");
+				AppHost.Do("click Equation", "click a * x + b * y + c = 0", "click OK", "click c", "click C", "click 3", "click OK", "click @id/btnDelete");
+
+				Assert.Empty(AppHost.Paper.Objects);
+				Assert.NotNull(Device.Find("@id/btnDelete"));
 			}
 			finally
 			{
