@@ -278,14 +278,14 @@ namespace Geometry.Core.UI
             } else if (mdAngle == NORTH_EAST || mdAngle == NORTH_WEST || mdAngle == NORTH) {
                 // Above: the text is lifted by its full height plus the bottom padding.
                 posY = yPos - (adVertAlign*(adBottomPadding + tHeight));
-            } else if (mdAngle == WEST_SOUTH || mdAngle == 315 || mdAngle == SOUTH) {
+            } else if (mdAngle == WEST_SOUTH || mdAngle == SOUTH_EAST || mdAngle == SOUTH) {
                 posY = yPos + (adVertAlign*adTopPadding);
             }
 
             // adjusts x-portion of text positioning based on the side of the location the text goes to
             if (mdAngle == NORTH || mdAngle == SOUTH) {
                 posX = System.Math.Round(xPos - tWidth / 2);
-            } else if (mdAngle == NORTH_EAST || mdAngle == 315 || mdAngle == EAST) {
+            } else if (mdAngle == NORTH_EAST || mdAngle == SOUTH_EAST || mdAngle == EAST) {
                 // Sideways placement uses twice the padding, so the default 2.0 leaves a 4 px gap.
                 posX = xPos + (adLeftPadding * 2);
             } else if (mdAngle == NORTH_WEST || mdAngle == WEST_SOUTH || mdAngle == WEST) {
