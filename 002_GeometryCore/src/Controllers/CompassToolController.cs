@@ -507,10 +507,10 @@ namespace Geometry.Core.Controllers
         {
             // The center is the leg whose needle is not moving. So when the right needle draws,
             // the left leg's snap data gives the pivot point, and the other way round.
-            var bSnapRightLeg = miMovingPart == PartRightNeedle;
-            GraphObject snappedObject = bSnapRightLeg ? mLeftSnappedObject : mRightSnappedObject;
-            ObjectsIntersection snappedIntersection = bSnapRightLeg ? mLeftSnappedIntersection : mRightSnappedIntersection;
-            int idx = bSnapRightLeg ? mLeftSnappedIntersectionIdx : mRightSnappedIntersectionIdx;
+            var bRightNeedleMoving = miMovingPart == PartRightNeedle;
+            GraphObject snappedObject = bRightNeedleMoving ? mLeftSnappedObject : mRightSnappedObject;
+            ObjectsIntersection snappedIntersection = bRightNeedleMoving ? mLeftSnappedIntersection : mRightSnappedIntersection;
+            int idx = bRightNeedleMoving ? mLeftSnappedIntersectionIdx : mRightSnappedIntersectionIdx;
 
             // A snapped intersection takes priority over a plain snapped object. An intersection
             // index of -1 means no intersection was snapped.
