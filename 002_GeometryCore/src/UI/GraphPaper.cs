@@ -545,11 +545,10 @@ namespace Geometry.Core.UI
 			// remove the object from its owner
 			if ((aObj.Owner != null))
 			{
-				GraphObject owner = aObj.Owner;
-				owner.RemoveDependent(aObj);
+				aObj.Owner.RemoveDependent(aObj);
 				
 				// notify the container
-				GraphObjectLayerEntry parentEntry = this.findVisualEntry(owner);
+				GraphObjectLayerEntry parentEntry = this.findVisualEntry(aObj.Owner);
 				
 				if ((parentEntry != null))
 				{
