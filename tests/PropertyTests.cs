@@ -79,6 +79,7 @@ namespace Geometry.Tests
 		[InlineData("line style")]
 		[InlineData("text")]
 		[InlineData("point style")]
+		[InlineData("arrow point style")]
 		[InlineData("number picker")]
 		[InlineData("slider")]
 		[InlineData("multi-line text")]
@@ -108,6 +109,12 @@ namespace Geometry.Tests
 						var triangle = Triangle();
 						AppHost.Do("tap 290 624", "click Style", "click Square", "click OK");
 						Assert.Equal(PointStyle.Square, triangle.Vertices[0].PointStyle);
+						break;
+					case "arrow point style":
+						// The arrow is in no row, so OK without a choice keeps it.
+						ToolTests.Use("Point|Vector|tap 440 324|tap 740 324");
+						AppHost.Do("click @id/50", "click Select", "tap 740 324", "click Style", "click OK");
+						Assert.Equal(PointStyle.Arrow, Objects<LineGraphObject>().Single().End.PointStyle);
 						break;
 					case "number picker":
 						triangle = Triangle();

@@ -309,9 +309,14 @@ namespace Geometry.UI.Fragments
 
 			builder.SetTitle (item.Title);
 
+			// A style outside the table (a vector's arrow or hidden start) checks no row; OK then
+			// keeps it unless the user picks one.
 			int idx = Array.IndexOf (_pointStyles, (PointStyle)item.Parameter.value);
 
 			builder.SetPositiveButton (Resource.String.cancel_setup_text, delegate {
+				if (idx < 0) {
+					return;
+				}
 				item.Parameter.value = _pointStyles[idx];
 				ApplyValue ();
 				UpdateImageParameter (viewFrom);
