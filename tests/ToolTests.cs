@@ -72,6 +72,7 @@ namespace Geometry.Tests
 		[InlineData(Segment, "Point|Perpendicular at a point on a line|tap 590 324", ConstructionToolId.PerpendicularTo, typeof(LineGraphObject), "-0.5,1 -0.5,-0.5")]
 		[InlineData(Segment, "Point|Perpendicular bisector|tap 590 324", ConstructionToolId.PBisector, typeof(LineGraphObject), "-0.5,2.5 -0.5,-0.5")]
 		[InlineData(Circle, "Point|Tangent|tap 840 424", ConstructionToolId.Tangent, typeof(LineGraphObject), "2,0 2,10")]
+		[InlineData("Circle|Ellipse by two foci|tap 340 524|tap 540 324|tap 640 224", "Point|Tangent|tap 640 224", ConstructionToolId.Tangent, typeof(LineGraphObject), "0,2 7.07,-5.07")]
 		[InlineData(Triangle, "Point|Medians|tap 440 524", ConstructionToolId.Median, typeof(PolygonLineGraphObject), "-2,-1 0.5,0.5")]
 		[InlineData(Triangle, "Point|Altitudes|tap 440 524", ConstructionToolId.Altitude, typeof(PolygonLineGraphObject), "-2,-1 0.7,-0.1")]
 		[InlineData(Triangle, "Point|Angle bisectors|tap 440 524", ConstructionToolId.Bisector, typeof(PolygonLineGraphObject), "-2,-1 0.55,0.36")]
