@@ -104,7 +104,7 @@ namespace Geometry.Core.View
             {
                 List<CategoryMetaData> categories = _controller.buildParameters(obj);
 
-                // On the General page, an object without categories is skipped before
+                // On the Styles page, an object without categories is skipped before
                 // categories[0] is indexed.
                 if (categories.Count == 0 && page == GraphObjectPropertyCategory.Styles)
                     continue;

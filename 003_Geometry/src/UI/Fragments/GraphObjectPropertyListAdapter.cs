@@ -46,10 +46,10 @@ namespace Geometry.UI.Fragments
 			List<GraphObject> processed = new List<GraphObject>();
 			foreach (var gobj in _objList) {
 				List<CategoryMetaData> categories = _controller.buildParameters(gobj);
-				// Objects without categories are skipped only on the general page; the metrics
+				// Objects without categories are skipped only on the styles page; the metrics
 				// page may still list their measurements.
 				if (categories.Count == 0 && page == ObjectPropertyPage.Styles) {
-					// skip objects that don't have a general page
+					// skip objects that don't have a styles page
 					continue;
 				}
 
@@ -91,7 +91,7 @@ namespace Geometry.UI.Fragments
 					}
 					
 					processed.Add(gobj);
-				} else { // ObjectPropertyPage.General
+				} else { // ObjectPropertyPage.Styles
 					// Reached only when categories is not empty, because the check above skips
 					// empty ones on this page.
 					category = categories[0];
