@@ -1738,11 +1738,14 @@ namespace Geometry
 		public partial class Xml
 		{
 			
-			// aapt resource value: 0x7f050001
-			public const int SettingsPager1 = 0x7f050001;
+			// aapt resource value: 0x7f050002
+			public const int SettingsPager1 = 0x7f050002;
 			
 			// aapt resource value: 0x7f050000
-			public const int settings = 0x7f050000;
+			public const int file_paths = 0x7f050000;
+			
+			// aapt resource value: 0x7f050001
+			public const int settings = 0x7f050001;
 			
 			private Xml()
 			{

@@ -51,7 +51,7 @@ namespace Geometry.Tests
 			var dataDir = AppHost.NewDataDir();
 			try
 			{
-				AppHost.Start(dataDir);
+				var activity = AppHost.Start(dataDir);
 				AppHost.BuyPremium();
 				Intent started = null;
 				Device.ExternalActivity = intent => { started = intent; return null; };
@@ -63,7 +63,12 @@ namespace Geometry.Tests
 				var shared = (Intent)started.Extras[Intent.ExtraIntent];
 				Assert.Equal(Intent.ActionSend, shared.Action);
 				Assert.Equal(mime, shared.Type);
-				Assert.Equal(path, ((Android.Net.Uri)shared.Extras[Intent.ExtraStream]).EncodedPath);
+				// The file stays private: the chosen app is granted reading it through a content Uri.
+				var uri = (Android.Net.Uri)shared.Extras[Intent.ExtraStream];
+				Assert.Equal("content://geometry.app.fileprovider/files/" + file, uri.ToString());
+				Assert.Equal(ActivityFlags.GrantReadUriPermission, shared.Flags);
+				using (var stream = activity.ContentResolver.OpenInputStream(uri))
+					Assert.Equal(File.ReadAllBytes(path), new BinaryReader(stream).ReadBytes((int)stream.Length));
 			}
 			finally { Device.End(); }
 		}

@@ -68,6 +68,8 @@ namespace Android.Host
 		public static string AppLabel { get; private set; }
 		internal static Application App { get; private set; }
 		internal static Resources Resources { get; private set; }
+		/// <summary>The app's AndroidManifest.xml, or null where it has none.</summary>
+		internal static System.Xml.Linq.XDocument Manifest { get; private set; }
 		public static float ActionBarHeight { get { return 48 * Density; } }
 
 		/// <summary>
@@ -105,7 +107,7 @@ namespace Android.Host
 		{
 			try
 			{
-				var manifest = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(app.Location), "AndroidManifest.xml"));
+				var manifest = Manifest = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(app.Location), "AndroidManifest.xml"));
 				var label = (string)manifest.Root.Descendants("application").Select(a => a.Attribute(ResourceTable.AndroidNs + "label")).FirstOrDefault();
 				if (label != null && label.StartsWith("@")) return Resources.GetString(Resources.Table.IdOf(label));
 				if (label != null) return label;

@@ -19,6 +19,8 @@ namespace Android.Content
 
 		public virtual ContentResolver ContentResolver { get { return ContentResolver.Instance; } }
 
+		public virtual string PackageName { get { return (string)Device.Manifest.Root.Attribute("package"); } }
+
 		public virtual Java.IO.File FilesDir
 		{
 			get
@@ -61,7 +63,7 @@ namespace Android.Content
 	{
 	}
 
-	/// <summary>Opens content by its Uri: file:// Uris and plain paths on this machine.</summary>
+	/// <summary>Opens content by its Uri: file:// Uris and plain paths on this machine, content:// Uris of the app's FileProvider.</summary>
 	public class ContentResolver : Java.Lang.Object
 	{
 		internal static readonly ContentResolver Instance = new ContentResolver();
@@ -69,6 +71,8 @@ namespace Android.Content
 		public Stream OpenInputStream(Android.Net.Uri uri)
 		{
 			var scheme = uri.Scheme;
+			if (scheme == "content")
+				return File.OpenRead(Android.Support.V4.Content.FileProvider.PathOf(uri));
 			if (scheme != null && scheme != "file")
 				throw new Java.IO.FileNotFoundException("No content provider: " + uri);
 			return File.OpenRead(uri.EncodedPath);

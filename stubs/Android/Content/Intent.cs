@@ -4,6 +4,9 @@ using System.Collections.Generic;
 
 namespace Android.Content
 {
+	[Flags]
+	public enum ActivityFlags { GrantReadUriPermission = 1 }
+
 	public class Intent : Java.Lang.Object
 	{
 		public const string ActionView = "android.intent.action.VIEW";
@@ -33,6 +36,7 @@ namespace Android.Content
 		public string Type { get; set; }
 		/// <summary>The activity class an explicit intent names.</summary>
 		public Type Component { get; set; }
+		public ActivityFlags Flags { get; set; }
 
 		public IDictionary<string, object> Extras { get { return _extras; } }
 
@@ -46,6 +50,7 @@ namespace Android.Content
 
 		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetType(string type) { Type = type; return this; }
+		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 		public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
 
 		public Intent PutExtra(string name, string value) { _extras[name] = value; return this; }

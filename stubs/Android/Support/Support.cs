@@ -1,6 +1,10 @@
-// Stand-in for the support libraries of Mono.Android (Android.Support.V4.App, Android.Support.V7.App):
-// AppCompatActivity with its action bar, and the support AlertDialog with its Builder.
+// Stand-in for the support libraries of Mono.Android (Android.Support.V4.App, Android.Support.V4.Content,
+// Android.Support.V7.App): AppCompatActivity with its action bar, the support AlertDialog with its
+// Builder, and FileProvider.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Android.Content;
 using Android.Host;
 using Android.Views;
@@ -92,6 +96,52 @@ namespace Android.Support.V7.App
 			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _dialog.SetItems(items, -2, (s, e) => { handler(s, e); _dialog.Dismiss(); }); return this; }
 			public AlertDialog Create() { return _dialog; }
 			public AlertDialog Show() { _dialog.Show(); return _dialog; }
+		}
+	}
+}
+
+namespace Android.Support.V4.Content
+{
+	/// <summary>
+	/// Hands the app's own files to other apps as content://AUTHORITY/NAME/PATH Uris, by the
+	/// files-path roots (NAME and a folder under the app's files) that the manifest's provider of
+	/// that authority lists in its FILE_PROVIDER_PATHS resource; ContentResolver opens them again.
+	/// </summary>
+	public class FileProvider : Java.Lang.Object
+	{
+		public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+		{
+			var path = file.AbsolutePath;
+			foreach (var root in Roots(authority))
+				if (path.StartsWith(root.Value + Path.DirectorySeparatorChar))
+					return Android.Net.Uri.Parse("content://" + authority + "/" + root.Key + "/" + path.Substring(root.Value.Length + 1).Replace(Path.DirectorySeparatorChar, '/'));
+			throw new Java.Lang.IllegalArgumentException("Failed to find configured root that contains " + path);
+		}
+
+		/// <summary>The file behind a Uri that GetUriForFile gave; none outside its root.</summary>
+		internal static string PathOf(Android.Net.Uri uri)
+		{
+			var parts = uri.ToString().Substring("content://".Length).Split(new[] { '/' }, 3);
+			foreach (var root in Roots(parts[0]))
+			{
+				var path = parts.Length == 3 && root.Key == parts[1] ? Path.GetFullPath(Path.Combine(root.Value, parts[2])) : null;
+				if (path != null && path.StartsWith(root.Value + Path.DirectorySeparatorChar))
+					return path;
+			}
+			throw new Java.IO.FileNotFoundException("No content provider: " + uri);
+		}
+
+		static IEnumerable<KeyValuePair<string, string>> Roots(string authority)
+		{
+			var android = ResourceTable.AndroidNs;
+			var provider = Device.Manifest.Root.Descendants("provider").FirstOrDefault(p => (string)p.Attribute(android + "authorities") == authority);
+			if (provider == null)
+				yield break;
+			var paths = provider.Elements("meta-data").First(m => (string)m.Attribute(android + "name") == "android.support.FILE_PROVIDER_PATHS");
+			var table = Device.Resources.Table;
+			foreach (var root in table.Load(table.IdOf((string)paths.Attribute(android + "resource"))).Elements("files-path"))
+				yield return new KeyValuePair<string, string>((string)root.Attribute("name"),
+					Path.GetFullPath(Path.Combine(Device.App.FilesDir.AbsolutePath, (string)root.Attribute("path"))).TrimEnd(Path.DirectorySeparatorChar));
 		}
 	}
 }

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.App;
 using Android.Views;
 using Android.Net;
+using Android.Support.V4.Content;
 using Common.Core;
 using Android.Graphics;
 using System.Text;
@@ -37,9 +38,9 @@ namespace Geometry.UI.Core
                 view.DrawTo(page.Canvas);
                 doc.FinishPage(page);
 
-                // The file is world-readable so the app picked from the chooser can open it by
-                // file URI.
-                var fout = activity.OpenFileOutput(fileName, FileCreationMode.WorldReadable);
+                // The file stays private; the app picked from the chooser reads it through the
+                // content URI that ShareFile grants it.
+                var fout = activity.OpenFileOutput(fileName, FileCreationMode.Private);
                 doc.WriteTo(fout);
                 doc.Close();
 
@@ -74,7 +75,7 @@ namespace Geometry.UI.Core
             Bitmap bitmap = view.DrawingCache;
             try
             {
-                var stream = activity.OpenFileOutput(fileName, FileCreationMode.WorldReadable);
+                var stream = activity.OpenFileOutput(fileName, FileCreationMode.Private);
                 // Quality 100 is ignored for PNG, which is lossless.
                 bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
                 stream.Flush();
@@ -95,7 +96,7 @@ namespace Geometry.UI.Core
         {
             try
             {
-                var stream = activity.OpenFileOutput(fileName, FileCreationMode.WorldReadable);
+                var stream = activity.OpenFileOutput(fileName, FileCreationMode.Private);
                 stream.Write(data, 0, data.Length);
                 stream.Flush();
                 stream.Close();
@@ -109,13 +110,14 @@ namespace Geometry.UI.Core
 
         static void ShareFile(Activity activity, string fileName, string mimeType, string title)
         {
-            // Builds a file URI for the saved file; the receiving app reads it directly.
-            Android.Net.Uri uri = Android.Net.Uri.FromFile(activity.GetFileStreamPath(fileName));
+            // Builds a content URI for the saved file; the receiving app is granted reading it.
+            Android.Net.Uri uri = FileProvider.GetUriForFile(activity, activity.PackageName + ".fileprovider", activity.GetFileStreamPath(fileName));
 
             Intent share = new Intent();
             share.SetAction(Intent.ActionSend);
             share.PutExtra(Intent.ExtraStream, uri);
             share.SetType(mimeType);
+            share.AddFlags(ActivityFlags.GrantReadUriPermission);
             // The chooser lets the user pick the target app under the given title.
             activity.StartActivity(Intent.CreateChooser(share, title));
         }
