@@ -83,6 +83,7 @@ namespace Geometry.Tests
 		[InlineData(null, "Quadrilateral|Quadrilateral|tap 440 524|tap 740 524|tap 740 224|tap 440 324", ConstructionToolId.Quadrangle, typeof(QuadrangleGraphObject), "-2,-1 1,-1 1,2 -2,1")]
 		[InlineData(null, "Quadrilateral|Square|tap 440 524|tap 740 524", ConstructionToolId.Square, typeof(QuadrangleGraphObject), "-2,-1 1,-1 1,-4 -2,-4")]
 		[InlineData(null, "Quadrilateral|Rectangle|tap 440 524|tap 740 524|tap 740 324", ConstructionToolId.Rectangle, typeof(QuadrangleGraphObject), "-2,-1 1,-1 1,1 -2,1")]
+		[InlineData(null, "Quadrilateral|Rectangle|tap 740 524|tap 440 524|tap 490 724", ConstructionToolId.Rectangle, typeof(QuadrangleGraphObject), "1,-1 -2,-1 -2,-3.06 1,-3.06")]
 		[InlineData(null, "Quadrilateral|Parallelogram|tap 440 524|tap 740 524|tap 840 324", ConstructionToolId.Parallelogram, typeof(QuadrangleGraphObject), "-2,-1 1,-1 2,1 -1,1")]
 		[InlineData(null, "Quadrilateral|Rhombus|tap 440 524|tap 740 524|tap 540 124", ConstructionToolId.Rhombus, typeof(QuadrangleGraphObject), "-2,-1 1,-1 -0.34,1.68 -3.34,1.68")]
 		[InlineData(null, "Quadrilateral|Polygon|tap 440 524|tap 740 524|tap 740 224|tap 440 324|click Done", ConstructionToolId.Polygon, typeof(PolygonGraphObject), "-2,-1 1,-1 1,2 -2,1")]
