@@ -122,10 +122,10 @@ namespace Android.Support.V4.Content
 		internal static string PathOf(Android.Net.Uri uri)
 		{
 			var parts = uri.ToString().Substring("content://".Length).Split(new[] { '/' }, 3);
-			foreach (var root in Roots(parts[0]))
+			foreach (var root in Roots(parts[0]).Where(r => parts.Length == 3 && r.Key == parts[1]))
 			{
-				var path = parts.Length == 3 && root.Key == parts[1] ? Path.GetFullPath(Path.Combine(root.Value, parts[2])) : null;
-				if (path != null && path.StartsWith(root.Value + Path.DirectorySeparatorChar))
+				var path = Path.GetFullPath(Path.Combine(root.Value, parts[2]));
+				if (path.StartsWith(root.Value + Path.DirectorySeparatorChar))
 					return path;
 			}
 			throw new Java.IO.FileNotFoundException("No content provider: " + uri);
